@@ -1,0 +1,36 @@
+/*
+ * Each frame sets the object's y to its starting y times the display height divided by
+ * SCREEN_HEIGHT, sets x to 0 and keeps z. A starting y of 2 on a 1440-high display gives 2.67.
+ */
+using UnityEngine;
+
+/**
+ * 化学屏幕自适应
+ * */
+public class AdaptiveScreen : MonoBehaviour
+{
+    public float SCREEN_WIDTH = 1920;
+    public float SCREEN_HEIGHT = 1080;
+
+    private Vector3 v;
+
+    // Use this for initialization
+    void Start()
+    {
+        v = transform.position;
+        Debug.Log("vvvvvvvvvvvvvvvvvvvvvvvvvvvv.y = " + v.y + v.x);
+
+    }
+    void Update()
+    {
+
+        Debug.Log("Screen.height = " + Screen.height);
+
+        float currenthieght = Screen.currentResolution.height;
+
+        transform.position = new Vector3(0, v.y * currenthieght / SCREEN_HEIGHT, v.z);
+
+
+    }
+
+}

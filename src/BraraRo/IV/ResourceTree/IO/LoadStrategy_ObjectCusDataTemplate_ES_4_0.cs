@@ -1,0 +1,37 @@
+using BraraRo.IV.Common;
+using BraraRo.IV.RuntimeData;
+using ES2;
+using System;
+using UnityEngine;
+namespace BraraRo.IV.ResourceTree.IO
+{
+    public class LoadStrategy_ObjectCusDataTemplate_ES_4_0 : LoadStrategy_CustomDataTemplate_ES_4_0<ObjectCustomDataTemplateResource>
+    {
+        public LoadStrategy_ObjectCusDataTemplate_ES_4_0(Uri uri) : base(uri)
+        {
+
+        }
+
+        public static Predicate<IResourceNode> Match = (resource) => resource is ObjectCustomDataTemplateResource && resource.Uri.GetComponents(UriComponents.Scheme, UriFormat.UriEscaped) == "file";
+
+        public override void Load(ObjectCustomDataTemplateResource resource, ContainerNode root)
+        {
+            using (var reader = ES2Reader.Create(Uri.UnescapeDataString(uri.AbsolutePath)))
+            {
+                Load(resource, reader, root);
+            }
+            Loaded();
+        }
+
+        protected void Load(ObjectCustomDataTemplateResource resource, ES2Reader reader, ContainerNode root)
+        {
+            reader.Read<string>();
+            reader.Read<string>();
+            reader.Read<string>();
+            resource.CustomDataTemplate = new CustomDataTemplate();
+            resource.CustomDataTemplate.Description = reader.Read<string>();
+            resource.CustomDataTemplate.Name = reader.Read<string>();
+            LoadCustomFields(resource, reader, root);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BraraRo.IV.Test
+{
+    [RequireComponent(typeof(ProjectEditor))]
+    public class ModelTool : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+namespace EzStoryboard.Nodes
+{
+    [StoryNode("AddComponent", "MonoBehaviour")]
+    public sealed class AddComponentNode : StoryNode
+    {
+        [NodeMember("目标GameObject")]
+        public NodeProperty<GameObject> gameObject = new NodeProperty<GameObject>(null);
+
+        [NodeMember("Component FullName")]
+        public NodeProperty<string> name = new NodeProperty<string>("");
+
+        [NodeMember("Component")]
+        public NodeResource<Component> component = new NodeResource<Component>(null);
+
+        [NodeMember("添加")]
+        public void Do()
+        {
+            var t = System.Type.GetType(name.GenericValue);
+            if (t != null)
+            {
+                component.GenericValue = gameObject.GenericValue.AddComponent(t);
+            }
+        }
+    }
+}

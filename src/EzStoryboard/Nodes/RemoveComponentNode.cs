@@ -1,0 +1,24 @@
+using UnityEngine;
+
+namespace EzStoryboard.Nodes
+{
+    [StoryNode("RemoveComponent", "MonoBehaviour")]
+    public sealed class RemoveComponentNode : StoryNode
+    {
+        [NodeMember("目标GameObject")]
+        public NodeProperty<GameObject> gameObject = new NodeProperty<GameObject>(null);
+
+        [NodeMember("Component Name", false)]
+        public NodeProperty<string> name = new NodeProperty<string>("");
+
+        [NodeMember("移除")]
+        public void Do()
+        {
+            Component t = gameObject.GenericValue.GetComponent(name.GenericValue);
+            if (t != null)
+            {
+                Object.Destroy(t);
+            }
+        }
+    }
+}

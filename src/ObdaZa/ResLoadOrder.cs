@@ -1,0 +1,13 @@
+namespace ObdaZa
+{
+	public class ResLoadOrder:ResOrderBase
+	{
+
+		public ResLoadOrder():base(){
+			type = OrderType.ResLoadOrder;
+		}
+
+
+
+	}
+}

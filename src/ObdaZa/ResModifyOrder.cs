@@ -1,0 +1,9 @@
+namespace ObdaZa
+{
+	public class ResModifyOrder:ResOrderBase
+	{
+		public ResModifyOrder():base(){
+			type = OrderType.ResModifyOrder;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+/*
+ * Keeps one string identifier per attached object; the property reads and writes the serialized
+ * field directly, with no checks.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ObjectData : MonoBehaviour
+{
+    [SerializeField]
+    protected string id;
+    public string ID { get => id; set => id = value; }
+}

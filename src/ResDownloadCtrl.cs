@@ -1,0 +1,84 @@
+using UnityEngine;
+using ObdaZa;
+
+public class ResDownloadCtrl : DownloadCtrlBase
+{
+    private void Awake()
+    {
+        RegisterSelf(this, new ushort[]{3001,3002,3003,3004,3005
+                                        ,3008,3006
+                                        ,3010
+                                        ,3009,3007
+                                        });
+        ConvertInstance();
+    }
+    public override bool HandleMessage(MessageBase msg)
+    {
+        ushort msgid = msg.msgID;
+        switch (msgid)
+        {
+
+            case (ushort)3002: //开始下载单独一个任务,创建任务下载
+                ObjectMessage temobjmsg = msg as ObjectMessage;
+                DownResTask docietask = temobjmsg.value as DownResTask;
+                this.StartTask(docietask);
+                break;
+
+            case (ushort)3003: //暂停单独一个
+                ObjectMessage objmsg = msg as ObjectMessage;
+                DownResTask pausetask = objmsg.value as DownResTask;
+                this.PauseTask(pausetask);
+                break;
+
+            case (ushort)3004: //停止单独一个
+                ObjectMessage objmsg2 = msg as ObjectMessage;
+                DownResTask stoptask = objmsg2.value as DownResTask;
+                this.StopTask(stoptask);
+                break;
+
+            case (ushort)3001: //指添加一个任务，去管理并下载该任务
+                ObjectMessage objmsg1 = msg as ObjectMessage;
+                DownResTask task = objmsg1.value as DownResTask;
+                this.CreateTask(task);
+                break;
+
+            case (ushort)3008: // 完成,给对应的OrderController发送完成消息
+                ObjectMessage resdonemsg = msg as ObjectMessage;
+                ushort retuchortask = 18041;
+                switch ((ushort)(resdonemsg.value as TaskBase).type)
+                {
+                    case (ushort)TaskType.WWWDownTask:
+                        retuchortask = 18041;
+                        break;
+                    case (ushort)TaskType.HttpDownTask:
+                        retuchortask = 18041;
+                        break;
+                    case (ushort)TaskType.StreamDataTask:
+                        retuchortask = 18052;
+                        break;
+                }
+                ObjectMessage sendmsg = new ObjectMessage(retuchortask, resdonemsg.value);
+                SendMsg(sendmsg);
+                break;
+            case (ushort)3007://进度消息，给对应的controller发送进度
+                ObjectMessage progressmsg = msg as ObjectMessage;
+
+                ObjectMessage resprogressmsg = new ObjectMessage((ushort)18053, progressmsg.value);
+                SendMsg(resprogressmsg);
+                break;
+            case (ushort)3005: //全部停止下载
+                StopAll();
+                break;
+            case (ushort)3009: //出错，抛出给外部处理
+                ObjectMessage errormsg = msg as ObjectMessage;
+                MessageException exception2 = new MessageException();
+                exception2.errorentry = new ErrorHandleEntry();
+                exception2.errorentry.errormsg = msg;
+                exception2.errorentry.info = errormsg.value;
+                throw exception2;
+
+        }
+
+        return true;
+    }
+}

@@ -1,0 +1,47 @@
+using ObdaZa;
+
+using UnityEngine;
+
+public class SubAppConfigInfo : ConfigInfo
+{
+    public string[] previewImageUrls;
+
+    public override void handleText()
+    {
+        var tx = data as string;
+        if (string.IsNullOrEmpty(tx))
+        {
+            return;
+        }
+        foreach (var str in tx.Split(new string[2] { "\n", "\r" }, System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            if (str.IndexOf("appname:") == 0)
+            {
+                var aa = str.Split(new string[1] { "appname:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                appname = aa[0];
+            }
+            if (str.IndexOf("appver:") == 0)
+            {
+                var aa = str.Split(new string[1] { "appver:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                Version = aa[0];
+            }
+            if (str.IndexOf("appsize:") == 0)
+            {
+                var aa = str.Split(new string[1] { "appsize:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                sizeinfo = aa[0];
+            }
+            if (str.IndexOf("android_size:") == 0)
+            {
+                var aa = str.Split(new string[1] { "android_size:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                sizeinfo = aa[0];
+            }
+            if (str.IndexOf("preview_imageurls:") == 0)
+            {
+                var aa = str.Split(new string[1] { "preview_imageurls:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                var tags=aa[0];
+                previewImageUrls = tags.Split(';');
+            
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using ObdaZa;
+
+using UnityEngine;
+
+public class SubAppReleaseInfo : ConfigInfo
+{
+    #region release info
+    public string authorname;
+    public string releasedate;
+    public string releaseid;
+    #endregion
+    public override void handleText()
+    {
+        var tx = data as string;
+        if (string.IsNullOrEmpty(tx))
+        {
+            return;
+        }
+        foreach (var str in tx.Split(new string[2] { "\n", "\r" }, System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            if (str.IndexOf("authorname:") == 0)
+            {
+                var aa = str.Split(new string[1] { "authorname:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                authorname = aa[0];
+            }
+            if (str.IndexOf("releasedata:") == 0)
+            {
+                var aa = str.Split(new string[1] { "releasedata:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                releasedate = aa[0];
+            }
+            if (str.IndexOf("releaseid:") == 0)
+            {
+                var aa = str.Split(new string[1] { "releaseid:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                releaseid = aa[0];
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+public enum UniWebViewTransitionEdge {
+    None,
+    Top,
+    Left,
+    Bottom,
+    Right
+}
+
+public enum UniWebViewToolbarPosition {
+    Top,
+    Bottom
+}

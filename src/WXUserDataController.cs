@@ -1,0 +1,197 @@
+using UnityEngine;
+using ObdaZa;
+using System;
+
+public class WXUserDataController : DataControllerBase
+{
+    private void Awake()
+    {
+        this.msgids = new ushort[]{
+            18096,  // 初始化
+            18100,  // 清空内存数据UnRegisterSelf 
+            18101,  //15063 获取缓存失败
+            18098,  // SaveUserinfoBean 保存当前登录状态
+            18102,// 发送当前登录的UserInfo（跳出保护策略） 
+            18105,
+            18104
+        };
+
+        RegisterSelf(this, this.msgids);
+
+        ConvertInstance();
+    }
+    // ==================== 数据控制消息处理方法 ====================
+
+    private ushort[] msgids;
+    ObdaZa.DataBase data;
+    UserInfoBean curUserBean;
+    public override bool HandleMessage(ObdaZa.MessageBase msg)
+    {
+        ushort msgid = msg.msgID;
+        switch (msgid)
+        {
+            case (ushort)18075: //将系统数据的设置存到用户信息里
+                PlayerPrefsBean playerprefsbean = (msg as ObjectMessage).value as PlayerPrefsBean;
+                Debug.LogWarning("SystemConfigDataSwitch");
+                if (playerprefsbean.Key.Equals("OnlyWiFiDown"))
+                {
+                    curUserBean.isonlywifi = playerprefsbean.IntValue;
+                    Debug.LogWarning("isonleywifi  setting = " + curUserBean.unionid + "ONLYWIFI");
+                    PlayerPrefs.SetInt(curUserBean.unionid + "ONLYWIFI", curUserBean.isonlywifi);
+                }
+                break;
+            case (ushort)18096: // 第三方库会调用该方法来初始化第三方库
+                this.initUserInfo();
+                break;
+
+            case (ushort)18098: // 第三方库会调用该方法来保存用户信息
+                UserInfoBean userbean = (msg as ObjectMessage).value as UserInfoBean;
+
+                this.saveUserInfo(userbean);
+                break;
+
+            case (ushort)18100: // 第三方库会调用该方法来退出账号
+                this.clearCurUserInfo();
+                this.UnRegisterSelf(this, new ushort[]{18075,18078,18077});
+                break;
+
+            case 18102:
+                EventMessage eventmsg = msg as EventMessage;
+                eventmsg.datas[0] = data.Value;
+                eventmsg.callback(eventmsg.datas);
+                break;
+            case 18104:
+                ResloadInfo resInfo = (msg as ObjectMessage).value as ResloadInfo;
+                if (resInfo.Tag.Contains("@texture"))
+                {
+                    curUserBean.headImgTexture = resInfo.data as Texture2D;
+                }
+                break;
+            case 18105:
+                string stat = (msg as StringMessage).value;
+                curUserBean.isonlywifi = Convert.ToInt32(stat);
+                Debug.LogWarning("isonleywifi  setting = " + stat);
+                PlayerPrefs.SetInt(curUserBean.unionid + "ONLYWIFI", curUserBean.isonlywifi);
+                break;
+            default:
+                break;
+        }
+        if (msgid == 18078 || msgid == 18077 )
+        {
+            SendMsg(new MessageBase((ushort)24003));
+        }
+        return true;
+    }
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+    /// <summary>
+    /// 初始化第三方登录数据
+    /// </summary>
+    public void initUserInfo() // WXUserDataController
+    {
+
+        curUserBean = DBHelper.GetLastUser(2);
+        if (curUserBean != null)//有本地数据
+        {
+            Debug.Log("curUserBean != null");
+            curUserBean.isonlywifi = PlayerPrefs.GetInt(curUserBean.unionid + "ONLYWIFI", 1);
+            try
+            {
+                double time = double.Parse(curUserBean.lasttime); // 判断保留时间
+
+                double currentTime = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds;
+                if (currentTime - time >= ExtConfig.TOKEN_EXPIRED_TIME)
+                {
+                    curUserBean.tokenexpired = 1;
+                }
+            }
+            catch (Exception)
+            {
+                curUserBean.tokenexpired = 1;
+            }
+            data = new ObdaZa.DataBase("userbean", curUserBean);
+            RegisterSelf(this, new ushort[]{
+                18075,18078,18077
+            });
+            SendMsg(new ObjectMessage((ushort)24005, curUserBean));
+        }
+    }
+
+    /// <summary>
+    /// 保存用户信息
+    /// </summary>
+    private void saveUserInfo(UserInfoBean userbean)
+    {
+        if (curUserBean == null)
+        {
+            curUserBean = new UserInfoBean();
+        }
+        if (!string.IsNullOrEmpty(userbean.refreshtoken))
+        {
+            curUserBean.refreshtoken = userbean.refreshtoken;
+            curUserBean.lasttime = userbean.lasttime;
+        }
+        curUserBean.username = userbean.username;
+        curUserBean.unionid = userbean.unionid;
+        curUserBean.headimgurl = userbean.headimgurl;
+        curUserBean.Country = userbean.Country;
+        curUserBean.Sex = userbean.Sex;
+        curUserBean.Province = userbean.Province;
+        curUserBean.lastuser = 1;
+        curUserBean.tokenexpired = 0;
+        curUserBean.type = 2;
+        curUserBean.Privilege = userbean.Privilege;
+        curUserBean.isonlywifi = PlayerPrefs.GetInt(curUserBean.unionid + "ONLYWIFI", 1);
+        if (data != null)
+        {
+            data.Value = curUserBean;
+        }
+        else
+        {
+            data = new ObdaZa.DataBase("userbean", curUserBean);
+        }
+        //只是存储 授权和Info数据库，下载的微信头像相当于缓存，不存储（Url存储即可）
+        DBHelper.CreateUserinfo(curUserBean);
+        CreateUserConfigdataOrder(curUserBean);
+    }
+
+    public void clearCurUserInfo() // WXUserDataController
+    {
+        if (this.data == null)
+        {
+            return;
+        }
+        this.data.Value = null;
+        this.data = null;
+    }
+    private ResLoadOrder CreateUserConfigdataOrder(UserInfoBean bean)// WXUserDataController
+    {
+        Debug.Log("CreateUserConfigdataOrder");
+        Debug.Log("CreateUserConfigdataOrder\n bean.Headimgurl="+ bean.headimgurl);
+
+        ResLoadOrder temprwo = new ResLoadOrder();
+
+        temprwo.CreatorID = gameObject.name + "@icon";
+
+        ResloadInfo head = new ResloadInfo();
+        head.path = bean.headimgurl;
+        head.Tag += "@userhead";
+        head.type = InfoType.TextureInfo;
+        temprwo.needhandleRes.Add(head);
+
+        temprwo.autoAssignTask = true;
+        temprwo.autoStartTask = true;
+        temprwo.updateOrderTargetMsgID.Add((ushort)18104);
+        temprwo.updateOrderTargetMsgID.Add(15056);
+
+        ObjectMessage msg = new ObjectMessage((ushort)18024, temprwo);
+        SendMsg(msg);
+        return temprwo;
+    }
+}

@@ -52,6 +52,12 @@ namespace ObdaZa
             map.Add(transid, stateid);
         }
 
+        // For ids given as enums (StateID, ApplicationTranID, ...).
+        public void AddTransition(System.IConvertible transid, System.IConvertible stateid)
+        {
+            AddTransition(transid.ToUInt16(null), stateid.ToUInt16(null));
+        }
+
         public void DeleteTransition(ushort transid)
         {
             if (transid == 0)

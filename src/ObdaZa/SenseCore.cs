@@ -225,6 +225,83 @@ namespace ObdaZa
 	public class MessageDef
 	{
 		public const ushort MsgSpan = 3000;
+
+		// Scene controllers (21000 block). The *_START ids are SSID.LOADAPP, which
+		// BrowserApplicationInitState sends with the new SceneBean after each scene load; only
+		// one scene controller is alive then.
+		public const ushort MAINSCENE_START = SSID.LOADAPP;
+		public const ushort MAINSCENE_INIT = 21010;
+		public const ushort MAINSCENE_PAUSE = 21012;
+		public const ushort MAINSCENE_RESUME = 21013;
+		public const ushort MAINSCENE_CHANGE = 21014;
+		public const ushort MAINSCENE_EXIT = 21015;
+		public const ushort BROWSERSCENE_START = SSID.LOADAPP;
+		public const ushort BROWSERSCENE_INIT = 21020;
+		public const ushort BROWSERSCENE_PAUSE = 21022;
+		public const ushort BROWSERSCENE_RESUME = 21023;
+		public const ushort BROWSERSCENE_CHANGE = 21024;
+		public const ushort BROWSERSCENE_EXIT = 21025;
+		public const ushort EXTENDSCENE_START = SSID.LOADAPP;
+		public const ushort EXTENDSCENE_INIT = 21030;
+		public const ushort EXTENDSCENE_PAUSE = 21032;
+		public const ushort EXTENDSCENE_RESUME = 21033;
+		public const ushort EXTENDSCENE_CHANGE = 21034;
+		public const ushort EXTENDSCENE_EXIT = 21035;
+
+		// Resource tasks (ResourceTaskCtrl, 6000 block), laid out as ResDownloadCtrl's 3001-3009.
+		public const ushort RESOURCETASK_CTRL_CREATE = 6001;
+		public const ushort RESOURCETASK_START = 6002;
+		public const ushort RESOURCETASK_PAUSE = 6003;
+		public const ushort RESOURCETASK_STOP = 6004;
+		public const ushort RESOURCETASK_DISPOSE_ALL = 6005;
+		public const ushort RESOURCETASK_CTRL_LOADED = 6008;
+		public const ushort RESOURCETASK_ERROR = 6009;
+
+		// Sub-app resources (SubAppResCtrl), beside ApplicationResCtrl's 6028-6031.
+		public const ushort SUBAPP_CTRL_LOADXLUAB = 6032;
+		public const ushort SUBAPP_CTRL_LOADAB = 6033;
+		public const ushort SUBAPP_CTRL_LOADSCENE = 6034;
+		// SubAppDataController sends each listed SubAppBean on raw 6037 to load its config.
+		public const ushort SUBAPP_CTRL_UPDATEAB = 6037;
+		// UpdatePanelUI sends the SubAppBean to install on raw 6038 (MessageTypeID.ADDDOWNTHEQUEUE).
+		public const ushort SUBAPP_CTRL_CREATEINSTALL = 6038;
+		// SubAppResCtrl's order targets are the ones ApplicationResCtrl's twin orders use:
+		// config loaded -> 18020 (PacketDataController.PACKET_CONTENT_RECEIVE), xlua bundle
+		// loaded -> 30003 (XluaHotfixCtrl), install list update -> 6020 (PacketResCtrl), config
+		// data update -> 18086 (SubAppDataController).
+		public const ushort SUBAPP_CTRL_FINISHCONFIG = 18020;
+		public const ushort SUBAPP_CTRL_FINISHXLUAB = 30003;
+		public const ushort UPDATE_SUBAPP = 6020;
+		public const ushort UPDATE_CONFIGDATA = 18086;
+
+		// Load orders (ResLoadOrderCtrl, 18000 block), laid out as StreamDownOrderCtrl's
+		// 18044-18053. OrderCenterController dispatches a ResLoadOrder on raw 18061, which is
+		// RESLOAD_ORDER_HANDLE.
+		public const ushort RESLOAD_ORDER_CREATE = 18054;
+		public const ushort RESLOAD_ORDER_START = 18055;
+		public const ushort RESLOAD_ORDER_STOP = 18056;
+		public const ushort RESLOAD_ORDER_PAUSE = 18057;
+		public const ushort RESLOAD_ORDER_DISPOSE_ALL = 18058;
+		public const ushort RESLOAD_ORDER_DISPOSE = 18059;
+		public const ushort RESLOAD_ORDER_HANDLE = 18061;
+		public const ushort RESLOAD_ORDER_UPDATE = 18062;
+
+		// Modify orders (ResModifyOrderCtrl), the same layout from 18064; OrderCenterController
+		// dispatches a ResModifyOrder on raw 18071, which is RESMODIFY_ORDER_HANDLE.
+		public const ushort RESMODIFY_ORDER_CREATE = 18064;
+		public const ushort RESMODIFY_ORDER_START = 18065;
+		public const ushort RESMODIFY_ORDER_STOP = 18066;
+		public const ushort RESMODIFY_ORDER_PAUSE = 18067;
+		public const ushort RESMODIFY_ORDER_DISPOSE_ALL = 18068;
+		public const ushort RESMODIFY_ORDER_DISPOSE = 18069;
+		public const ushort RESMODIFY_ORDER_HANDLE = 18071;
+		public const ushort RESMODIFY_ORDER_UPDATE = 18072;
+
+		// What the order controllers tell OrderCenterController, as ResDownloadOrderCtrl does
+		// with raw ids: a disposed order's CreatorID (18027) and a finished order (18026, which
+		// also starts its next order).
+		public const ushort RESMODIFY_ORDER_FINISH = 18027;
+		public const ushort ORDER_ALL_RELEASE = 18026;
 	}
 
 	public class MessageNodeBase

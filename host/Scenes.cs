@@ -1,0 +1,45 @@
+/*
+ * The built-in scenes and prefabs as Unity would load them: each object the code looks up, with the
+ * components and serialized fields it needs. No scene file is written; these are their layouts.
+ */
+using System.Collections.Generic;
+using ObdaZa;
+using UnityEngine;
+
+public static class Scenes
+{
+	public static void Register()
+	{
+		Engine.Scenes[Player.BootScene] = Boot;
+		Engine.Scenes["mainSceneugui"] = () => Controller<MainSceneController>("MainSceneController");
+		Engine.Scenes["BrowserSceneugui"] = () => Controller<BrowserSceneController>("BrowserSceneController");
+		// The bus's root survives scene changes like the global controllers do.
+		var system = Engine.CreateAsset("MessageSystem");
+		system.AddComponent<InstanceMonoBehavior>();
+		Engine.Resources["Prefabs/MessageSystem"] = system;
+		var center = Engine.CreateAsset("MessageCenter");
+		center.AddComponent<MessageCenter>();
+		Engine.Resources["Prefabs/MessageCenter"] = center;
+	}
+
+	// The boot scene: MessageCenter, and the app's global controllers, inactive until it has set up
+	// the managers and activates them (its OnFinishActiveList).
+	static void Boot()
+	{
+		var center = new GameObject("MessageCenter").AddComponent<MessageCenter>();
+		center.OnFinishActiveList.Add(Global<BrowserApplicationCtrl>("BrowserApplicationCtrl"));
+	}
+
+	static GameObject Global<T>(string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.AddComponent<T>();
+		return go;
+	}
+
+	static T Controller<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+}

@@ -1,0 +1,17 @@
+/*
+ * Where the app keeps its files: the roots of the download cache under the persistent data folder.
+ */
+using UnityEngine;
+
+public static class Config
+{
+    public static string CACHE_ROOTPATH
+    {
+        get { return Application.persistentDataPath + "/"; }
+    }
+
+    public static string CACHE_PATH
+    {
+        get { return CACHE_ROOTPATH + "cache/"; }
+    }
+}

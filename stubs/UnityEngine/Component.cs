@@ -1,0 +1,129 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: the engine calls a behaviour's
+// Awake, OnEnable, Start, Update, LateUpdate, OnDisable and OnDestroy, whatever their access,
+// and runs its coroutines and Invoke timers.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject go;
+
+		public GameObject gameObject { get { return go; } }
+		public Transform transform { get { return go.transform; } }
+		public override string name { get { return go.name; } set { go.name = value; } }
+		public string tag { get { return go.tag; } set { go.tag = value; } }
+
+		public T GetComponent<T>() { return go.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return go.GetComponent(type); }
+		public Component GetComponent(string type) { return go.GetComponent(type); }
+		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
+		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+		public bool CompareTag(string t) { return go.CompareTag(t); }
+		public void SendMessage(string methodName) { go.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
+		public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
+		public void BroadcastMessage(string methodName, object parameter) { go.BroadcastMessage(methodName, parameter); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { go.BroadcastMessage(methodName, parameter, options); }
+
+		internal override void DestroyNow()
+		{
+			if (destroyed) return;
+			if (this is Transform) { go.DestroyNow(); return; }
+			Dispose(go.awake);
+			go.components.Remove(this);
+		}
+
+		internal void Dispose(bool calls)
+		{
+			if (destroyed) return;
+			var b = this as Behaviour;
+			if (b != null && calls)
+			{
+				if (b.enabledLive) Engine.SetLive(b, false);
+				if (b.awoken) Engine.Call(this, "OnDestroy", null);
+			}
+			destroyed = true;
+		}
+	}
+
+	public class Behaviour : Component
+	{
+		bool isEnabled = true;
+		internal bool awoken, started, enabledLive;
+
+		public bool enabled
+		{
+			get { return isEnabled; }
+			set
+			{
+				if (isEnabled == value) return;
+				isEnabled = value;
+				if (awoken && go.activeInHierarchy) Engine.SetLive(this, value);
+			}
+		}
+		public bool isActiveAndEnabled { get { return isEnabled && go != null && go.activeInHierarchy; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal readonly List<Coroutine> routines = new List<Coroutine>();
+		internal readonly List<Engine.Timer> invokes = new List<Engine.Timer>();
+		public bool useGUILayout { get; set; }
+
+		public static void print(object message) { Debug.Log(message); }
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (routine == null) throw new NullReferenceException("routine is null");
+			if (!go.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				return null;
+			}
+			var c = new Coroutine(this, routine);
+			routines.Add(c);
+			c.Step();
+			return c;
+		}
+		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			var m = Engine.FindMethod(GetType(), methodName);
+			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
+			var c = StartCoroutine(routine);
+			if (c != null) c.methodName = methodName;
+			return c;
+		}
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (var c in routines.ToArray()) if (c.Runs(routine)) c.Stop();
+		}
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
+		public void StopCoroutine(string methodName)
+		{
+			foreach (var c in routines.ToArray()) if (c.methodName == methodName) c.Stop();
+		}
+		public void StopAllCoroutines()
+		{
+			foreach (var c in routines.ToArray()) c.Stop();
+		}
+
+		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			invokes.Add(new Engine.Timer { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
+		}
+		public void CancelInvoke() { invokes.Clear(); }
+		public void CancelInvoke(string methodName) { invokes.RemoveAll(t => t.method == methodName); }
+		public bool IsInvoking() { return invokes.Count > 0; }
+		public bool IsInvoking(string methodName) { return invokes.Exists(t => t.method == methodName); }
+	}
+}

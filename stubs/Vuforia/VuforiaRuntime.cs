@@ -1,0 +1,34 @@
+// Stand-in for Vuforia's runtime (a camera device and its tracker): it starts when asked and reports
+// init errors only if the host raises one; it tracks nothing of its own.
+using System;
+
+namespace Vuforia
+{
+	public static class VuforiaUnity
+	{
+		public enum InitError
+		{
+			INIT_EXTERNAL_DEVICE_NOT_DETECTED = -10,
+			INIT_LICENSE_ERROR_PRODUCT_TYPE_MISMATCH = -9,
+			INIT_LICENSE_ERROR_INVALID_KEY = -8,
+			INIT_LICENSE_ERROR_NO_NETWORK_TRANSIENT = -7,
+			INIT_LICENSE_ERROR_NO_NETWORK_PERMANENT = -6,
+			INIT_LICENSE_ERROR_CANCELED_KEY = -5,
+			INIT_LICENSE_ERROR_MISSING_KEY = -4,
+			INIT_NO_CAMERA_ACCESS = -3,
+			INIT_DEVICE_NOT_SUPPORTED = -2,
+			INIT_ERROR = -1
+		}
+	}
+
+	public class VuforiaRuntime
+	{
+		static readonly VuforiaRuntime instance = new VuforiaRuntime();
+		public static VuforiaRuntime Instance { get { return instance; } }
+
+		Action<VuforiaUnity.InitError> initErrorCallbacks;
+
+		public void RegisterVuforiaInitErrorCallback(Action<VuforiaUnity.InitError> callback) { initErrorCallbacks += callback; }
+		public void UnregisterVuforiaInitErrorCallback(Action<VuforiaUnity.InitError> callback) { initErrorCallbacks -= callback; }
+	}
+}

@@ -1,9 +1,25 @@
-// Stand-in for UnityEngine.UI.Text: a label's text and colour, kept as data; nothing is drawn.
+// Stand-in for uGUI's base types: UIBehaviour, Graphic and Text, kept as data; nothing is drawn.
+namespace UnityEngine.EventSystems
+{
+	public class UIBehaviour : MonoBehaviour
+	{
+	}
+}
+
 namespace UnityEngine.UI
 {
-	public class Text : MonoBehaviour
+	public class Graphic : EventSystems.UIBehaviour
 	{
-		public string text { get; set; } = "";
-		public Color color { get; set; } = Color.black;
+		public virtual Color color { get; set; } = Color.white;
+		public RectTransform rectTransform { get { return transform as RectTransform; } }
+	}
+
+	public class MaskableGraphic : Graphic
+	{
+	}
+
+	public class Text : MaskableGraphic
+	{
+		public virtual string text { get; set; } = "";
 	}
 }

@@ -20,6 +20,8 @@ public static class Scenes
 		var center = Engine.CreateAsset("MessageCenter");
 		center.AddComponent<MessageCenter>();
 		Engine.Resources["Prefabs/MessageCenter"] = center;
+		// XLuaLoader.Instance's prefab, when no scene holds a GameObject "XLuaLoader".
+		Engine.Resources["Prefabs/controllers/hotfix/XluaLoader"] = Engine.CreateAsset("XluaLoader").AddComponent<XLuaLoader>();
 	}
 
 	// The boot scene: MessageCenter, and the app's global controllers, inactive until it has set up
@@ -28,6 +30,7 @@ public static class Scenes
 	{
 		var center = new GameObject("MessageCenter").AddComponent<MessageCenter>();
 		center.OnFinishActiveList.Add(Global<BrowserApplicationCtrl>("BrowserApplicationCtrl"));
+		center.OnFinishActiveList.Add(Global<XluaHotfixCtrl>("XluaHotfixCtrl"));
 	}
 
 	static GameObject Global<T>(string name) where T : Component

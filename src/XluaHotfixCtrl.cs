@@ -17,7 +17,7 @@ public class XluaHotfixCtrl : HotfixControllerBase
 	{
 		luaEnv = new LuaEnv();
 		luaEnv.DoString("print(package.path)");
-		msgids = new ushort[5] { 30001, 30004, 30002, 30009, 30010 };
+		msgids = new ushort[6] { 30001, 30004, 30002, 30003, 30009, 30010 };
 		RegisterSelf(this, msgids);
 		ConvertInstance();
 	}

@@ -24,6 +24,7 @@ public static class TestApp
 				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Singleton<>))
 					t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(InstanceManager).GetField("g_this", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(XLuaLoader).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Player.Start(dataFolder ?? NewFolder());
 	}
 }

@@ -2,7 +2,7 @@
 // LoadImage reads the size from a PNG or JPEG header; nothing is decoded or drawn.
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGBA4444 = 13 }
 
 	public class Texture : Object
 	{

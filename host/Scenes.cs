@@ -3,6 +3,7 @@
  * components and serialized fields it needs. No scene file is written; these are their layouts.
  */
 using System.Collections.Generic;
+using EzStoryboard.Player;
 using ObdaZa;
 using UnityEngine;
 
@@ -13,6 +14,7 @@ public static class Scenes
 		Engine.Scenes[Player.BootScene] = Boot;
 		Engine.Scenes["mainSceneugui"] = () => Controller<MainSceneController>("MainSceneController");
 		Engine.Scenes["BrowserSceneugui"] = () => Controller<BrowserSceneController>("BrowserSceneController");
+		Engine.Scenes["ExtendScene"] = ExtendScene;
 		// The bus's root survives scene changes like the global controllers do.
 		var system = Engine.CreateAsset("MessageSystem");
 		system.AddComponent<InstanceMonoBehavior>();
@@ -28,6 +30,13 @@ public static class Scenes
 	{
 		var center = new GameObject("MessageCenter").AddComponent<MessageCenter>();
 		center.OnFinishActiveList.Add(Global<BrowserApplicationCtrl>("BrowserApplicationCtrl"));
+	}
+
+	// The frame of an opened sub-app: "Main Storyboard" holds the storyboard player. Its path is given
+	// when a sub-app opens (ExtendSceneActiveState), so it loads nothing on its own start.
+	static void ExtendScene()
+	{
+		new GameObject("Main Storyboard").AddComponent<EzStoryboardPlayer>().AutoLoad = false;
 	}
 
 	static GameObject Global<T>(string name) where T : Component

@@ -18,7 +18,6 @@ using EzStoryboard;
 using EzStoryboard.Nodes;
 using System.IO;
 using System.Text;
-using UnityEngine.Networking;
 
 namespace EzStoryboard.Player
 {

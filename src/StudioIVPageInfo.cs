@@ -13,15 +13,9 @@ using System.Linq;
 using UnityEngine;
 using BraraRo.IV;
 using BraraRo.IV.Common;
-using BraraRo.IV.ComponentSystem;
 using BraraRo.IV.ResourceTree;
-using BraraRo.IV.Player;
-using BraraRo.IV.Player.Scene;
-using BraraRo.IV.RuntimeSystem;
-using BraraRo.IV.PropertySystem;
 using BraraRo.IV.RuntimeData;
 using Newtonsoft.Json;
-using Core.IV.DynamicResource;
 
 public class StudioIVPageInfo : MonoBehaviour
 {

@@ -61,11 +61,22 @@ namespace DG.Tweening
 		{
 			return On(DOTween.To(() => target.localPosition.x, x => target.localPosition = new Vector3(x, target.localPosition.y, target.localPosition.z), endValue, duration), target);
 		}
+		// Fast takes the shortest way to the end rotation; FastBeyond360 turns the Euler angles from the
+		// start values to the end ones (or by them when relative), whole turns included.
 		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
 		{
 			Quaternion from = Quaternion.identity;
-			return On(DOTween.To(() => { from = target.localRotation; return 0f; },
-				r => target.localRotation = Quaternion.SlerpUnclamped(from, Quaternion.Euler(endValue), r), 1f, duration), target);
+			Vector3 fromEuler = Vector3.zero, toEuler = endValue;
+			Tweener tw = null;
+			tw = DOTween.To(() =>
+			{
+				from = target.localRotation;
+				fromEuler = target.localEulerAngles;
+				toEuler = tw.relative ? fromEuler + endValue : endValue;
+				return 0f;
+			}, r => target.localRotation = mode == RotateMode.FastBeyond360 ? Quaternion.Euler(Vector3.LerpUnclamped(fromEuler, toEuler, r))
+				: Quaternion.SlerpUnclamped(from, Quaternion.Euler(toEuler), r), 1f, duration);
+			return On(tw, target);
 		}
 		public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
 		{

@@ -106,7 +106,7 @@ namespace UnityEngine
 		public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Home = 278, Menu = 319 }
+	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, G = 103, P = 112, R = 114, S = 115, Home = 278, Menu = 319 }
 
 	public static class Input
 	{

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Texture and Texture2D: the size, format and encoded image bytes as data.
-// LoadImage reads the size from a PNG or JPEG header; nothing is decoded or drawn.
+// LoadImage reads the size from a PNG or JPEG header and EncodeToPNG/JPG give the held image back;
+// nothing is decoded or drawn.
 namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -55,6 +56,11 @@ namespace UnityEngine
 		}
 
 		public void Apply() { }
+
+		/// <summary>The held image when it is a PNG; the stand-in decodes nothing, so it gives null for any other.</summary>
+		public byte[] EncodeToPNG() { return encoded != null && encoded[0] == 0x89 ? (byte[])encoded.Clone() : null; }
+		/// <summary>The held image when it is a JPEG, otherwise null.</summary>
+		public byte[] EncodeToJPG() { return encoded != null && encoded[0] == 0xFF ? (byte[])encoded.Clone() : null; }
 
 		static int BigEndian(byte[] d, int i) { return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3]; }
 	}

@@ -163,10 +163,13 @@ namespace BraraRo.IV.ResourceTree
                 prepared(Result.Success());
                 return;
             }
-            if (prepareStrategy == null)
+            if (prepareStrategy != null)
             {
-                prepareStrategy = ResourceStrategyFactory.GetPrepareStrategy(this);
+                // 准备中：等待同一次准备，不再重新读取
+                prepareStrategy.Prepared += prepared;
+                return;
             }
+            prepareStrategy = ResourceStrategyFactory.GetPrepareStrategy(this);
             if (prepareStrategy != null)
             {
                 prepareStrategy.Prepared += (o) =>

@@ -2,7 +2,6 @@ namespace BraraRo.IV.ResourceTree
 {
     using RuntimeData;
     using BraraRo.IV.ResourceTree.IO;
-    using BraraRo.IV.Timelines;
     using UnityEngine;
     using UnityEngine.UI;
 

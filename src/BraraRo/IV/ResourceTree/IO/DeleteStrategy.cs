@@ -74,7 +74,7 @@ namespace BraraRo.IV.ResourceTree.IO {
                     System.IO.File.Delete(url);
                 }
             } else {
-                string url = Uri.UnescapeDataString(uri.ToString()).Replace("file:///", "");
+                string url = uri.LocalPath;
                 if(System.IO.File.Exists(url)) {
                     System.IO.File.Delete(url);
                 }

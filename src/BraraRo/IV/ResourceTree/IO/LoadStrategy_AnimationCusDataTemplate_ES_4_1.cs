@@ -1,8 +1,6 @@
 using BraraRo.IV.Common;
 using BraraRo.IV.RuntimeData;
-using ES2;
 using System;
-using UnityEngine.Networking;
 using UnityEngine;
 namespace BraraRo.IV.ResourceTree.IO
 {

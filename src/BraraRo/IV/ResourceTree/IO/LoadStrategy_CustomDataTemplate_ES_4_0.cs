@@ -1,6 +1,5 @@
 using BraraRo.IV.Common;
 using BraraRo.IV.RuntimeData;
-using ES2;
 using System;
 using UnityEngine;
 namespace BraraRo.IV.ResourceTree.IO
@@ -32,7 +31,7 @@ namespace BraraRo.IV.ResourceTree.IO
                 }
                 else if (fieldType == CustomFieldType.Enum)
                 {
-                    var fieldDine = CustomDataTypeHelper.GetCustomFieldTemplate(fieldTypeName);
+                    var fieldDine = (ICustomFieldTemplate)Activator.CreateInstance(typeof(EnumFieldTemplate<>).MakeGenericType(CustomDataTypeHelper.GetCustomField(fieldTypeName).Type), "", "", null);
                     fieldDine.Description = fieldDescription;
                     fieldDine.Define.Name = fieldName;
                     fieldDine.Define.Value = fieldValue;

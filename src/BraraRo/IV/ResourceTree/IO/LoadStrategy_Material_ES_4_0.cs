@@ -20,12 +20,12 @@ namespace BraraRo.IV.ResourceTree.IO
     public class LoadStrategy_Material_ES_4_0 : LoadStrategy<MaterialResource>
     {
         /// <summary>
-        /// Chooses this strategy for material resources whose URI scheme-and-server component is
+        /// Chooses this strategy for material resources whose URI scheme is
         /// exactly "file".
         /// </summary>
         public static Predicate<IResourceNode> Match = resource =>
           resource is MaterialResource &&
-          resource.Uri.GetComponents(UriComponents.SchemeAndServer, UriFormat.Unescaped) == "file";
+          resource.Uri.GetComponents(UriComponents.Scheme, UriFormat.Unescaped) == "file";
 
         /// <summary>
         /// Number of texture loads started by Load that have not yet called back. Change it only

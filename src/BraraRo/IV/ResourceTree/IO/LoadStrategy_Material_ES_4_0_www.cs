@@ -1,6 +1,6 @@
 /*
  * Loads the same material layout as its base, but from bytes downloaded through WWWBytesReader,
- * for URIs whose scheme-and-server component is "http" or "jar".
+ * for URIs whose scheme is "http" or "jar".
  */
 namespace BraraRo.IV.ResourceTree.IO
 {
@@ -14,8 +14,8 @@ namespace BraraRo.IV.ResourceTree.IO
     {
         public static new Predicate<IResourceNode> Match = resource =>
           resource is MaterialResource &&
-          (resource.Uri.GetComponents(UriComponents.SchemeAndServer, UriFormat.Unescaped) == "http" ||
-          resource.Uri.GetComponents(UriComponents.SchemeAndServer, UriFormat.Unescaped) == "jar");
+          (resource.Uri.GetComponents(UriComponents.Scheme, UriFormat.Unescaped) == "http" ||
+          resource.Uri.GetComponents(UriComponents.Scheme, UriFormat.Unescaped) == "jar");
 
         public LoadStrategy_Material_ES_4_0_www(Uri uri)
           : base(uri)

@@ -15,11 +15,11 @@ namespace BraraRo.IV.ResourceTree.IO
     public class LoadStrategy_Mesh_ES_4_0 : LoadStrategy<MeshResource>
     {
         /// <summary>
-        /// Matches mesh resources whose URI scheme-and-server component is "file".
+        /// Matches mesh resources whose URI scheme is "file".
         /// </summary>
         public static Predicate<IResourceNode> Match = resource =>
           resource is MeshResource &&
-          resource.Uri.GetComponents(UriComponents.SchemeAndServer, UriFormat.Unescaped) == "file";
+          resource.Uri.GetComponents(UriComponents.Scheme, UriFormat.Unescaped) == "file";
 
         public LoadStrategy_Mesh_ES_4_0(Uri uri)
           : base(uri)

@@ -1,6 +1,6 @@
 /*
  * Loads the mesh layout of its base from bytes downloaded via WWWBytesReader, and is chosen for
- * URIs whose scheme-and-server component is "http" or "jar".
+ * URIs whose scheme is "http" or "jar".
  */
 namespace BraraRo.IV.ResourceTree.IO
 {
@@ -15,8 +15,8 @@ namespace BraraRo.IV.ResourceTree.IO
     {
         public static new Predicate<IResourceNode> Match = resource =>
           resource is MeshResource &&
-          (resource.Uri.GetComponents(UriComponents.SchemeAndServer, UriFormat.Unescaped) == "http" ||
-          resource.Uri.GetComponents(UriComponents.SchemeAndServer, UriFormat.Unescaped) == "jar");
+          (resource.Uri.GetComponents(UriComponents.Scheme, UriFormat.Unescaped) == "http" ||
+          resource.Uri.GetComponents(UriComponents.Scheme, UriFormat.Unescaped) == "jar");
 
         public LoadStrategy_Mesh_ES_4_0_www(Uri uri)
           : base(uri)

@@ -1,6 +1,5 @@
 using BraraRo.IV.Common;
 using BraraRo.IV.RuntimeData;
-using ES2;
 using System;
 using UnityEngine;
 namespace BraraRo.IV.ResourceTree.IO

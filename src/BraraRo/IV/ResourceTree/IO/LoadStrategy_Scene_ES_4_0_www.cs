@@ -1,4 +1,3 @@
-using ES2Internal;
 using System;
 using BraraRo.IV.Common;
 

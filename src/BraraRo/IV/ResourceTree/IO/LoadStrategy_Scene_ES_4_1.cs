@@ -1,9 +1,5 @@
-using ES2;
-using G3Engine;
-using Newtonsoft.Json;
 using BraraRo.IV.Common;
 using BraraRo.IV.RuntimeData;
-using SimpleSQL;
 using System;
 using System.Collections.Generic;
 using System.IO;

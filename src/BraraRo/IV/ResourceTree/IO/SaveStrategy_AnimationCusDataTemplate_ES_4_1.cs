@@ -1,6 +1,5 @@
 using BraraRo.IV.Common;
 using BraraRo.IV.RuntimeData;
-using ES2;
 using System;
 namespace BraraRo.IV.ResourceTree.IO
 {

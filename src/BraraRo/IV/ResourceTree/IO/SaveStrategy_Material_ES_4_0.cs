@@ -18,11 +18,11 @@ namespace BraraRo.IV.ResourceTree.IO
     public class SaveStrategy_Material_ES_4_0 : SaveStrategy<MaterialResource>
     {
         /// <summary>
-        /// Matches material resources whose URI scheme-and-server component is "file".
+        /// Matches material resources whose URI scheme is "file".
         /// </summary>
         public static new Predicate<IResourceNode> Match = resource =>
           resource is MaterialResource &&
-          resource.Uri.GetComponents(UriComponents.SchemeAndServer, UriFormat.Unescaped) == "file";
+          resource.Uri.GetComponents(UriComponents.Scheme, UriFormat.Unescaped) == "file";
 
         /// <summary>
         /// Only these texture properties are ever saved; any other texture on the material is

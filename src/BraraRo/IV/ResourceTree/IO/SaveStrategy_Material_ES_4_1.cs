@@ -18,11 +18,11 @@ namespace BraraRo.IV.ResourceTree.IO
     public class SaveStrategy_Material_ES_4_1 : SaveStrategy_ES<MaterialResource>
     {
         /// <summary>
-        /// Matches material resources whose URI scheme-and-server component is "file".
+        /// Matches material resources whose URI scheme is "file".
         /// </summary>
         public static Predicate<IResourceNode> Match = resource =>
           resource is MaterialResource &&
-          resource.Uri.GetComponents(UriComponents.SchemeAndServer, UriFormat.Unescaped) == "file";
+          resource.Uri.GetComponents(UriComponents.Scheme, UriFormat.Unescaped) == "file";
 
         /// <summary>
         /// The fixed set of texture properties considered; others on the material are not stored.

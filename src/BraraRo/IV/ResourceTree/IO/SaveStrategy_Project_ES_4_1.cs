@@ -44,7 +44,7 @@ namespace BraraRo.IV.ResourceTree.IO
 					{
 						currentProjectUri += path[i] + "/";
 					}
-					var projectDir = new Uri("file:///" + currentProjectUri);
+					var projectDir = new Uri("file://" + currentProjectUri);
 
 					var isRelativePath = true;
 
@@ -278,7 +278,7 @@ namespace BraraRo.IV.ResourceTree.IO
                     {
                         currentProjectUri += path[i] + "/";
                     }
-                    var projectDir = new Uri("file:///" + currentProjectUri);
+                    var projectDir = new Uri("file://" + currentProjectUri);
 
                     var isRelativePath = true;
 

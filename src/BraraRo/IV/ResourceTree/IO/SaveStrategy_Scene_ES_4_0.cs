@@ -1,4 +1,3 @@
-using ES2;
 using BraraRo.IV.Common;
 using BraraRo.IV.RuntimeData;
 using System;

@@ -1,6 +1,5 @@
 using BraraRo.IV.RuntimeData;
 using BraraRo.IV.Common;
-using ES2;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -38,10 +38,10 @@ public class BraraRoTests
 		public ObjectCustomDataTemplateResource Template;
 		public FileResource Cover;
 
-		public static Studio Build()
+		public static Studio Build(string projectFile = "demo.studio")
 		{
 			var s = new Studio { Dir = TestApp.NewFolder() };
-			s.Project = new ProjectResource { Uri = new Uri(Path.Combine(s.Dir, "demo.studio")) };
+			s.Project = new ProjectResource { Uri = new Uri(Path.Combine(s.Dir, projectFile)) };
 			s.Project.CreatePreparedTree();
 			s.Project.ProjectData.UnitScale = "cm";
 			s.Project.ProjectData.EditorVersion = "4.1.2";
@@ -209,7 +209,6 @@ public class BraraRoTests
 	static void AssertSameProject(Studio s, ProjectResource project, SceneResource scene)
 	{
 		Assert.Equal("cm", project.ProjectData.UnitScale);
-		Assert.Equal("4.1.2", project.ProjectData.EditorVersion);
 		var names = s.Project.Resources.FindAllResourceNodes().Select(n => n.GetType().Name + ":" + n.Name + ":" + n.Guid);
 		Assert.Equal(names, project.Resources.FindAllResourceNodes().Select(n => n.GetType().Name + ":" + n.Name + ":" + n.Guid));
 		Assert.Equal(s.Scene.Guid, scene.Guid);
@@ -314,6 +313,7 @@ public class BraraRoTests
 		var project = LoadProject(new Uri(Path.Combine(s.Dir, "demo.studio")));
 		var scene = LoadScene(project, "Main");
 		AssertSameProject(s, project, scene);
+		Assert.Equal("4.1.2", project.ProjectData.EditorVersion);
 	}
 
 	[Fact]
@@ -476,5 +476,166 @@ public class BraraRoTests
 		}
 		public void TogglePauseAnimation(AnimationItemData item) { }
 		public void StopAnimation(AnimationItemData item) { }
+	}
+
+	[Fact]
+	public void TestComponentsLoadAProjectAndPlayItsTimelineFromKeys()
+	{
+		NewPlayer();
+		var s = Studio.Build();
+		s.Save();
+		var go = new GameObject("editor");
+		go.AddComponent<ModelTool>();
+		var editor = go.GetComponent<ProjectEditor>();
+		go.AddComponent<TestTimeline>();
+		go.AddComponent<CustomDataPreview>();
+		editor.projectPath = Path.Combine(s.Dir, "demo.studio");
+
+		editor.LoadIV();
+		Until(() => editor.scenes.Length > 0);
+		Assert.Equal(new[] { "Main" }, editor.scenes);
+		GUI.Pressed = "Main";
+		go.SendMessage("OnGUI");
+		Until(() => editor.CurrentScene != null);
+		TimelineData timeline = editor.CurrentScene.SceneData.TimelineData;
+		Transform box = editor.CurrentScene.SceneData.Root.transform.Find("box");
+
+		foreach (var key in new[] { KeyCode.G, KeyCode.P })
+		{
+			Input.KeyDown = key;
+			Engine.Frame();
+			Input.KeyDown = KeyCode.None;
+		}
+		Assert.True(timeline.IsOnPreview);
+		Vector3 paused = box.localPosition;
+		Player.Run(0.4);
+		Assert.Equal(paused, box.localPosition);
+		Input.KeyDown = KeyCode.S;
+		Engine.Frame();
+		Assert.False(timeline.IsOnPreview);
+		box.localPosition = Vector3.zero;
+		Input.KeyDown = KeyCode.R;
+		Engine.Frame();
+		Input.KeyDown = KeyCode.None;
+		AssertNear(new Vector3(1, 0, 2), box.localPosition);
+	}
+
+	[Fact]
+	public void PageInfoJsonListsTheScenesWithPageInfo()
+	{
+		NewPlayer();
+		var s = Studio.Build(Path.Combine("Solar", "solar.studio"));
+		var template = new CustomDataTemplate { Name = "page-info" };
+		s.Project.Resources["studio"]["templates"]["scene"].Nodes.Add(new SceneCustomDataTemplateResource { Name = "page-info", CustomDataTemplate = template });
+		var marker = new FileResource { Name = "marker.dat", Uri = new Uri(Path.Combine(s.Dir, "files", "marker.dat")) };
+		s.Project.Resources["studio"]["files"].Nodes.Add(marker);
+		var page = new CustomData { Name = "page-info", Template = template };
+		page.Fields.Add(new CustomField<string> { Name = "page-name", Value = "Sun" });
+		page.Fields.Add(new CustomField<string> { Name = "model-name", Value = "sun" });
+		page.Fields.Add(new CustomField<string> { Name = "sort-name", Value = "01" });
+		page.Fields.Add(new CustomField<FileResource> { Name = "cover", Value = s.Cover });
+		page.Fields.Add(new CustomField<FileResource> { Name = "marker-data", Value = marker });
+		s.Scene.SceneData.CustomDataList.Add(page);
+		s.Save();
+
+		var info = new GameObject("pages").AddComponent<StudioIVPageInfo>();
+		info.Path = s.Dir;
+		string json = Path.Combine(s.Dir, "_pageInfo.json");
+		Until(() => File.Exists(json));
+
+		var pages = JArray.Parse(File.ReadAllText(json));
+		Assert.Equal(1, pages.Count);
+		Assert.Equal("/Solar/solar.studio", (string)pages[0]["ProjectPath"]);
+		Assert.Equal("Solar", (string)pages[0]["SceneName"]);
+		Assert.Equal(s.Scene.Guid.ToString(), (string)pages[0]["SceneGuid"]);
+		Assert.Equal(new[] { "Sun", "sun", "01", "/Files/cover.png", "marker.dat" },
+			new[] { "PageName", "ModelName", "SortingName", "CoverName", "MarkerName" }.Select(k => (string)pages[0][k]));
+	}
+
+	[Fact]
+	public void FactoryChoosesByHeaderThenByScheme()
+	{
+		var file = new Uri("file:///tmp/studio/a.smesh");
+		var mesh = new MeshResource { Uri = file, Info = new ResourceInfo { state = ResourceState.Available, typeName = "MES", version = 1, localUri = file } };
+		Assert.IsType<LoadStrategy_Mesh_ES_4_1>(ResourceStrategyFactory.GetLoadStrategy(mesh));
+		mesh.Info = new ResourceInfo { state = ResourceState.Unexist, typeName = "MES", version = 1, localUri = file };
+		Assert.IsType<LoadStrategy_Mesh_ES_4_0>(ResourceStrategyFactory.GetLoadStrategy(mesh));
+		mesh.Uri = new Uri("http://127.0.0.1/a.smesh");
+		mesh.Info = new ResourceInfo { state = ResourceState.Unknown, localUri = mesh.Uri };
+		Assert.IsType<LoadStrategy_Mesh_ES_4_0_www>(ResourceStrategyFactory.GetLoadStrategy(mesh));
+		Assert.IsType<PrepareStrategy_Web>(ResourceStrategyFactory.GetPrepareStrategy(mesh));
+
+		var image = new TextureResource { Uri = new Uri("file:///tmp/studio/photo.PNG") };
+		Assert.IsType<LoadStrategy_Texture_File_4_0>(ResourceStrategyFactory.GetLoadStrategy(image));
+		Assert.IsType<SaveStrategy_Texture_ES_4_1>(ResourceStrategyFactory.GetSaveStrategy(image));
+		Assert.IsType<PrepareStrategy_Local>(ResourceStrategyFactory.GetPrepareStrategy(image));
+		image.Uri = new Uri("file:///tmp/studio/photo.stexture");
+		Assert.IsType<LoadStrategy_Texture_ES_4_0>(ResourceStrategyFactory.GetLoadStrategy(image));
+		Assert.IsType<SaveStrategy_Material_ES_4_1>(ResourceStrategyFactory.GetSaveStrategy(new MaterialResource { Uri = file }));
+		Assert.IsType<DefaultDeleteStrategy>(ResourceStrategyFactory.GetDeleteStrategy(image));
+		Assert.Null(ResourceStrategyFactory.GetPrepareStrategy(new SceneResource { Uri = new Uri("jar:file:///app.apk!/a.sscene") }));
+	}
+
+	[Fact]
+	public void LegacyFilesLoadThroughThe40Readers()
+	{
+		NewPlayer();
+		var s = Studio.Build();
+		s.Save();
+		ContainerNode resources = s.Project.Resources;
+		new SaveStrategy_Project_ES_4_0(s.Project.Uri).Save(s.Project, null);
+		new SaveStrategy_Scene_ES_4_0(s.Scene.Uri).Save(s.Scene, resources);
+		new SaveStrategy_Mesh_ES_4_0(s.Mesh.Uri).Save(s.Mesh, resources);
+		new SaveStrategy_Material_ES_4_0(s.Material.Uri).Save(s.Material, resources);
+		new SaveStrategy_Texture_ES_4_0(s.Texture.Uri).Save(s.Texture, resources);
+		new SaveStrategy_Animation_ES_4_0(s.Clip.Uri).Save(s.Clip, resources);
+		new SaveStrategy_ObjectCustomDataTemplate_ES_4_0(s.Template.Uri).Save(s.Template, resources);
+		Assert.Equal("STUDIO", new BinaryReader(File.OpenRead(Uri.UnescapeDataString(s.Scene.Uri.AbsolutePath))).ReadString());
+
+		var project = LoadProject(s.Project.Uri);
+		var scene = LoadScene(project, "Main");
+
+		AssertSameProject(s, project, scene);
+		Assert.Equal("", project.ProjectData.EditorVersion);
+		Assert.Equal(ResourceState.Unknown, project.Resources.FindNodeByName<MeshResource>("quad").Info.state);
+	}
+
+	[Fact]
+	public void PrepareReadsTheHeaderAndLoadFailsOnAMissingFile()
+	{
+		NewPlayer();
+		string dir = TestApp.NewFolder();
+		var results = new Dictionary<string, Result>();
+		var nodes = new Dictionary<string, MeshResource>();
+		foreach (var file in new[] { "good:SENSE.MES.01", "version:SENSE.MES.x1", "legacy:STUDIO", "missing:" })
+		{
+			string name = file.Split(':')[0], content = file.Split(':')[1];
+			if (content != "") File.WriteAllText(Path.Combine(dir, name), content);
+			nodes[name] = new MeshResource { Uri = new Uri(Path.Combine(dir, name)) };
+			nodes[name].Prepare(r => results[name] = r);
+		}
+		Until(() => results.Count == 4);
+
+		Assert.Equal(new[] { true, false, true, true }, new[] { "good", "version", "legacy", "missing" }.Select(n => results[n].success));
+		Assert.Equal("MES", nodes["good"].Info.typeName);
+		Assert.Equal(1, nodes["good"].Info.version);
+		Assert.Equal(ResourceState.Unknown, nodes["version"].Info.state);
+		Assert.Equal(ResourceState.Unknown, nodes["legacy"].Info.state);
+		Assert.Equal(ResourceState.Unexist, nodes["missing"].Info.state);
+
+		var none = new ProjectResource { Uri = new Uri(Path.Combine(dir, "none.studio")) };
+		Assert.ThrowsAny<Exception>(() => none.Load());
+		Assert.Equal(ResourceState.Unexist, none.Info.state);
+		var errors = new List<string>();
+		var sink = Debug.Sink;
+		Debug.Sink = (type, text) => { if (type == LogType.Exception) errors.Add(text); };
+		try
+		{
+			var bad = new MeshResource { Uri = new Uri(Path.Combine(dir, "version")) };
+			bad.Load();
+			Until(() => errors.Count > 0);
+			Assert.False(bad.Initialized);
+		}
+		finally { Debug.Sink = sink; }
 	}
 }

@@ -165,7 +165,7 @@ namespace BraraRo.IV.ResourceTree
             }
             if (prepareStrategy != null)
             {
-                // 准备中：等待同一次准备，不再重新读取
+                // A prepare is under way: wait for it rather than read the file a second time.
                 prepareStrategy.Prepared += prepared;
                 return;
             }

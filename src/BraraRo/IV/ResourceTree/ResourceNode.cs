@@ -163,10 +163,13 @@ namespace BraraRo.IV.ResourceTree
                 prepared(Result.Success());
                 return;
             }
-            if (prepareStrategy == null)
+            if (prepareStrategy != null)
             {
-                prepareStrategy = ResourceStrategyFactory.GetPrepareStrategy(this);
+                // A prepare is under way: wait for it rather than read the file a second time.
+                prepareStrategy.Prepared += prepared;
+                return;
             }
+            prepareStrategy = ResourceStrategyFactory.GetPrepareStrategy(this);
             if (prepareStrategy != null)
             {
                 prepareStrategy.Prepared += (o) =>

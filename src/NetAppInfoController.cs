@@ -1,5 +1,5 @@
-using RequestBean;
-using ResponseBean;
+using static RequestBean;
+using static ResponseBean;
 using ObdaZa;
 using System;
 using System.Collections.Generic;

@@ -2,8 +2,6 @@ using ObdaZa;
 using System;
 using System.Collections.Generic;
 
-using PureMVC.Interfaces;
-using PureMVC.Patterns;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using UELikeCommon;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -106,8 +106,10 @@ namespace ObdaZa
 		// ResDownloadCtrl's task done (3008) and task error (3009), as the WWW runner sends them.
 		Msg_Down_Single_Finish = 3008,
 		Msg_Down_Single_Error = 3009,
-		// Registered by ResDownloadCtrl without a handler.
-		Msg_Down_Single_Try = 3006,
+		// The stream runner's cached data (loadCookies), sent before it fetches a fresh copy:
+		// ResDownloadCtrl's 3007 hands it on to StreamDownOrderCtrl's 18053, which gives it to the
+		// order's info, so the cached copy shows at once.
+		Msg_Down_Single_Try = 3007,
 		// A failed order's CreatorID: ResDownloadOrderCtrl's 18034, as the WWW runner sends it.
 		Msg_Down_Error_Self = 18034,
 		// DownloadManager's failure report, MessageCenter's id for the download range.

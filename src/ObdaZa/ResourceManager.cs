@@ -88,6 +88,15 @@ namespace ObdaZa
             return null;
         }
 
+        // Ticks the load runners every frame, as DownloadManager ticks the downloaders.
+        public override void Update()
+        {
+            foreach (ResTaskRunner runner in new List<ResTaskRunner>(runnners.Values))
+            {
+                runner.Update();
+            }
+        }
+
         public void delAllGroupRes()
         {
             if (Directory.Exists(Config.CACHE_PATH))

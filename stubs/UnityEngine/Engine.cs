@@ -39,6 +39,8 @@ namespace UnityEngine
 		static readonly List<Behaviour> live = new List<Behaviour>();
 		static readonly List<Timer> timers = new List<Timer>();
 		static readonly List<Action> pending = new List<Action>();
+		static readonly List<Action> posted = new List<Action>();
+		static readonly Dictionary<object, Action> transfers = new Dictionary<object, Action>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static readonly Stopwatch clock = Stopwatch.StartNew();
 		static SceneData loading;
@@ -49,6 +51,10 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			scenes.Clear(); destroyQueue.Clear(); live.Clear(); timers.Clear(); pending.Clear();
+			Action[] aborts;
+			lock (transfers) { aborts = new Action[transfers.Count]; transfers.Values.CopyTo(aborts, 0); transfers.Clear(); }
+			foreach (var abort in aborts) abort();
+			lock (posted) posted.Clear();
 			Scenes.Clear(); Resources.Clear();
 			loading = null; activeHandle = 0; QuitRequested = false;
 			scenes.Add(new SceneData { handle = -1, name = "DontDestroyOnLoad" });
@@ -72,6 +78,8 @@ namespace UnityEngine
 			get
 			{
 				if (pending.Count > 0 || destroyQueue.Count > 0) return true;
+				lock (transfers) if (transfers.Count > 0) return true;
+				lock (posted) if (posted.Count > 0) return true;
 				foreach (var b in live) if (b is MonoBehaviour && ((MonoBehaviour)b).routines.Count > 0) return true;
 				return false;
 			}
@@ -84,6 +92,11 @@ namespace UnityEngine
 			var ops = pending.ToArray();
 			pending.Clear();
 			foreach (var op in ops) op();
+			Action[] done;
+			lock (posted) { done = posted.ToArray(); posted.Clear(); }
+			foreach (var op in done)
+				try { op(); }
+				catch (Exception e) { Debug.LogException(e); }
 			foreach (var b in live.ToArray())
 				if (!b.started && b.enabledLive && !b.destroyed) { b.started = true; Call(b, "Start", null); }
 			foreach (var b in live.ToArray()) if (b.enabledLive && b.started) Call(b, "FixedUpdate", null);
@@ -102,6 +115,22 @@ namespace UnityEngine
 		{
 			QuitRequested = true;
 			foreach (var b in live.ToArray()) Call(b, "OnApplicationQuit", null);
+		}
+
+		/// <summary>Hands work from another thread (a web transfer) to the main thread, at the start of the next frame.</summary>
+		internal static void Post(Action action)
+		{
+			lock (posted) posted.Add(action);
+		}
+
+		/// <summary>Keeps a transfer under way (the engine is busy) until Untrack; a reset aborts it.</summary>
+		internal static void Track(object transfer, Action abort)
+		{
+			lock (transfers) transfers[transfer] = abort;
+		}
+		internal static void Untrack(object transfer)
+		{
+			lock (transfers) transfers.Remove(transfer);
 		}
 
 		internal static void Schedule(float delay, Action action)

@@ -1,26 +1,92 @@
-// Stand-in for UnityEngine.WWW: it fetches its URL (file://, a local path, http) with WebClient when
-// made, so it is done at once; a failed fetch leaves its bytes empty and logs the error.
+// Stand-in for UnityEngine.WWW: fetches a URL (HTTP, file:// or a rooted path) on its own thread into
+// memory. isDone, progress and error can be read from any thread while it runs (a loop may wait on
+// isDone); a coroutine can yield it. The body comes as bytes, text, a texture or an AssetBundle.
 using System;
-using System.Net;
+using System.IO;
+using System.Text;
+using UnityEngine.Networking;
 
 namespace UnityEngine
 {
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
+		readonly WebTransfer transfer;
+		readonly MemoryStream received = new MemoryStream();
+		volatile bool done;
+		volatile string failure;
+		long length = -1;
+
 		public WWW(string url)
 		{
-			try
+			this.url = url;
+			transfer = new WebTransfer { url = url };
+			transfer.onResponse = (code, headers) =>
 			{
-				using (var client = new WebClient()) bytes = client.DownloadData(url);
-			}
-			catch (Exception e)
+				string value;
+				if (headers.TryGetValue("Content-Length", out value)) long.TryParse(value, out length);
+				if (code >= 400) failure = code + " " + ((System.Net.HttpStatusCode)code);
+			};
+			transfer.onData = (data, n) => { lock (received) received.Write(data, 0, n); };
+			transfer.onEnd = (error, network) =>
 			{
-				bytes = new byte[0];
-				Debug.LogError("WWW " + url + ": " + e.Message);
+				if (error != null) failure = error;
+				done = true;
+			};
+			transfer.Start();
+		}
+
+		public string url { get; private set; }
+		public bool isDone { get { return done; } }
+		public override bool keepWaiting { get { return !done; } }
+		public string error { get { return done ? failure : null; } }
+
+		public float progress
+		{
+			get
+			{
+				if (done) return 1f;
+				lock (received) return length > 0 ? (float)received.Length / length : 0f;
 			}
 		}
 
-		public byte[] bytes { get; private set; }
-		public override bool keepWaiting { get { return false; } }
+		public byte[] bytes
+		{
+			get { lock (received) return done ? received.ToArray() : new byte[0]; }
+		}
+
+		public string text
+		{
+			get
+			{
+				byte[] b = bytes;
+				string s = Encoding.UTF8.GetString(b);
+				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
+			}
+		}
+
+		public Texture2D texture
+		{
+			get
+			{
+				var tex = new Texture2D(2, 2);
+				LoadImageIntoTexture(tex);
+				return tex;
+			}
+		}
+
+		public void LoadImageIntoTexture(Texture2D tex)
+		{
+			tex.LoadImage(bytes);
+		}
+
+		public AssetBundle assetBundle
+		{
+			get { return done && failure == null ? AssetBundle.LoadFromMemory(bytes) : null; }
+		}
+
+		public void Dispose()
+		{
+			if (!done) transfer.Abort();
+		}
 	}
 }

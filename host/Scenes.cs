@@ -33,6 +33,15 @@ public static class Scenes
 		var center = new GameObject("MessageCenter").AddComponent<MessageCenter>();
 		center.OnFinishActiveList.Add(Global<BrowserApplicationCtrl>("BrowserApplicationCtrl"));
 		center.OnFinishActiveList.Add(Global<XluaHotfixCtrl>("XluaHotfixCtrl"));
+		// The orders, tasks and downloads, the sub-app resources and lists, the host app's update check.
+		foreach (var type in new[] { typeof(OrderCenterController), typeof(ResDownloadOrderCtrl), typeof(StreamDownOrderCtrl),
+			typeof(ResLoadOrderCtrl), typeof(ResDownloadCtrl), typeof(ResourceTaskCtrl), typeof(PacketResCtrl),
+			typeof(SubAppResCtrl), typeof(AppHotfixCtrl) })
+			center.OnFinishActiveList.Add(Global(type));
+		// NetAppInfoController does not keep itself across scenes: it sits on the sub-app list's object.
+		var subApps = Global(typeof(SubAppDataController));
+		subApps.AddComponent<NetAppInfoController>();
+		center.OnFinishActiveList.Add(subApps);
 	}
 
 	// The frame of an opened sub-app: "Main Storyboard" holds the storyboard player. Its path is given
@@ -47,6 +56,14 @@ public static class Scenes
 		var go = new GameObject(name);
 		go.SetActive(false);
 		go.AddComponent<T>();
+		return go;
+	}
+
+	static GameObject Global(System.Type type)
+	{
+		var go = new GameObject(type.Name);
+		go.SetActive(false);
+		go.AddComponent(type);
 		return go;
 	}
 

@@ -10,6 +10,17 @@ namespace ObdaZa
 		public int Build{ get; set;}
 		public string bundlename{ get; set;}
 		public string platform{ get; set;}//Android,IOSPlayer,WSAPlayer
+
+		// updateinfo.txt also gives the build number ("Build:2") that AppHotfixCtrl compares.
+		public override void handleText ()
+		{
+			base.handleText ();
+			foreach (string line in (data as string ?? "").Split (new string[]{ "\n", "\r" }, System.StringSplitOptions.RemoveEmptyEntries)) {
+				if (line.IndexOf ("Build:") == 0) {
+					Build = int.Parse (line.Substring ("Build:".Length).Trim ());
+				}
+			}
+		}
 	}
 
 

@@ -65,7 +65,8 @@ namespace UnityEngine
 		static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n"); }
 		static string Unescape(string s) { return s.Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\"); }
 
-		static void Set(string key, string value) { Values[key] = value; Save(); }
+		// A null key is the empty key, as the native side reads a null string.
+		static void Set(string key, string value) { Values[key ?? ""] = value; Save(); }
 		public static void Save()
 		{
 			var lines = new List<string>();
@@ -73,7 +74,7 @@ namespace UnityEngine
 			File.WriteAllLines(file, lines);
 		}
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
+		public static void DeleteKey(string key) { if (Values.Remove(key ?? "")) Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }

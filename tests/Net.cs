@@ -19,12 +19,14 @@ public static class Net
 	public static void EnsureServer()
 	{
 		if (server != null) return;
+		string settings = Path.Combine(Root, "stubs/server/settings.json");
+		var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(settings));
 		try
 		{
-			using (new TcpClient("127.0.0.1", 18080)) return;
+			using (new TcpClient((string)json["host"], (int)json["port"])) return;
 		}
 		catch (SocketException) { }
-		server = BucketServer.Start(Path.Combine(Root, "stubs/server/settings.json"));
+		server = BucketServer.Start(settings);
 	}
 
 	/// <summary>A new start of the app on dataFolder with the shipped settings, a database and a user.</summary>

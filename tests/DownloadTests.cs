@@ -295,30 +295,31 @@ public class DownloadTests : IDisposable
 	public void TheWeChatCallsGiveTokensAndUserInfoAndABadCodeAnError()
 	{
 		Net.StartApp();
-		var tokens = new List<ResponseBean.wxAccessTokenBean>();
-		var request = new RequestBean.wxAccessTokenBean { appid = ExtConfig.WX_APPID, code = "wxuser-7", secret = ExtConfig.WX_SECRET };
-		WebHelper.wxreqAccessToken<RequestBean.wxAccessTokenBean, ResponseBean.wxAccessTokenBean>("t", request, tokens.AddRange);
-		Assert.True(Net.Until(() => tokens.Count == 1));
-		var token = tokens[0];
-		Assert.Equal(0, token.errcode);
+		new GameObject("NetWXUserController").AddComponent<NetWXUserController>();
+		var errors = Net.Listen<ErrorManager>(12013);
+		object answer = null;
+		Action<object> keep = a => answer = a;
+
+		Net.Send(new NetMessage(9008, "wxuser-7", keep));
+		Assert.True(Net.Until(() => answer != null));
+		var token = ((List<ResponseBean.wxAccessTokenBean>)answer)[0];
 		Assert.Equal("wxuser", token.unionid);
 
-		var users = new List<ResponseBean.wxreqUserInfoBean>();
-		var who = new RequestBean.wxreqUserInfo { access_token = token.access_token, openid = token.openid };
-		WebHelper.wxreqUserInfo<RequestBean.wxreqUserInfo, ResponseBean.wxreqUserInfoBean>("t", who, users.AddRange);
-		var refreshed = new List<ResponseBean.refreshTokenBean>();
-		var refresh = new RequestBean.refreshTokenBean { appid = ExtConfig.WX_APPID, refresh_token = token.refresh_token };
-		WebHelper.wxrefreshToken<RequestBean.refreshTokenBean, ResponseBean.refreshTokenBean>("t", refresh, refreshed.AddRange);
-		Assert.True(Net.Until(() => users.Count == 1 && refreshed.Count == 1));
-		Assert.Equal("Reader", users[0].nickname);
-		Assert.Equal(ExtConfig.BUCKETROOTURL + "users/wxuser/head.png", users[0].headimgurl);
-		Assert.Equal(token.openid, refreshed[0].openid);
-		Assert.NotEmpty(refreshed[0].access_token);
+		answer = null;
+		Net.Send(new NetMessage(9010, new RequestBean.wxreqUserInfo { access_token = token.access_token, openid = token.openid }, keep));
+		Assert.True(Net.Until(() => answer != null));
+		var user = ((List<ResponseBean.wxreqUserInfoBean>)answer)[0];
+		Assert.Equal("Reader", user.nickname);
+		Assert.Equal(ExtConfig.BUCKETROOTURL + "users/wxuser/head.png", user.headimgurl);
 
-		tokens.Clear();
-		request.code = "nobody-1";
-		WebHelper.wxreqAccessToken<RequestBean.wxAccessTokenBean, ResponseBean.wxAccessTokenBean>("t", request, tokens.AddRange);
-		Assert.True(Net.Until(() => tokens.Count == 1));
-		Assert.Equal(40029, tokens[0].errcode);
+		answer = null;
+		Net.Send(new NetMessage(9009, token.refresh_token, keep));
+		Assert.True(Net.Until(() => answer != null));
+		Assert.Equal(token.openid, ((List<ResponseBean.refreshTokenBean>)answer)[0].openid);
+
+		answer = null;
+		Net.Send(new NetMessage(9008, "nobody-1", keep));
+		Assert.True(Net.Until(() => errors.Count(12013) == 1));
+		Assert.Null(answer);
 	}
 }

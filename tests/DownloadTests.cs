@@ -292,6 +292,28 @@ public class DownloadTests : IDisposable
 	}
 
 	[Fact]
+	public void ALoadOrderReadsLocalFilesByPathOrFileUrlAndAMissingOneAsEmpty()
+	{
+		Net.StartApp();
+		string dir = TestApp.NewFolder();
+		File.WriteAllText(Path.Combine(dir, "a.json"), "{\"a\":1}");
+		File.WriteAllText(Path.Combine(dir, "b.json"), "{\"b\":2}");
+		var data = Net.Listen<DataManager>(ToolMessageHelper.LOCAL_CONFIG_LOAD_OVER, ToolMessageHelper.PKG_DEL_SUCCESS);
+		var order = new ResLoadOrder { CreatorID = "local", autoStartTask = true };
+		foreach (string path in new[] { Path.Combine(dir, "a.json"), "file://" + Path.Combine(dir, "b.json"), Path.Combine(dir, "none.json") })
+			order.needhandleRes.Add(new ResloadInfo { path = path, type = InfoType.TextInfo });
+		order.updateOrderTargetMsgID.Add(ToolMessageHelper.PKG_DEL_SUCCESS);
+		order.OrderFinishTargetMsgID.Add(ToolMessageHelper.LOCAL_CONFIG_LOAD_OVER);
+
+		Net.Send(new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, order));
+		Assert.True(Net.Until(() => data.Count(ToolMessageHelper.LOCAL_CONFIG_LOAD_OVER) == 1));
+
+		Assert.Equal(new object[] { "{\"a\":1}", "{\"b\":2}", "" },
+			data.Values<ResloadInfo>(ToolMessageHelper.PKG_DEL_SUCCESS).Select(i => i.data).ToArray());
+		Assert.Same(order, data.Values<ResLoadOrder>(ToolMessageHelper.LOCAL_CONFIG_LOAD_OVER).Single());
+	}
+
+	[Fact]
 	public void TheWeChatCallsGiveTokensAndUserInfoAndABadCodeAnError()
 	{
 		Net.StartApp();

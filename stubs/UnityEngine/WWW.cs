@@ -15,6 +15,7 @@ namespace UnityEngine
 		volatile bool done;
 		volatile string failure;
 		long length = -1;
+		readonly int startFrame = Time.frameCount;
 
 		public WWW(string url)
 		{
@@ -36,22 +37,22 @@ namespace UnityEngine
 		}
 
 		public string url { get; private set; }
-		public bool isDone { get { return done; } }
-		public override bool keepWaiting { get { return !done; } }
-		public string error { get { return done ? failure : null; } }
+		public bool isDone { get { return done && Time.frameCount > startFrame; } }
+		public override bool keepWaiting { get { return !isDone; } }
+		public string error { get { return isDone ? failure : null; } }
 
 		public float progress
 		{
 			get
 			{
-				if (done) return 1f;
+				if (isDone) return 1f;
 				lock (received) return length > 0 ? (float)received.Length / length : 0f;
 			}
 		}
 
 		public byte[] bytes
 		{
-			get { lock (received) return done ? received.ToArray() : new byte[0]; }
+			get { lock (received) return isDone ? received.ToArray() : new byte[0]; }
 		}
 
 		public string text
@@ -81,7 +82,7 @@ namespace UnityEngine
 
 		public AssetBundle assetBundle
 		{
-			get { return done && failure == null ? AssetBundle.LoadFromMemory(bytes) : null; }
+			get { return isDone && failure == null ? AssetBundle.LoadFromMemory(bytes) : null; }
 		}
 
 		public void Dispose()

@@ -1,51 +1,93 @@
-// Stand-in for UnityEngine.WWW: fetches a file:// or http(s):// URL in the background; a coroutine
-// that yields it resumes once it is done (a later frame), with the bytes or an error.
+// Stand-in for UnityEngine.WWW: fetches a URL (HTTP, file:// or a rooted path) on its own thread into
+// memory. isDone, progress and error can be read from any thread while it runs (a loop may wait on
+// isDone); a coroutine can yield it. The body comes as bytes, text, a texture or an AssetBundle.
 using System;
 using System.IO;
-using System.Net;
 using System.Text;
-using System.Threading.Tasks;
+using UnityEngine.Networking;
 
 namespace UnityEngine
 {
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		readonly Task<byte[]> fetch;
+		readonly WebTransfer transfer;
+		readonly MemoryStream received = new MemoryStream();
+		volatile bool done;
+		volatile string failure;
+		long length = -1;
 		readonly int startFrame = Time.frameCount;
 
 		public WWW(string url)
 		{
 			this.url = url;
-			fetch = Task.Run(() => Fetch(url));
-		}
-
-		static byte[] Fetch(string url)
-		{
-			var uri = new Uri(url);
-			if (uri.IsFile) return File.ReadAllBytes(uri.LocalPath);
-			if (uri.Scheme != "http" && uri.Scheme != "https") throw new NotSupportedException("Unsupported URL: " + url);
-			using (var client = new WebClient()) return client.DownloadData(uri);
+			transfer = new WebTransfer { url = url };
+			transfer.onResponse = (code, headers) =>
+			{
+				string value;
+				if (headers.TryGetValue("Content-Length", out value)) long.TryParse(value, out length);
+				if (code >= 400) failure = code + " " + ((System.Net.HttpStatusCode)code);
+			};
+			transfer.onData = (data, n) => { lock (received) received.Write(data, 0, n); };
+			transfer.onEnd = (error, network) =>
+			{
+				if (error != null) failure = error;
+				done = true;
+			};
+			transfer.Start();
 		}
 
 		public string url { get; private set; }
-		/// <summary>As in Unity, never within the frame the request was made in.</summary>
-		public bool isDone { get { return fetch.IsCompleted && Time.frameCount > startFrame; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
+		public bool isDone { get { return done && Time.frameCount > startFrame; } }
 		public override bool keepWaiting { get { return !isDone; } }
+		public string error { get { return isDone ? failure : null; } }
 
-		/// <summary>Null until done, then null on success or the failure's message.</summary>
-		public string error
+		public float progress
 		{
 			get
 			{
-				if (!isDone || !fetch.IsFaulted) return null;
-				Exception e = fetch.Exception.GetBaseException();
-				return e.Message;
+				if (isDone) return 1f;
+				lock (received) return length > 0 ? (float)received.Length / length : 0f;
 			}
 		}
-		public byte[] bytes { get { return isDone && !fetch.IsFaulted ? fetch.Result : new byte[0]; } }
-		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
-		public void Dispose() { }
+		public byte[] bytes
+		{
+			get { lock (received) return isDone ? received.ToArray() : new byte[0]; }
+		}
+
+		public string text
+		{
+			get
+			{
+				byte[] b = bytes;
+				string s = Encoding.UTF8.GetString(b);
+				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
+			}
+		}
+
+		public Texture2D texture
+		{
+			get
+			{
+				var tex = new Texture2D(2, 2);
+				LoadImageIntoTexture(tex);
+				return tex;
+			}
+		}
+
+		public void LoadImageIntoTexture(Texture2D tex)
+		{
+			tex.LoadImage(bytes);
+		}
+
+		public AssetBundle assetBundle
+		{
+			get { return isDone && failure == null ? AssetBundle.LoadFromMemory(bytes) : null; }
+		}
+
+		public void Dispose()
+		{
+			if (!done) transfer.Abort();
+		}
 	}
 }

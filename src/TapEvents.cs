@@ -4,7 +4,6 @@
  */
 using UnityEngine;
 using UnityEngine.Events;
-using UIWidgets;
 using Lean;
 
 public class TapEvents : MonoBehaviour

@@ -6,11 +6,7 @@
  * a failed Find returns null and reading its gameObject throws.
  */
 using BraraRo.IV;
-using BraraRo.IV.ComponentSystem;
-using BraraRo.IV.Player;
-using BraraRo.IV.PropertySystem;
 using BraraRo.IV.RuntimeData;
-using BraraRo.IV.RuntimeSystem;
 using System.Collections.Generic;
 using UnityEngine;
 

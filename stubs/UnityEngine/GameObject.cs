@@ -147,6 +147,14 @@ namespace UnityEngine
 			return null;
 		}
 
+		public T[] GetComponentsInParent<T>()
+		{
+			var found = new List<Component>();
+			for (Transform t = transform; t != null; t = t.parent)
+				if (t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents(typeof(T)));
+			return found.ConvertAll(c => (T)(object)c).ToArray();
+		}
+
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }

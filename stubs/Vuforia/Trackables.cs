@@ -1,7 +1,8 @@
 // Stand-in for Vuforia's trackables: TrackerManager and its StateManager, which list the
 // TrackableBehaviours of the loaded scenes, TrackableBehaviour with its status and event handlers,
-// and VuforiaBehaviour's start and update events. The device tracks nothing of its own: the host
-// (or a test) reports a target's status through TrackableBehaviour.OnTrackerUpdate.
+// VuforiaBehaviour's start and update events, and CameraDevice's focus modes. The device tracks
+// nothing of its own: the host (or a test) reports a target's status through
+// TrackableBehaviour.OnTrackerUpdate, and says which focus modes the camera supports.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -56,6 +57,25 @@ namespace Vuforia
 		readonly StateManager stateManager = new StateManager();
 		public static TrackerManager Instance { get { return instance; } }
 		public StateManager GetStateManager() { return stateManager; }
+	}
+
+	/// <summary>The AR camera: a focus mode is set when the camera supports it (all three unless told otherwise).</summary>
+	public class CameraDevice
+	{
+		public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO }
+
+		static readonly CameraDevice instance = new CameraDevice();
+		public static CameraDevice Instance { get { return instance; } }
+
+		public readonly List<FocusMode> SupportedFocusModes = new List<FocusMode>((FocusMode[])Enum.GetValues(typeof(FocusMode)));
+		public FocusMode CurrentFocusMode { get; private set; }
+
+		public bool SetFocusMode(FocusMode mode)
+		{
+			if (!SupportedFocusModes.Contains(mode)) return false;
+			CurrentFocusMode = mode;
+			return true;
+		}
 	}
 
 	/// <summary>The AR camera's behaviour: StartEvent when it starts, UpdateEvent every frame after.</summary>

@@ -22,6 +22,8 @@ public static class Scenes
 		var center = Engine.CreateAsset("MessageCenter");
 		center.AddComponent<MessageCenter>();
 		Engine.Resources["Prefabs/MessageCenter"] = center;
+		// The model ExtendSceneActiveState puts in an opened sub-app (a blank placeholder).
+		Engine.Resources["Prefabs/controllers/model/StandardCube"] = Engine.CreateAsset("StandardCube");
 		// XLuaLoader.Instance's prefab, when no scene holds a GameObject "XLuaLoader".
 		Engine.Resources["Prefabs/controllers/hotfix/XluaLoader"] = Engine.CreateAsset("XluaLoader").AddComponent<XLuaLoader>();
 	}
@@ -44,10 +46,15 @@ public static class Scenes
 		center.OnFinishActiveList.Add(subApps);
 	}
 
-	// The frame of an opened sub-app: "Main Storyboard" holds the storyboard player. Its path is given
-	// when a sub-app opens (ExtendSceneActiveState), so it loads nothing on its own start.
+	// The frame of an opened sub-app: its controller, the AR camera (started by ExtendSceneActiveState)
+	// and "Main Storyboard" with the storyboard player. The player's path is given when a sub-app
+	// opens, so it loads nothing on its own start.
 	static void ExtendScene()
 	{
+		Controller<ExtendSceneController>("ExtendSceneController");
+		var camera = new GameObject("ARCamera").AddComponent<Vuforia.VuforiaBehaviour>();
+		camera.gameObject.AddComponent<Camera>();
+		camera.enabled = false;
 		new GameObject("Main Storyboard").AddComponent<EzStoryboardPlayer>().AutoLoad = false;
 	}
 

@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.AssetBundle in its plainest form: a bundle file is a zip archive
 // (System.IO.Compression) of its named assets. Entries with a text asset's extension (.txt, .bytes,
 // .json, ...) load as TextAssets named as Unity names them, the file name less its last extension
-// ("main.lua.txt" is "main.lua"); entries ending in ".unity" are the scenes the bundle holds.
+// ("main.lua.txt" is "main.lua"); entries ending in ".unity" are the scenes the bundle holds, each a
+// list of its root objects' names, one a line ("!" before a name: the object starts inactive). While
+// the bundle is loaded, SceneManager can load its scenes by name.
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -49,6 +51,14 @@ namespace UnityEngine
 				Debug.LogError("Failed to decompress data for the AssetBundle 'Memory'.");
 				return null;
 			}
+			foreach (var path in bundle.GetAllScenePaths())
+			{
+				string[] roots = System.Text.Encoding.UTF8.GetString(bundle.entries[path]).Split(new[] { '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
+				Engine.Scenes[Path.GetFileNameWithoutExtension(path)] = () =>
+				{
+					foreach (var root in roots) new GameObject(root.TrimStart('!')).SetActive(!root.StartsWith("!"));
+				};
+			}
 			return bundle;
 		}
 
@@ -67,6 +77,7 @@ namespace UnityEngine
 		/// <summary>Frees the bundle's data; assets already loaded from it stay usable.</summary>
 		public void Unload(bool unloadAllLoadedObjects)
 		{
+			foreach (var path in GetAllScenePaths()) Engine.Scenes.Remove(Path.GetFileNameWithoutExtension(path));
 			entries.Clear();
 		}
 	}

@@ -108,7 +108,7 @@ namespace UnityEngine
 		}
 		public Component GetComponent(string type)
 		{
-			foreach (var c in components) if (!c.destroyed && c.GetType().Name == type) return c;
+			foreach (var c in components) if (!c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
 			return null;
 		}
 		public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }

@@ -70,6 +70,13 @@ namespace Vuforia
 		public readonly List<FocusMode> SupportedFocusModes = new List<FocusMode>((FocusMode[])Enum.GetValues(typeof(FocusMode)));
 		public FocusMode CurrentFocusMode { get; private set; }
 
+		/// <summary>Starts the camera, which reports Vuforia started to its callbacks.</summary>
+		public bool Start()
+		{
+			VuforiaARController.Instance.Started();
+			return true;
+		}
+
 		public bool SetFocusMode(FocusMode mode)
 		{
 			if (!SupportedFocusModes.Contains(mode)) return false;

@@ -26,7 +26,14 @@ namespace Vuforia
 		static readonly VuforiaRuntime instance = new VuforiaRuntime();
 		public static VuforiaRuntime Instance { get { return instance; } }
 
+		public enum InitState { NOT_INITIALIZED, INITIALIZING, INITIALIZED }
+
 		Action<VuforiaUnity.InitError> initErrorCallbacks;
+
+		public InitState InitializationState { get; private set; }
+
+		/// <summary>The device starts at once; no init error is raised.</summary>
+		public void InitVuforia() { InitializationState = InitState.INITIALIZED; }
 
 		public void RegisterVuforiaInitErrorCallback(Action<VuforiaUnity.InitError> callback) { initErrorCallbacks += callback; }
 		public void UnregisterVuforiaInitErrorCallback(Action<VuforiaUnity.InitError> callback) { initErrorCallbacks -= callback; }

@@ -53,7 +53,7 @@ namespace UnityEngine
 			}
 			foreach (var path in bundle.GetAllScenePaths())
 			{
-				string[] roots = System.Text.Encoding.UTF8.GetString(bundle.entries[path]).Split(new[] { '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
+				string[] roots = new StreamReader(new MemoryStream(bundle.entries[path])).ReadToEnd().Split(new[] { '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
 				Engine.Scenes[Path.GetFileNameWithoutExtension(path)] = () =>
 				{
 					foreach (var root in roots) new GameObject(root.TrimStart('!')).SetActive(!root.StartsWith("!"));

@@ -35,10 +35,12 @@ public static class Scenes
 		var center = new GameObject("MessageCenter").AddComponent<MessageCenter>();
 		center.OnFinishActiveList.Add(Global<BrowserApplicationCtrl>("BrowserApplicationCtrl"));
 		center.OnFinishActiveList.Add(Global<XluaHotfixCtrl>("XluaHotfixCtrl"));
-		// The orders, tasks and downloads, the sub-app resources and lists, the host app's update check.
+		// The orders, tasks and downloads, the unpacking, the sub-app resources and lists, the update
+		// checks of the host app and of the sub-apps.
 		foreach (var type in new[] { typeof(OrderCenterController), typeof(ResDownloadOrderCtrl), typeof(StreamDownOrderCtrl),
 			typeof(ResLoadOrderCtrl), typeof(ResDownloadCtrl), typeof(ResourceTaskCtrl), typeof(PacketResCtrl),
-			typeof(SubAppResCtrl), typeof(AppHotfixCtrl) })
+			typeof(SubAppResCtrl), typeof(AppHotfixCtrl), typeof(ResModifyOrderCtrl), typeof(ApplicationResCtrl),
+			typeof(PacketResHotfixCtrl) })
 			center.OnFinishActiveList.Add(Global(type));
 		// NetAppInfoController does not keep itself across scenes: it sits on the sub-app list's object.
 		var subApps = Global(typeof(SubAppDataController));

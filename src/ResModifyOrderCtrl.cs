@@ -1,6 +1,4 @@
 using ObdaZa;
-using PureMVC.Interfaces;
-using PureMVC.Patterns;
 
 using UnityEngine;
 using UnityEngine.UI;

@@ -116,20 +116,22 @@ public class DownloadTests : IDisposable
 	}
 
 	[Fact]
-	public void APackagesFilesDownloadIntoTheCache()
+	public void APackageDownloadsUnpacksIntoTheCacheAndIsInstalled()
 	{
 		Net.StartApp(null, Net.User(2, "wxuser"));
-		var data = Net.Listen<DataManager>(ToolMessageHelper.PKG_INSTALL_SUCCESS);
+		var data = Net.Listen<DataManager>(ToolMessageHelper.PKG_INSTALL_SUCCESS, ToolMessageHelper.PKG_UPDATE_SUCCESS);
 		var book = Shelf()[0];
 
 		Net.Send(new ObjectMessage((ushort)MessageTypeID.ADDDOWNTHEQUEUE, book));
-		Assert.True(Net.Until(() => data.Count(ToolMessageHelper.PKG_INSTALL_SUCCESS) == 1));
+		Assert.True(Net.Until(() => data.Count(ToolMessageHelper.PKG_UPDATE_SUCCESS) == 1 && !File.Exists(Archive("book1"))));
 
-		Assert.Equal(Served("book/book1/newest/book1_android/book1_android.7z"), File.ReadAllBytes(Archive("book1")));
-		Assert.Equal(Served("book/book1/newest/book1_android/manual.txt"), File.ReadAllBytes(Config.packetidToCachePath("book1") + "manual.txt"));
-		Assert.Equal(new[] { "Ver:1|FileCount:2", "book1_android.7z|62074|13", "manual.txt|90|14" },
+		string cache = Config.packetidToCachePath("book1");
+		Assert.Equal(Served("book/book1/newest/book1_android/manual.txt"), File.ReadAllBytes(cache + "manual.txt"));
+		Assert.Contains("\"packetid\": \"book1\"", File.ReadAllText(cache + "config.json"));
+		Assert.True(File.Exists(cache + "cover.png"));
+		Assert.Equal(new[] { "Ver:1|FileCount:2", "book1_android.7z|62074|14", "manual.txt|90|14" },
 			File.ReadAllLines(Config.packetidToVerInfoPath("book1")));
-		Assert.Equal(6, DBHelper.GetSingleAppByAppID("book1").type);
+		Assert.Equal(2, DBHelper.GetSingleAppByAppID("book1").type);
 	}
 
 	[Fact]

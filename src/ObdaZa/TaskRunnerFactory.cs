@@ -30,6 +30,9 @@ namespace ObdaZa
 			case TaskType.WWWLoadTask:
 				runner = new WWWLoadTaskRunner (task as WWWLoadTask);
 				break;
+			case TaskType.DecompressTask:
+				runner = new DecompressTaskRunner (task as DecompressTask);
+				break;
 			default:
 				Debug.LogError ("No runner for a task of type " + task.type);
 				return null;

@@ -191,6 +191,7 @@ public class RemoteVersion
                 Debug.Log ("(ver)add:" + file.Key);
                 PacketResInfo resInfo = new PacketResInfo(packetid, file.Key, file.Value.length);
                 resInfo.state = ResState.ResState_NeedUpdate;
+                resInfo.savepath = Path.Combine(resInfo.compressType != CompressType.None ? Config.packetidToTempPath(packetid) : pv.resSavePathBase, file.Key);
 
         resInfo.url = new Uri(new Uri(pInfo.urlbase + "/"), file.Key).AbsoluteUri;
                 pv.listfiles.Add(file.Key, resInfo);

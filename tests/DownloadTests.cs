@@ -41,7 +41,7 @@ public class DownloadTests : IDisposable
 		return ui.Values<SubAppBean>((ushort)MessageTypeID.ADDSUBAPP).Distinct().ToList();
 	}
 
-	static List<SubAppBean> Shelf()
+	internal static List<SubAppBean> Shelf()
 	{
 		Heard ui;
 		return Shelf(out ui);

@@ -109,4 +109,12 @@ public static class Config
     {
         return (int)Application.internetReachability;
     }
+
+    /// <summary>A packet config's states as the panel's error state reads them (see renderType).</summary>
+    public static class Tag
+    {
+        public const ushort DECOMPRESSING = (ushort)ObdaZa.renderType.connectfailed;
+        public const ushort UPDATE = (ushort)ObdaZa.renderType.packupadte;
+        public const ushort PENDINGDOWN = (ushort)ObdaZa.renderType.outsitepacket;
+    }
 }

@@ -3,6 +3,11 @@ using UnityEngine;
 
 public class SubAppBean : DataBase
 {
+	// The types the panel's download state compares with.
+	public const ushort LOCAL = (ushort)AppBeanType.loacl;
+	public const ushort ERROR = (ushort)AppBeanType.error;
+	public const ushort PENDING = (ushort)AppBeanType.pendingdown;
+	public const ushort DECOMPRESSING = (ushort)AppBeanType.decompress;
 	private ushort _type;
 	private int _listid;
 	public Texture2D iconTexture;

@@ -112,7 +112,9 @@ namespace ObdaZa
 		public const ushort GET_ALL_PACKET_CONFIG = 18203;
 		public const ushort ACCESS_RECORD_INIT = 18204;
 		public const ushort PKG_DEL_SUCCESS = 18205;
-		public const ushort PKG_TO_DEL = 18206;
+		// A sub-app's delete (SubAppMsgUI: SubAppDataController's 18090 with the appid) also drops
+		// its packet config.
+		public const ushort PKG_TO_DEL = 18090;
 		// SubAppDataController's 18082: load the sub-apps saved in the database.
 		public const ushort GET_ALL_LOCAL_PACKET = 18082;
 		// OrderCenterController's 18024: register and dispatch an order.

@@ -93,13 +93,13 @@ public class BraraRoTests
 
 			s.Root = new GameObject("Main");
 			var sceneData = s.Root.AddComponent<SceneData>();
-			s.Root.AddComponent<ObjectData>();
+			s.Root.AddComponent<BraraRo.IV.RuntimeData.ObjectData>();
 			s.Box = new GameObject("box");
 			s.Box.transform.SetParent(s.Root.transform, false);
 			s.Box.transform.localPosition = new Vector3(1, 0, 2);
 			s.Box.transform.localRotation = Quaternion.Euler(0, 90, 0);
 			s.Box.transform.localScale = new Vector3(2, 2, 2);
-			var boxData = s.Box.AddComponent<ObjectData>();
+			var boxData = s.Box.AddComponent<BraraRo.IV.RuntimeData.ObjectData>();
 			s.Box.AddComponent<MeshFilter>().sharedMesh = mesh;
 			s.Box.AddComponent<MeshRenderer>().sharedMaterials = new[] { material, null };
 			var collider = s.Box.AddComponent<BoxCollider>();
@@ -110,7 +110,7 @@ public class BraraRoTests
 			animation.AddClip(s.Clip.Clip, "Default");
 			s.Lamp = new GameObject("lamp");
 			s.Lamp.transform.SetParent(s.Box.transform, false);
-			var lampData = s.Lamp.AddComponent<ObjectData>();
+			var lampData = s.Lamp.AddComponent<BraraRo.IV.RuntimeData.ObjectData>();
 			var light = s.Lamp.AddComponent<Light>();
 			light.type = LightType.Spot;
 			light.color = new Color(1, 0.5f, 0.25f, 1);
@@ -124,7 +124,7 @@ public class BraraRoTests
 			info.Fields.Add(new CustomField<Color> { Name = "tint", Value = Color.red });
 			info.Fields.Add(new CustomField<TextureResource> { Name = "picture", Value = s.Texture });
 			info.Fields.Add(new CustomField<ObservableList<string>> { Name = "tags", Value = new[] { "a", "b" }.ToObservableList(true) });
-			info.Fields.Add(new CustomField<ObjectData> { Name = "light", Value = lampData });
+			info.Fields.Add(new CustomField<BraraRo.IV.RuntimeData.ObjectData> { Name = "light", Value = lampData });
 			boxData.CustomDataList.Add(info);
 
 			var step = new AnimationStepData(s.Root) { Name = "intro" };
@@ -217,7 +217,7 @@ public class BraraRoTests
 		Assert.Equal("Main", root.name);
 		var box = root.transform.Find("box");
 		var lamp = root.transform.Find("box/lamp");
-		Assert.Equal(s.Box.GetComponent<ObjectData>().Guid, box.GetComponent<ObjectData>().Guid);
+		Assert.Equal(s.Box.GetComponent<BraraRo.IV.RuntimeData.ObjectData>().Guid, box.GetComponent<BraraRo.IV.RuntimeData.ObjectData>().Guid);
 		AssertNear(new Vector3(2, 2, 2), box.localScale);
 		Assert.True(Quaternion.Euler(0, 90, 0) == box.localRotation);
 
@@ -255,7 +255,7 @@ public class BraraRoTests
 		Assert.Equal(2.5f, light.intensity);
 		Assert.Equal(2f, box.GetComponent<Animation>()["Default"].length);
 
-		CustomData info = box.GetComponent<ObjectData>().CustomDataList.Single();
+		CustomData info = box.GetComponent<BraraRo.IV.RuntimeData.ObjectData>().CustomDataList.Single();
 		Assert.Equal("info", info.Template.Name);
 		Assert.Equal("untitled", info.Template.Defines[0].Define.Value);
 		var options = ((IEnumCustomFieldTemplate)info.Template.Defines[1]).GetOptions();
@@ -266,11 +266,11 @@ public class BraraRoTests
 		Assert.Equal(Color.red, info.GetCustomField("tint").Value);
 		Assert.Same(project.Resources.FindNodeByID<TextureResource>(s.Texture.Guid), info.GetCustomField("picture").Value);
 		Assert.Equal(new[] { "a", "b" }, (ObservableList<string>)info.GetCustomField("tags").Value);
-		Assert.Same(lamp.GetComponent<ObjectData>(), info.GetCustomField("light").Value);
+		Assert.Same(lamp.GetComponent<BraraRo.IV.RuntimeData.ObjectData>(), info.GetCustomField("light").Value);
 
 		AnimationStepData step = scene.SceneData.TimelineData.SceneTimelineData.Single();
 		Assert.Equal("intro", step.Name);
-		AssertNear(new Vector3(1, 0, 2), step.RecordDic[box.GetComponent<ObjectData>().Guid].localPosition);
+		AssertNear(new Vector3(1, 0, 2), step.RecordDic[box.GetComponent<BraraRo.IV.RuntimeData.ObjectData>().Guid].localPosition);
 		Assert.Equal(new[] { "first", "second" }, step.Groups.Select(g => g.Name));
 		var items = step.Groups[0].Animations;
 		var tween = (TweenAnimationItemData)items[0];

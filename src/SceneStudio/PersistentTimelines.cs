@@ -1,5 +1,3 @@
-using LibGameEditor.Persistence.GameEditor;
-using LibGameEditor.Runtime;
 using System;
 using System.Collections.Generic;
 using System.IO;

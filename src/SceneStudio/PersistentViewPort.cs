@@ -1,6 +1,3 @@
-using LibGameEditor.Extensions;
-using LibGameEditor.Mathematics;
-using LibGameEditor.Runtime;
 using System;
 using System.IO;
 using System.Linq;

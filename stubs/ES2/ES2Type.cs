@@ -81,8 +81,10 @@ static class ES2Types
 		Add(r => new Vector4(r.Read<float>(), r.Read<float>(), r.Read<float>(), r.Read<float>()), (v, w) => { w.Write(v.x); w.Write(v.y); w.Write(v.z); w.Write(v.w); });
 		Add(r => new Quaternion(r.Read<float>(), r.Read<float>(), r.Read<float>(), r.Read<float>()), (v, w) => { w.Write(v.x); w.Write(v.y); w.Write(v.z); w.Write(v.w); });
 		Add(r => new Color(r.Read<float>(), r.Read<float>(), r.Read<float>(), r.Read<float>()), (v, w) => { w.Write(v.r); w.Write(v.g); w.Write(v.b); w.Write(v.a); });
-		Add(r => new GameObject().transform, (v, w) => { w.Write(v.localPosition); w.Write(v.localRotation); w.Write(v.localScale); },
-			(r, t) => { t.localPosition = r.Read<Vector3>(); t.localRotation = r.Read<Quaternion>(); t.localScale = r.Read<Vector3>(); });
+		Action<ES2Reader, Transform> intoTransform = (r, t) => { t.localPosition = r.Read<Vector3>(); t.localRotation = r.Read<Quaternion>(); t.localScale = r.Read<Vector3>(); };
+		// A Transform read without one to read into is a new GameObject's.
+		Add(r => { var t = new GameObject().transform; intoTransform(r, t); return t; },
+			(v, w) => { w.Write(v.localPosition); w.Write(v.localRotation); w.Write(v.localScale); }, intoTransform);
 		Add(ReadTexture, WriteTexture);
 		Add<Texture>(ReadTexture, (v, w) => WriteTexture((Texture2D)v, w));
 		Add(ReadMesh, WriteMesh);
@@ -190,11 +192,18 @@ static class ES2Types
 		return null;
 	}
 
+	// The loaded assemblies and those they reference (which may not be loaded yet), as ES2Init lists
+	// every ES2Type of the build.
 	static void SearchAssemblies()
 	{
-		foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+		var queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+		while (queue.Count > 0)
 		{
+			var assembly = queue.Dequeue();
 			if (!searched.Add(assembly)) continue;
+			foreach (var name in assembly.GetReferencedAssemblies())
+				try { queue.Enqueue(Assembly.Load(name)); }
+				catch (System.IO.IOException) { }
 			Type[] types;
 			try { types = assembly.GetTypes(); }
 			catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, x => x != null); }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's colliders: their shapes and trigger flag as data; nothing collides.
+// Stand-in for UnityEngine's colliders: their shapes and trigger flag as data (a mesh collider's
+// bounds from its mesh); nothing collides.
 namespace UnityEngine
 {
 	public class Collider : Component
@@ -25,5 +26,23 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
 		public int direction { get; set; } = 1;
+	}
+
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh { get; set; }
+
+		/// <summary>The world-space box around the mesh's vertices where the transform puts them.</summary>
+		public Bounds bounds
+		{
+			get
+			{
+				Vector3[] vertices = sharedMesh != null ? sharedMesh.vertices : new Vector3[0];
+				if (vertices.Length == 0) return new Bounds(transform.position, Vector3.zero);
+				var b = new Bounds(transform.TransformPoint(vertices[0]), Vector3.zero);
+				foreach (var v in vertices) b.Encapsulate(transform.TransformPoint(v));
+				return b;
+			}
+		}
 	}
 }

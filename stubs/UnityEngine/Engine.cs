@@ -77,7 +77,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs one frame: pending scene loads, Start, Update, coroutines, LateUpdate, end of frame, destruction.</summary>
+		/// <summary>Runs one frame: pending scene loads, Start, Update, coroutines, LateUpdate, rendering, end of frame, destruction.</summary>
 		public static void Frame()
 		{
 			Time.Advance(clock.Elapsed.TotalSeconds);
@@ -91,6 +91,7 @@ namespace UnityEngine
 			RunTimers();
 			ResumeCoroutines(false);
 			foreach (var b in live.ToArray()) if (b.enabledLive && b.started) Call(b, "LateUpdate", null);
+			foreach (var b in live.ToArray()) if (b is Camera && b.enabledLive) ((Camera)b).Render();
 			ResumeCoroutines(true);
 			var dead = destroyQueue.ToArray();
 			destroyQueue.Clear();

@@ -35,6 +35,7 @@ namespace UnityEngine
 		public Scene scene { get { return transform.root.gameObject.owner; } }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
+		public bool isStatic { get; set; }
 		public bool CompareTag(string t) { return tag == t; }
 
 		public bool activeSelf { get { return selfActive; } }
@@ -124,6 +125,7 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c); }
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			var found = new List<Component>();
@@ -137,6 +139,13 @@ namespace UnityEngine
 			foreach (var child in go.transform.children) Collect(child.gameObject, type, includeInactive, found);
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
+		public T[] GetComponentsInParent<T>(bool includeInactive)
+		{
+			var found = new List<T>();
+			for (Transform t = transform; t != null; t = t.parent)
+				if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents<T>());
+			return found.ToArray();
+		}
 		public Component GetComponentInParent(Type type)
 		{
 			for (Transform t = transform; t != null; t = t.parent)
@@ -204,6 +213,7 @@ namespace UnityEngine
 			copy.selfActive = selfActive;
 			copy.tag = tag;
 			copy.layer = layer;
+			copy.isStatic = isStatic;
 			copy.hideFlags = hideFlags;
 			map[this] = copy;
 			var t = transform;

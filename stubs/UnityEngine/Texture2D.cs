@@ -11,7 +11,7 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	public class Texture2D : Texture
+	public partial class Texture2D : Texture
 	{
 		internal byte[] encoded;
 

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.WWW: fetches a file:// or http(s):// URL in the background; a coroutine
-// that yields it resumes once it is done (a later frame), with the bytes or an error.
+// that yields it resumes once it is done (a later frame), with the bytes or an error; isDone turns
+// true as soon as the fetch ends, so code may also wait for it in a loop.
 using System;
 using System.IO;
 using System.Net;
@@ -28,10 +29,11 @@ namespace UnityEngine
 		}
 
 		public string url { get; private set; }
-		/// <summary>As in Unity, never within the frame the request was made in.</summary>
-		public bool isDone { get { return fetch.IsCompleted && Time.frameCount > startFrame; } }
+		/// <summary>True once the fetch has ended, which code polling it in a loop waits for.</summary>
+		public bool isDone { get { return fetch.IsCompleted; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public override bool keepWaiting { get { return !isDone; } }
+		/// <summary>As in Unity, a coroutine that yields the request resumes on a later frame, never the one it was made in.</summary>
+		public override bool keepWaiting { get { return !isDone || Time.frameCount <= startFrame; } }
 
 		/// <summary>Null until done, then null on success or the failure's message.</summary>
 		public string error
@@ -45,6 +47,19 @@ namespace UnityEngine
 		}
 		public byte[] bytes { get { return isDone && !fetch.IsFaulted ? fetch.Result : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
+		/// <summary>A new texture holding the fetched PNG or JPEG.</summary>
+		public Texture2D texture
+		{
+			get
+			{
+				var t = new Texture2D(2, 2);
+				LoadImageIntoTexture(t);
+				return t;
+			}
+		}
+		public void LoadImageIntoTexture(Texture2D texture) { texture.LoadImage(bytes); }
+		/// <summary>The fetched bytes as an asset bundle (see AssetBundle.cs); null when they are not one.</summary>
+		public AssetBundle assetBundle { get { return AssetBundle.LoadFromMemory(bytes); } }
 
 		public void Dispose() { }
 	}

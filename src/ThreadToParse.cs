@@ -106,7 +106,8 @@ public class ThreadToParse : Singleton<ThreadToParse>
 
     public void ParseFinish()
     {
-        current++;
+        // Clips finish on several worker threads at once, so the count must not lose an increment.
+        Interlocked.Increment(ref current);
     }
     public void ThreadAnimationClip(ClipParseData data)
     {

@@ -18,13 +18,29 @@ public static class TestApp
 
 	public static void Start(string dataFolder = null)
 	{
+		ForgetSingletons();
+		Player.Start(dataFolder ?? NewFolder());
+	}
+
+	/// <summary>The app's static instances forgotten, as in a new process: ObdaZa's, SceneStudio's
+	/// and SubScene's singletons (ComponentManager's for each SceneStudio component) and the classes'
+	/// own static "instance" fields.</summary>
+	public static void ForgetSingletons()
+	{
+		const BindingFlags Statics = BindingFlags.NonPublic | BindingFlags.Static;
 		foreach (var type in typeof(MessageCenter).Assembly.GetTypes())
-			if (!type.ContainsGenericParameters)
+		{
+			if (type.ContainsGenericParameters) continue;
 			for (var t = type.BaseType; t != null; t = t.BaseType)
 				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Singleton<>))
-					t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(InstanceManager).GetField("g_this", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(XLuaLoader).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		Player.Start(dataFolder ?? NewFolder());
+					t.GetField("_instance", Statics).SetValue(null, null);
+				else if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(SceneStudio.Singleton<>) || t.GetGenericTypeDefinition() == typeof(SubScene.SSSingleton<>)))
+					t.GetField("instance", Statics).SetValue(null, null);
+			if (type.Namespace == "SceneStudio" && type.IsSubclassOf(typeof(UnityEngine.Component)))
+				typeof(SceneStudio.Singleton<>).MakeGenericType(typeof(SceneStudio.ComponentManager<>).MakeGenericType(type)).GetField("instance", Statics).SetValue(null, null);
+			var own = type.GetField("instance", Statics);
+			if (own != null && own.FieldType == type && !own.IsInitOnly) own.SetValue(null, null);
+		}
+		typeof(InstanceManager).GetField("g_this", Statics).SetValue(null, null);
 	}
 }

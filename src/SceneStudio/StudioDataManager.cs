@@ -3,11 +3,10 @@
  * the marker, info-point, roaming, default-transform and viewport components and the timelines at
  * once, then the animation clips, which are parsed on thread-pool threads. OnAnimationLoaded runs on
  * the main thread when the last clip is in (at once when there is none): it puts the clips on their
- * objects and tells SSMessageManager "DataLoadedCompleted". A project is a folder, given as a URL or
+ * objects. A project is a folder, given as a URL or
  * a path, or as its project.sproj, holding the files named below. The object carries every SceneStudio
  * manager and previewer the loads and previews use.
  */
-using SubScene;
 using UnityEngine;
 
 namespace SceneStudio
@@ -62,7 +61,7 @@ namespace SceneStudio
         public void OnAnimationLoaded()
         {
             Singleton<AnimationManager>.Instance.ApplyClips(Singleton<SceneObjectsManager>.Instance.Objects);
-            SSMessageManager.Instance.ReceiveMessage("DataLoadedCompleted");
+            Debug.Log("Studio project loaded: " + ProjectPath);
         }
     }
 }

@@ -22,6 +22,12 @@ namespace UnityEngine
 
 		static byte[] Fetch(string url)
 		{
+			// "file://" and an absolute path, with as many slashes as the caller joined ("file:////x" is /x).
+			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+			{
+				string path = Uri.UnescapeDataString(url.Substring(7)).TrimStart('/');
+				return File.ReadAllBytes(Path.DirectorySeparatorChar == '/' ? "/" + path : path);
+			}
 			var uri = new Uri(url);
 			if (uri.IsFile) return File.ReadAllBytes(uri.LocalPath);
 			if (uri.Scheme != "http" && uri.Scheme != "https") throw new NotSupportedException("Unsupported URL: " + url);

@@ -22,6 +22,8 @@ public static class Scenes
 		var center = Engine.CreateAsset("MessageCenter");
 		center.AddComponent<MessageCenter>();
 		Engine.Resources["Prefabs/MessageCenter"] = center;
+		// The model ExtendSceneActiveState puts in an opened sub-app (a blank placeholder).
+		Engine.Resources["Prefabs/controllers/model/StandardCube"] = Engine.CreateAsset("StandardCube");
 		// XLuaLoader.Instance's prefab, when no scene holds a GameObject "XLuaLoader".
 		Engine.Resources["Prefabs/controllers/hotfix/XluaLoader"] = Engine.CreateAsset("XluaLoader").AddComponent<XLuaLoader>();
 	}
@@ -33,12 +35,26 @@ public static class Scenes
 		var center = new GameObject("MessageCenter").AddComponent<MessageCenter>();
 		center.OnFinishActiveList.Add(Global<BrowserApplicationCtrl>("BrowserApplicationCtrl"));
 		center.OnFinishActiveList.Add(Global<XluaHotfixCtrl>("XluaHotfixCtrl"));
+		// The orders, tasks and downloads, the sub-app resources and lists, the host app's update check.
+		foreach (var type in new[] { typeof(OrderCenterController), typeof(ResDownloadOrderCtrl), typeof(StreamDownOrderCtrl),
+			typeof(ResLoadOrderCtrl), typeof(ResDownloadCtrl), typeof(ResourceTaskCtrl), typeof(PacketResCtrl),
+			typeof(SubAppResCtrl), typeof(AppHotfixCtrl) })
+			center.OnFinishActiveList.Add(Global(type));
+		// NetAppInfoController does not keep itself across scenes: it sits on the sub-app list's object.
+		var subApps = Global(typeof(SubAppDataController));
+		subApps.AddComponent<NetAppInfoController>();
+		center.OnFinishActiveList.Add(subApps);
 	}
 
-	// The frame of an opened sub-app: "Main Storyboard" holds the storyboard player. Its path is given
-	// when a sub-app opens (ExtendSceneActiveState), so it loads nothing on its own start.
+	// The frame of an opened sub-app: its controller, the AR camera (started by ExtendSceneActiveState)
+	// and "Main Storyboard" with the storyboard player. The player's path is given when a sub-app
+	// opens, so it loads nothing on its own start.
 	static void ExtendScene()
 	{
+		Controller<ExtendSceneController>("ExtendSceneController");
+		var camera = new GameObject("ARCamera").AddComponent<Vuforia.VuforiaBehaviour>();
+		camera.gameObject.AddComponent<Camera>();
+		camera.enabled = false;
 		new GameObject("Main Storyboard").AddComponent<EzStoryboardPlayer>().AutoLoad = false;
 	}
 
@@ -47,6 +63,14 @@ public static class Scenes
 		var go = new GameObject(name);
 		go.SetActive(false);
 		go.AddComponent<T>();
+		return go;
+	}
+
+	static GameObject Global(System.Type type)
+	{
+		var go = new GameObject(type.Name);
+		go.SetActive(false);
+		go.AddComponent(type);
 		return go;
 	}
 

@@ -27,6 +27,7 @@ namespace UnityEngine
 		public void GetComponentsInChildren<T>(bool includeInactive, System.Collections.Generic.List<T> result) { go.GetComponentsInChildren(includeInactive, result); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 		public T[] GetComponentsInParent<T>(bool includeInactive) { return go.GetComponentsInParent<T>(includeInactive); }
+		public T[] GetComponentsInParent<T>() { return go.GetComponentsInParent<T>(); }
 		public bool CompareTag(string t) { return go.CompareTag(t); }
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }

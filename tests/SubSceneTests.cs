@@ -1,8 +1,10 @@
-// SubScene: the page catalogue and its tile view (J26), and SSMessageManager's LoadStudioData (J28).
+// SubScene: the page catalogue from project folders or AllPageInfo.json and its tile view (J26), and
+// SSMessageManager's LoadStudioData (J28).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using EzStoryboard.Player;
+using Newtonsoft.Json;
 using SceneStudio;
 using SubScene;
 using UnityEngine;
@@ -64,6 +66,10 @@ public class SubSceneTests
 		Assert.Equal("Fig 3", heart[0].FigureNumber);
 		Assert.Equal("/cover.png", heart[0].CoverName);
 		Assert.False(all["Lung"][0].HaveModels);
+		string json = JsonConvert.SerializeObject(all);
+		File.WriteAllText(pages + "AllPageInfo.json", json);
+		managerType.GetMethod("LoadAllPageInfo").Invoke(catalogue, new object[] { 0 });
+		Assert.Equal(json, JsonConvert.SerializeObject(managerType.GetProperty("AllPageInfo").GetValue(catalogue, null)));
 
 		var view = new GameObject("Pages");
 		view.SetActive(false);

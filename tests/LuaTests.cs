@@ -1,6 +1,6 @@
-// A sub-app's Lua scripts (J22, J21): XLuaLoader's require of its entry script and the modules it
+// A sub-app's Lua scripts (J22, J21, J28): XLuaLoader's require of its entry script and the modules it
 // requires, the loader's calls from Lua, Back to the bookshelf, and XluaHotfixCtrl's bundle scripts
-// taking the place of an XLuaBehaviour's own, run in the behaviour's environment.
+// taking the place of an XLuaBehaviour's own, run in the behaviour's environment; an error message's Lua chunk.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -134,5 +134,20 @@ public class LuaTests : IDisposable
 		b.injections = new[] { new InjectionParam { name = "target", value = new GameObject("Target") } };
 		go.SetActive(true);
 		return b;
+	}
+
+	[Fact]
+	public void AnErrorMessageRunsTheErrorChunkInTheLoadersLua()
+	{
+		var loader = Loader("loader:loadfinish()");
+		loader.require();
+		var panel = new GameObject("LuaBehavior_Error");
+		panel.transform.SetParent(new GameObject("ErrorController").transform);
+		panel.SetActive(false);
+
+		SubScene.SSMessageManager.Instance.ReceiveMessage("ThrowErrorException", "it's broken");
+
+		Assert.True(panel.activeSelf);
+		Assert.Equal("it's broken", loader.GetData("ErrorContent"));
 	}
 }

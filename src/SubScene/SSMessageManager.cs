@@ -123,11 +123,14 @@ namespace SubScene
                 CSharpCall = @"_Global:SetData('ErrorContent','" + EscapeLuaString(content) + @"')CS.UnityEngine.GameObject.Find('ErrorController').transform:Find('LuaBehavior_Error').gameObject:SetActive(true)";
             }
 
-            LuaEnv lua_env1 = new LuaEnv();
+            // The environment is a table of the loader's own LuaEnv that falls back to its globals
+            // (CS among them); _Global inside the chunk is the XLuaLoader instance.
+            LuaEnv lua_env1 = XLuaLoader.Instance.luaEnv;
             LuaTable scriptEnv1 = lua_env1.NewTable();
+            LuaTable meta = lua_env1.NewTable();
+            meta.Set("__index", lua_env1.Global);
+            scriptEnv1.SetMetaTable(meta);
             scriptEnv1.Set("_Global", XLuaLoader.Instance);
-            // scriptEnv1 is passed as the chunk's environment table, so _Global inside the chunk
-            // is the XLuaLoader instance.
             XLuaLoader.Instance.luaEnv.DoString(CSharpCall, "LuaBehaviour", scriptEnv1);
 
             Debug.Log("[CSharpCallLua] has called!");

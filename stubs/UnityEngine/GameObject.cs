@@ -35,6 +35,7 @@ namespace UnityEngine
 		public Scene scene { get { return transform.root.gameObject.owner; } }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
+		public bool isStatic { get; set; }
 		public bool CompareTag(string t) { return tag == t; }
 
 		public bool activeSelf { get { return selfActive; } }
@@ -124,6 +125,7 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c); }
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			var found = new List<Component>();
@@ -147,11 +149,12 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponentsInParent<T>()
+		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
+		public T[] GetComponentsInParent<T>(bool includeInactive)
 		{
 			var found = new List<Component>();
 			for (Transform t = transform; t != null; t = t.parent)
-				if (t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents(typeof(T)));
+				if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents(typeof(T)));
 			return found.ConvertAll(c => (T)(object)c).ToArray();
 		}
 
@@ -212,6 +215,7 @@ namespace UnityEngine
 			copy.selfActive = selfActive;
 			copy.tag = tag;
 			copy.layer = layer;
+			copy.isStatic = isStatic;
 			copy.hideFlags = hideFlags;
 			map[this] = copy;
 			var t = transform;

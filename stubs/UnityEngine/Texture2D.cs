@@ -57,6 +57,17 @@ namespace UnityEngine
 
 		public void Apply() { }
 
+		/// <summary>Reads the active render texture's (or the screen's) pixels in the rectangle into this
+		/// texture at (x, y): the rectangle must lie inside both; no pixels are held, so the image is blank.</summary>
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			int w = RenderTexture.active != null ? RenderTexture.active.width : Screen.width;
+			int h = RenderTexture.active != null ? RenderTexture.active.height : Screen.height;
+			if (source.x < 0 || source.y < 0 || source.xMax > w || source.yMax > h || destX + source.width > width || destY + source.height > height)
+				throw new System.ArgumentException("Trying to read pixel out of bounds");
+			encoded = null;
+		}
+
 		/// <summary>The held image when it is a PNG; the stand-in decodes nothing, so it gives null for any other.</summary>
 		public byte[] EncodeToPNG() { return encoded != null && encoded[0] == 0x89 ? (byte[])encoded.Clone() : null; }
 		/// <summary>The held image when it is a JPEG, otherwise null.</summary>

@@ -74,7 +74,8 @@ namespace UnityEngine.Networking
 
 		void ReadFile()
 		{
-			string path = url.Contains("://") ? new Uri(url).LocalPath : url;
+			// A file URL's path keeps one leading slash however many the caller joined ("file:////x" is /x).
+			string path = url.Contains("://") ? "/" + Uri.UnescapeDataString(url.Substring(url.IndexOf("://") + 3)).TrimStart('/') : url;
 			if (!File.Exists(path)) throw new WebException("Cannot connect to destination host", WebExceptionStatus.ConnectFailure);
 			using (var stream = File.OpenRead(path))
 			{

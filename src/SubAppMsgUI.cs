@@ -212,6 +212,12 @@ public class SubAppMsgUI : UIControllerBase, IPointerDownHandler, IPointerUpHand
         fsm.PerformTransition((ushort)tranID);
     }
 
+    // The states in ActionInvokeStates.cs pass the transition as an int.
+    public void ChangeState(int tranID)
+    {
+        fsm.PerformTransition((ushort)tranID);
+    }
+
     public ushort getCurState()
     {
         return fsm.CurrentStateID;

@@ -532,6 +532,12 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
         fsm.PerformTransition((ushort) tranID);
     }
 
+    // The states in ActionInvokeStates.cs pass the transition as an int.
+    public void ChangeState(int tranID)
+    {
+        fsm.PerformTransition((ushort) tranID);
+    }
+
     public ushort getCurState()
     {
         return fsm.CurrentStateID;

@@ -11,6 +11,7 @@ namespace UnityEngine.UI
 	public class Graphic : EventSystems.UIBehaviour
 	{
 		public virtual Color color { get; set; } = Color.white;
+		public virtual Material material { get; set; }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
 

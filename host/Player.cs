@@ -76,10 +76,76 @@ public static class Player
 			case "ui":
 				Console.Write(Describe());
 				break;
+			case "click":
+				Click(rest);
+				break;
+			case "type":
+				string[] field = rest.Split(new[] { ' ' }, 2);
+				Type(field[0], field.Length > 1 ? field[1] : "");
+				break;
 			default:
 				Log("unknown command: " + line);
 				break;
 		}
+	}
+
+	/// <summary>A touch on the object at path (root/child/...): a Button's click or a Toggle's switch,
+	/// if no CanvasGroup above it hides it from touches.</summary>
+	public static void Click(string path)
+	{
+		var go = GameObject.Find(path);
+		if (go == null || !Touchable(go.transform))
+		{
+			Log("nothing to click at " + path);
+			return;
+		}
+		Log("click " + path);
+		var button = go.GetComponent<UnityEngine.UI.Button>();
+		var toggle = go.GetComponent<UnityEngine.UI.Toggle>();
+		// As Unity's event system does, an exception in a handler is logged and the player goes on.
+		try
+		{
+			if (button != null) button.onClick.Invoke();
+			else if (toggle != null) toggle.isOn = !toggle.isOn;
+		}
+		catch (Exception e)
+		{
+			UnityEngine.Debug.LogException(e);
+		}
+	}
+
+	/// <summary>Types text into the InputField at path, then ends the edit.</summary>
+	public static void Type(string path, string text)
+	{
+		var go = GameObject.Find(path);
+		var field = go == null || !Touchable(go.transform) ? null : go.GetComponent<UnityEngine.UI.InputField>();
+		if (field == null)
+		{
+			Log("no input field at " + path);
+			return;
+		}
+		try
+		{
+			field.text = text;
+			field.onEndEdit.Invoke(text);
+		}
+		catch (Exception e)
+		{
+			UnityEngine.Debug.LogException(e);
+		}
+	}
+
+	static bool Touchable(Transform t)
+	{
+		var selectable = t.GetComponent<UnityEngine.UI.Selectable>();
+		if (selectable != null && !selectable.interactable) return false;
+		for (; t != null; t = t.parent)
+		{
+			var group = t.GetComponent<CanvasGroup>();
+			if (group != null && (!group.blocksRaycasts || !group.interactable)) return false;
+			if (group != null && group.ignoreParentGroups) break;
+		}
+		return true;
 	}
 
 	/// <summary>The active objects of every loaded scene, with their components and texts.</summary>
@@ -96,8 +162,18 @@ public static class Player
 	{
 		if (!t.gameObject.activeInHierarchy) return;
 		path = path + "/" + t.name;
-		var parts = t.gameObject.GetComponents<Component>().Skip(1).Select(c => c is UnityEngine.UI.Text ? "Text \"" + ((UnityEngine.UI.Text)c).text + "\"" : c.GetType().Name);
-		text.AppendLine(path + "  [" + string.Join(", ", parts) + "]");
+		var parts = t.gameObject.GetComponents<Component>().Skip(1).Select(Describe);
+		var group = t.GetComponent<CanvasGroup>();
+		text.AppendLine(path + "  [" + string.Join(", ", parts) + "]" + (group != null && group.alpha == 0 ? " (hidden)" : ""));
 		foreach (Transform child in t) Describe(child, path, text);
+	}
+
+	static string Describe(Component c)
+	{
+		var label = c as UnityEngine.UI.Text;
+		if (label != null) return "Text \"" + label.text + "\"";
+		var image = c as UnityEngine.UI.RawImage;
+		if (image != null && image.texture != null) return "RawImage " + image.texture.width + "x" + image.texture.height;
+		return c.GetType().Name;
 	}
 }

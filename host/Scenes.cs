@@ -2,17 +2,20 @@
  * The built-in scenes and prefabs as Unity would load them: each object the code looks up, with the
  * components and serialized fields it needs. No scene file is written; these are their layouts.
  */
+using System;
 using System.Collections.Generic;
 using ObdaZa;
 using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 
 public static class Scenes
 {
 	public static void Register()
 	{
 		Engine.Scenes[Player.BootScene] = Boot;
-		Engine.Scenes["mainSceneugui"] = () => Controller<MainSceneController>("MainSceneController");
-		Engine.Scenes["BrowserSceneugui"] = () => Controller<BrowserSceneController>("BrowserSceneController");
+		Engine.Scenes["mainSceneugui"] = MainScene;
+		Engine.Scenes["BrowserSceneugui"] = BrowserScene;
 		// The bus's root survives scene changes like the global controllers do.
 		var system = Engine.CreateAsset("MessageSystem");
 		system.AddComponent<InstanceMonoBehavior>();
@@ -28,6 +31,58 @@ public static class Scenes
 	{
 		var center = new GameObject("MessageCenter").AddComponent<MessageCenter>();
 		center.OnFinishActiveList.Add(Global<BrowserApplicationCtrl>("BrowserApplicationCtrl"));
+		center.OnFinishActiveList.Add(Global<UserInfoController>("UserInfoController"));
+		center.OnFinishActiveList.Add(Global<AdminUserDataController>("AdminUserDataController"));
+	}
+
+	// The login screen: the pictures' pager and the login buttons, hidden until MainLayerUI shows
+	// them. The admin button calls MainLayerUI.AdminLogin, as the scene's click event would.
+	static void MainScene()
+	{
+		Controller<MainSceneController>("MainSceneController");
+		var layer = Controller<MainLayerUI>("MainLayer");
+		var panel = Node(layer.transform, "Panel");
+		var snap = Child(panel, "ScrollSnap", typeof(MsgUIBehaviour), typeof(ScrollSnap));
+		for (int i = 1; i <= 4; i++) Node(snap.transform, "page" + i);
+		Hide(Labelled(panel, "GuestLoginButton", "游客登录"));
+		Hide(Labelled(panel, "WXLoginButton", "微信登录"));
+		Labelled(panel, "AdminLoginButton", "管理员登录").GetComponent<Button>().onClick.AddListener(layer.AdminLogin);
+	}
+
+	// The bookshelf's menu (user name, head image, log out, the only-Wi-Fi switch, version) and the
+	// yes/no dialog, closed.
+	static void BrowserScene()
+	{
+		Controller<BrowserSceneController>("BrowserSceneController");
+		var menu = new GameObject("Menu");
+		var title = Node(menu.transform, "title");
+		Child(title, "username", typeof(MsgUIBehaviour), typeof(Text), typeof(Button));
+		Child(Node(title, "userimg"), "img", typeof(MsgUIBehaviour), typeof(RawImage));
+		var domain = Node(Node(menu.transform, "content"), "userdomain");
+		Labelled(domain, "LogoutButton", "切换账号");
+		Labelled(domain, "helpButton", "帮助");
+		Labelled(domain, "QAButton", "常见问题");
+		var wifi = Child(domain, "OnlyWiFiSwitch", typeof(RectTransform), typeof(Button));
+		((RectTransform)wifi.transform).sizeDelta = new Vector2(120, 60);
+		var knob = Child(wifi.transform, "slider", typeof(RectTransform));
+		((RectTransform)knob.transform).sizeDelta = new Vector2(50, 50);
+		var onlywifi = wifi.AddComponent<SwitchMsgUI>();
+		onlywifi.key = "OnlyWiFiDown";
+		onlywifi.slider = (RectTransform)knob.transform;
+		onlywifi.spacing = 5;
+		onlywifi.maxOn = true;
+		onlywifi.defaultValue = 1;
+		var version = Labelled(Node(menu.transform, "buttom"), "versionButton", "");
+		Child(version.transform, "tip").SetActive(false);
+
+		var dialog = new GameObject("DialogTip", typeof(CanvasGroup));
+		Hide(dialog);
+		var div = Node(dialog.transform, "div");
+		Child(div, "errortitle", typeof(MsgUIBehaviour), typeof(Text));
+		Child(div, "errormsg", typeof(MsgUIBehaviour), typeof(Text));
+		Labelled(div, "YesButton", "");
+		Labelled(div, "NoButton", "");
+		dialog.AddComponent<DialogTipUI>();
 	}
 
 	static GameObject Global<T>(string name) where T : Component
@@ -41,5 +96,33 @@ public static class Scenes
 	static T Controller<T>(string name) where T : Component
 	{
 		return new GameObject(name).AddComponent<T>();
+	}
+
+	static Transform Node(Transform parent, string name)
+	{
+		return Child(parent, name).transform;
+	}
+
+	static GameObject Child(Transform parent, string name, params Type[] components)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		foreach (var type in components) go.AddComponent(type);
+		return go;
+	}
+
+	// A button found by path (MsgUIBehaviour), with its label in a child Text.
+	static GameObject Labelled(Transform parent, string name, string label)
+	{
+		var go = Child(parent, name, typeof(MsgUIBehaviour), typeof(Button));
+		Child(go.transform, "Text", typeof(Text)).GetComponent<Text>().text = label;
+		return go;
+	}
+
+	static void Hide(GameObject go)
+	{
+		var group = go.GetComponent<CanvasGroup>() ?? go.AddComponent<CanvasGroup>();
+		group.alpha = 0;
+		group.blocksRaycasts = false;
 	}
 }

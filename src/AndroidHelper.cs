@@ -1,6 +1,7 @@
 /*
- * The app's bridge to its Android activity: system bars, splash view and settings pages, called
- * through the player's current activity.
+ * The app's bridge to its Android activity: system bars, splash view, settings pages, clipboard and
+ * phone, and the WeChat SDK (whose answers come back by UnitySendMessage to
+ * UserInfoController.receiveWXCode), called through the player's current activity.
  */
 using UnityEngine;
 
@@ -36,5 +37,37 @@ public static class AndroidHelper
     public static void OpenNetSetting()
     {
         Activity.Call("OpenNetSetting");
+    }
+
+    public static void OpenAuthSetting()
+    {
+        Activity.Call("OpenAuthSetting");
+    }
+
+    public static void CopyText(string text)
+    {
+        Activity.Call("CopyText", text);
+    }
+
+    public static void CallPhone(string number)
+    {
+        Activity.Call("CallPhone", number);
+    }
+
+    public static void initWeChat(string appid)
+    {
+        Activity.Call("initWeChat", appid);
+    }
+
+    /// <summary>Answered with WXStateCode.INSTALL or NOT_INSTALL.</summary>
+    public static void isInstallWeChat()
+    {
+        Activity.Call("isInstallWeChat");
+    }
+
+    /// <summary>Answered with an auth code, or with one of WXStateCode's error codes.</summary>
+    public static void WeChatLogin()
+    {
+        Activity.Call("WeChatLogin");
     }
 }

@@ -42,7 +42,9 @@ public class SwitchMsgUI : UIControllerBase
 
     private void Start()
     {
-        defaultValue = PlayerPrefs.GetInt(key, defaultValue);
+        // The only-Wi-Fi switch shows the user's own setting (kept as PlayerPrefs "<unionid>ONLYWIFI").
+        var user = new DataBase("userbean").Value as UserInfoBean;
+        defaultValue = key == "OnlyWiFiDown" && user != null ? user.isonlywifi : PlayerPrefs.GetInt(key, defaultValue);
 
         if(maxOn)
             ismax = defaultValue == 1;

@@ -97,6 +97,8 @@ public class UserInfoController : UserControllerBase
                 new DataBase("usertypelist", new UserType[] { UserType.ThirdPartyUser });
                 break;
         }
+        // MainLayerUI's 15050: the login buttons show if no last user was logged in above.
+        SendMsg(new MessageBase(15050));
     }
 
     public void receiveWXCode(string code)

@@ -1,5 +1,6 @@
 // Stand-in for the Android device behind the app's Java calls (not a Unity type): it logs each call
-// and answers through the handler registered for that method name, if any.
+// and answers through the handler registered for that method name, if any (WeChatApp's to begin with).
+// The device's own answers reach the app as UnitySendMessage does: on the next frame.
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +10,19 @@ namespace UnityEngine
 	{
 		/// <summary>Answers by method name: the arguments in, the value back.</summary>
 		public static readonly Dictionary<string, Func<object[], object>> Handlers = new Dictionary<string, Func<object[], object>>();
+
+		static AndroidDevice() { WeChatApp.Register(); }
+
+		/// <summary>Calls method(message) on the GameObject of that name at the start of the next frame.</summary>
+		public static void UnitySendMessage(string gameObject, string method, string message)
+		{
+			Engine.Defer(() =>
+			{
+				var target = GameObject.Find(gameObject);
+				if (target != null) target.SendMessage(method, message);
+				else Debug.LogWarning("UnitySendMessage: no GameObject " + gameObject);
+			});
+		}
 
 		internal static object Invoke(string className, string method, object[] args, Type result = null)
 		{

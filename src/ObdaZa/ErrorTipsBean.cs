@@ -1,0 +1,9 @@
+/*
+ * The tip a sub-app in error carries (SubAppBean.errorbean), sent with the panel's error state.
+ */
+namespace ObdaZa
+{
+	public class ErrorTipsBean : TipsBean
+	{
+	}
+}

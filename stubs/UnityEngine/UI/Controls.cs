@@ -1,0 +1,92 @@
+// Stand-in for uGUI's controls (Selectable, Button, Toggle, Slider, InputField) and images (Image,
+// RawImage), kept as data with their events; the host's click and type commands drive them.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+	public class Selectable : EventSystems.UIBehaviour
+	{
+		public bool interactable { get; set; } = true;
+	}
+
+	public class Button : Selectable
+	{
+		[Serializable] public class ButtonClickedEvent : UnityEvent { }
+		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+	}
+
+	public class Toggle : Selectable
+	{
+		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
+		public ToggleEvent onValueChanged = new ToggleEvent();
+		bool on;
+		public bool isOn
+		{
+			get { return on; }
+			set { if (on == value) return; on = value; onValueChanged.Invoke(value); }
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		[Serializable] public class SliderEvent : UnityEvent<float> { }
+		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+		public float minValue { get; set; }
+		public float maxValue { get; set; } = 1f;
+		float current;
+		public float value
+		{
+			get { return current; }
+			set
+			{
+				float v = Mathf.Clamp(value, minValue, maxValue);
+				if (v == current) return;
+				current = v;
+				onValueChanged.Invoke(v);
+			}
+		}
+	}
+
+	public class InputField : Selectable
+	{
+		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
+		[Serializable] public class SubmitEvent : UnityEvent<string> { }
+		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+		string current = "";
+		public string text
+		{
+			get { return current; }
+			set
+			{
+				string v = value ?? "";
+				if (v == current) return;
+				current = v;
+				onValueChanged.Invoke(v);
+			}
+		}
+	}
+
+	public class Image : MaskableGraphic
+	{
+		public float fillAmount { get; set; } = 1f;
+	}
+
+	public class RawImage : MaskableGraphic
+	{
+		public Texture texture { get; set; }
+	}
+}
+
+namespace UnityEngine
+{
+	/// <summary>A UI group's fade and input switches (uGUI's CanvasGroup).</summary>
+	public sealed class CanvasGroup : Behaviour
+	{
+		public float alpha { get; set; } = 1f;
+		public bool interactable { get; set; } = true;
+		public bool blocksRaycasts { get; set; } = true;
+		public bool ignoreParentGroups { get; set; }
+	}
+}

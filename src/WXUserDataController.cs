@@ -155,6 +155,8 @@ public class WXUserDataController : DataControllerBase
         else
         {
             data = new ObdaZa.DataBase("userbean", curUserBean);
+            // A new login hears the settings and network changes as a restored one does (initUserInfo).
+            RegisterSelf(this, new ushort[]{ 18075,18078,18077 });
         }
         //只是存储 授权和Info数据库，下载的微信头像相当于缓存，不存储（Url存储即可）
         DBHelper.CreateUserinfo(curUserBean);

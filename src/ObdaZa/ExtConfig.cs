@@ -20,7 +20,9 @@ namespace ObdaZa
 		public static float APP_CHECK_UPDATE_SPAN;
 		public static float SUBAPP_CHECK_UPDATE_SPAN;
 		public static int open_reporter;
-		public static string sqlversion;
+		// The current database's file (a SimpleSQLManager's workingName); BrowserDataController picks
+		// it out before this file is read, so it has its value here too.
+		public static string sqlversion = "browser_v2.db";
 		public static int ISTEST;
 		public static string QA_QQ;
 		public static string QA_TEL;

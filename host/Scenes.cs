@@ -23,6 +23,8 @@ public static class Scenes
 		var center = Engine.CreateAsset("MessageCenter");
 		center.AddComponent<MessageCenter>();
 		Engine.Resources["Prefabs/MessageCenter"] = center;
+		// XLuaLoader.Instance's prefab, when no scene holds a GameObject "XLuaLoader".
+		Engine.Resources["Prefabs/controllers/hotfix/XluaLoader"] = Engine.CreateAsset("XluaLoader").AddComponent<XLuaLoader>();
 	}
 
 	// The boot scene: MessageCenter, and the app's global controllers, inactive until it has set up
@@ -33,6 +35,7 @@ public static class Scenes
 		center.OnFinishActiveList.Add(Global<BrowserApplicationCtrl>("BrowserApplicationCtrl"));
 		center.OnFinishActiveList.Add(Global<UserInfoController>("UserInfoController"));
 		center.OnFinishActiveList.Add(Global<AdminUserDataController>("AdminUserDataController"));
+		center.OnFinishActiveList.Add(Global<XluaHotfixCtrl>("XluaHotfixCtrl"));
 	}
 
 	// The login screen: the pictures' pager and the login buttons, hidden until MainLayerUI shows

@@ -21,12 +21,13 @@ public static class Player
 		UnityEngine.Debug.Log("[host] " + text);
 	}
 
-	/// <summary>A new start of the app on a data folder: scenes and prefabs registered, the boot scene loaded.</summary>
-	public static void Start(string dataFolder)
+	/// <summary>A new start of the app on a data folder: scenes and prefabs registered, the boot scene loaded.
+	/// The shipped StreamingAssets are used unless another folder is given.</summary>
+	public static void Start(string dataFolder, string streamingAssets = null)
 	{
 		Engine.Reset();
 		Application.DataFolder = dataFolder;
-		string assets = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StreamingAssets");
+		string assets = streamingAssets ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StreamingAssets");
 		if (Directory.Exists(assets)) Application.StreamingAssetsFolder = assets;
 		Scenes.Register();
 		SceneManager.sceneLoaded += (scene, mode) => Log("scene loaded: " + scene.name);

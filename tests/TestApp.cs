@@ -16,7 +16,7 @@ public static class TestApp
 		return dir;
 	}
 
-	public static void Start(string dataFolder = null)
+	public static void Start(string dataFolder = null, string streamingAssets = null)
 	{
 		foreach (var type in typeof(MessageCenter).Assembly.GetTypes())
 			if (!type.ContainsGenericParameters)
@@ -25,6 +25,6 @@ public static class TestApp
 					t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(InstanceManager).GetField("g_this", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(XLuaLoader).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		Player.Start(dataFolder ?? NewFolder());
+		Player.Start(dataFolder ?? NewFolder(), streamingAssets);
 	}
 }

@@ -108,9 +108,9 @@ public static class Scenes
 
 	static GameObject Child(Transform parent, string name, params Type[] components)
 	{
-		var go = new GameObject(name);
+		// Components first: a RectTransform takes the place of the Transform before it is parented.
+		var go = new GameObject(name, components);
 		go.transform.SetParent(parent, false);
-		foreach (var type in components) go.AddComponent(type);
 		return go;
 	}
 

@@ -4,6 +4,7 @@
  */
 using System;
 using System.Collections.Generic;
+using EzStoryboard.Player;
 using ObdaZa;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +17,7 @@ public static class Scenes
 		Engine.Scenes[Player.BootScene] = Boot;
 		Engine.Scenes["mainSceneugui"] = MainScene;
 		Engine.Scenes["BrowserSceneugui"] = BrowserScene;
+		Engine.Scenes["ExtendScene"] = ExtendScene;
 		// The bus's root survives scene changes like the global controllers do.
 		var system = Engine.CreateAsset("MessageSystem");
 		system.AddComponent<InstanceMonoBehavior>();
@@ -86,6 +88,13 @@ public static class Scenes
 		Labelled(div, "YesButton", "");
 		Labelled(div, "NoButton", "");
 		dialog.AddComponent<DialogTipUI>();
+	}
+
+	// The frame of an opened sub-app: "Main Storyboard" holds the storyboard player. Its path is given
+	// when a sub-app opens (ExtendSceneActiveState), so it loads nothing on its own start.
+	static void ExtendScene()
+	{
+		new GameObject("Main Storyboard").AddComponent<EzStoryboardPlayer>().AutoLoad = false;
 	}
 
 	static GameObject Global<T>(string name) where T : Component

@@ -38,6 +38,15 @@ public static class Scenes
 		center.OnFinishActiveList.Add(Global<UserInfoController>("UserInfoController"));
 		center.OnFinishActiveList.Add(Global<AdminUserDataController>("AdminUserDataController"));
 		center.OnFinishActiveList.Add(Global<XluaHotfixCtrl>("XluaHotfixCtrl"));
+		// The orders, tasks and downloads, the sub-app resources and lists, the host app's update check.
+		foreach (var type in new[] { typeof(OrderCenterController), typeof(ResDownloadOrderCtrl), typeof(StreamDownOrderCtrl),
+			typeof(ResLoadOrderCtrl), typeof(ResDownloadCtrl), typeof(ResourceTaskCtrl), typeof(PacketResCtrl),
+			typeof(SubAppResCtrl), typeof(AppHotfixCtrl) })
+			center.OnFinishActiveList.Add(Global(type));
+		// NetAppInfoController does not keep itself across scenes: it sits on the sub-app list's object.
+		var subApps = Global(typeof(SubAppDataController));
+		subApps.AddComponent<NetAppInfoController>();
+		center.OnFinishActiveList.Add(subApps);
 	}
 
 	// The login screen: the pictures' pager and the login buttons, hidden until MainLayerUI shows
@@ -102,6 +111,14 @@ public static class Scenes
 		var go = new GameObject(name);
 		go.SetActive(false);
 		go.AddComponent<T>();
+		return go;
+	}
+
+	static GameObject Global(System.Type type)
+	{
+		var go = new GameObject(type.Name);
+		go.SetActive(false);
+		go.AddComponent(type);
 		return go;
 	}
 

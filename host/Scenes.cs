@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using EzStoryboard.Player;
 using ObdaZa;
+using SimpleSQL;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -35,8 +36,16 @@ public static class Scenes
 	{
 		var center = new GameObject("MessageCenter").AddComponent<MessageCenter>();
 		center.OnFinishActiveList.Add(Global<BrowserApplicationCtrl>("BrowserApplicationCtrl"));
-		center.OnFinishActiveList.Add(Global<UserInfoController>("UserInfoController"));
-		center.OnFinishActiveList.Add(Global<AdminUserDataController>("AdminUserDataController"));
+		// The local config and the database: this version's database file (ExtConfig.sqlversion names
+		// it) and the previous version's, which is merged into it.
+		var data = Global<BrowserDataController>("BrowserDataController");
+		data.GetComponent<SimpleSQLManager>().workingName = "browser_v2.db";
+		data.AddComponent<SimpleSQLManager>().workingName = "browser_v1.db";
+		center.OnFinishActiveList.Add(data);
+		// The installed packets' configs, the users and their sign-in.
+		foreach (var type in new[] { typeof(PacketDataController), typeof(UserInfoController), typeof(AdminUserDataController),
+			typeof(GuestUserDataController), typeof(WXUserDataController), typeof(NetWXUserController) })
+			center.OnFinishActiveList.Add(Global(type));
 		center.OnFinishActiveList.Add(Global<XluaHotfixCtrl>("XluaHotfixCtrl"));
 		// The orders, tasks and downloads, the sub-app resources and lists, the host app's update check.
 		foreach (var type in new[] { typeof(OrderCenterController), typeof(ResDownloadOrderCtrl), typeof(StreamDownOrderCtrl),
@@ -88,6 +97,7 @@ public static class Scenes
 		onlywifi.defaultValue = 1;
 		var version = Labelled(Node(menu.transform, "buttom"), "versionButton", "");
 		Child(version.transform, "tip").SetActive(false);
+		menu.AddComponent<MenuUI>();
 
 		var dialog = new GameObject("DialogTip", typeof(CanvasGroup));
 		Hide(dialog);

@@ -298,19 +298,21 @@ public class DownloadTests : IDisposable
 		string dir = TestApp.NewFolder();
 		File.WriteAllText(Path.Combine(dir, "a.json"), "{\"a\":1}");
 		File.WriteAllText(Path.Combine(dir, "b.json"), "{\"b\":2}");
-		var data = Net.Listen<DataManager>(ToolMessageHelper.LOCAL_CONFIG_LOAD_OVER, ToolMessageHelper.PKG_DEL_SUCCESS);
+		// Two data ids that nothing else hears (BrowserDataController takes the config order's own).
+		const ushort finished = 18298, loaded = 18299;
+		var data = Net.Listen<DataManager>(finished, loaded);
 		var order = new ResLoadOrder { CreatorID = "local", autoStartTask = true };
 		foreach (string path in new[] { Path.Combine(dir, "a.json"), "file://" + Path.Combine(dir, "b.json"), Path.Combine(dir, "none.json") })
 			order.needhandleRes.Add(new ResloadInfo { path = path, type = InfoType.TextInfo });
-		order.updateOrderTargetMsgID.Add(ToolMessageHelper.PKG_DEL_SUCCESS);
-		order.OrderFinishTargetMsgID.Add(ToolMessageHelper.LOCAL_CONFIG_LOAD_OVER);
+		order.updateOrderTargetMsgID.Add(loaded);
+		order.OrderFinishTargetMsgID.Add(finished);
 
 		Net.Send(new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, order));
-		Assert.True(Net.Until(() => data.Count(ToolMessageHelper.LOCAL_CONFIG_LOAD_OVER) == 1));
+		Assert.True(Net.Until(() => data.Count(finished) == 1));
 
 		Assert.Equal(new object[] { "{\"a\":1}", "{\"b\":2}", "" },
-			data.Values<ResloadInfo>(ToolMessageHelper.PKG_DEL_SUCCESS).Select(i => i.data).ToArray());
-		Assert.Same(order, data.Values<ResLoadOrder>(ToolMessageHelper.LOCAL_CONFIG_LOAD_OVER).Single());
+			data.Values<ResloadInfo>(loaded).Select(i => i.data).ToArray());
+		Assert.Same(order, data.Values<ResLoadOrder>(finished).Single());
 	}
 
 	[Fact]

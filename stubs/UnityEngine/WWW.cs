@@ -32,6 +32,8 @@ namespace UnityEngine
 			{
 				if (error != null) failure = error;
 				done = true;
+				// isDone holds from the next frame on: the engine stays busy until that frame starts.
+				Engine.Post(() => { });
 			};
 			transfer.Start();
 		}

@@ -53,6 +53,14 @@ namespace UnityEngine
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
 		bool created;
+		/// <summary>The texture that ReadPixels reads from; null is the screen.</summary>
+		public static RenderTexture active { get; set; }
+
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
+		{
+			return new RenderTexture(width, height, depthBuffer, format);
+		}
+
 		public bool Create() { created = true; return true; }
 		public bool IsCreated() { return created; }
 		public void Release() { created = false; }
@@ -76,6 +84,19 @@ namespace UnityEngine
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 		public float aspect { get { return (float)pixelWidth / pixelHeight; } }
+
+		/// <summary>Takes the other camera's settings, and its place and layer as Unity does.</summary>
+		public void CopyFrom(Camera other)
+		{
+			fieldOfView = other.fieldOfView;
+			nearClipPlane = other.nearClipPlane;
+			farClipPlane = other.farClipPlane;
+			depthTextureMode = other.depthTextureMode;
+			targetTexture = other.targetTexture;
+			transform.position = other.transform.position;
+			transform.rotation = other.transform.rotation;
+			gameObject.layer = other.gameObject.layer;
+		}
 
 		/// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
 		public static Camera main

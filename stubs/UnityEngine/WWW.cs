@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW: fetches a URL (HTTP, file:// or a rooted path) on its own thread into
 // memory. isDone, progress and error can be read from any thread while it runs (a loop may wait on
-// isDone); a coroutine can yield it. The body comes as bytes, text, a texture or an AssetBundle.
+// isDone); a coroutine can yield it and resumes on a later frame. The body comes as bytes, text, a
+// texture or an AssetBundle.
 using System;
 using System.IO;
 using System.Text;
@@ -39,8 +40,11 @@ namespace UnityEngine
 		}
 
 		public string url { get; private set; }
-		public bool isDone { get { return done && Time.frameCount > startFrame; } }
-		public override bool keepWaiting { get { return !isDone; } }
+		/// <summary>True once the transfer has ended, which code waiting for it in a loop on the main thread
+		/// (where no frame passes) relies on.</summary>
+		public bool isDone { get { return done; } }
+		/// <summary>As in Unity, a coroutine that yields the request resumes on a later frame, never the one it was made in.</summary>
+		public override bool keepWaiting { get { return !done || Time.frameCount <= startFrame; } }
 		public string error { get { return isDone ? failure : null; } }
 
 		public float progress

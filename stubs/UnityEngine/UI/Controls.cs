@@ -68,7 +68,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Image : MaskableGraphic
+	public partial class Image : MaskableGraphic
 	{
 		public float fillAmount { get; set; } = 1f;
 	}

@@ -33,7 +33,7 @@ namespace UnityEngine
 			{
 				if (error != null) failure = error;
 				done = true;
-				// isDone holds from the next frame on: the engine stays busy until that frame starts.
+				// The engine stays busy until the next frame starts, when scripts polling isDone see the end.
 				Engine.Post(() => { });
 			};
 			transfer.Start();

@@ -2,18 +2,22 @@
  * The built-in scenes and prefabs as Unity would load them: each object the code looks up, with the
  * components and serialized fields it needs. No scene file is written; these are their layouts.
  */
+using System;
 using System.Collections.Generic;
 using EzStoryboard.Player;
 using ObdaZa;
+using SimpleSQL;
 using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 
 public static class Scenes
 {
 	public static void Register()
 	{
 		Engine.Scenes[Player.BootScene] = Boot;
-		Engine.Scenes["mainSceneugui"] = () => Controller<MainSceneController>("MainSceneController");
-		Engine.Scenes["BrowserSceneugui"] = () => Controller<BrowserSceneController>("BrowserSceneController");
+		Engine.Scenes["mainSceneugui"] = MainScene;
+		Engine.Scenes["BrowserSceneugui"] = BrowserScene;
 		Engine.Scenes["ExtendScene"] = ExtendScene;
 		// The bus's root survives scene changes like the global controllers do.
 		var system = Engine.CreateAsset("MessageSystem");
@@ -34,6 +38,16 @@ public static class Scenes
 	{
 		var center = new GameObject("MessageCenter").AddComponent<MessageCenter>();
 		center.OnFinishActiveList.Add(Global<BrowserApplicationCtrl>("BrowserApplicationCtrl"));
+		// The local config and the database: this version's database file (ExtConfig.sqlversion names
+		// it) and the previous version's, which is merged into it.
+		var data = Global<BrowserDataController>("BrowserDataController");
+		data.GetComponent<SimpleSQLManager>().workingName = "browser_v2.db";
+		data.AddComponent<SimpleSQLManager>().workingName = "browser_v1.db";
+		center.OnFinishActiveList.Add(data);
+		// The installed packets' configs, the users and their sign-in.
+		foreach (var type in new[] { typeof(PacketDataController), typeof(UserInfoController), typeof(AdminUserDataController),
+			typeof(GuestUserDataController), typeof(WXUserDataController), typeof(NetWXUserController) })
+			center.OnFinishActiveList.Add(Global(type));
 		center.OnFinishActiveList.Add(Global<XluaHotfixCtrl>("XluaHotfixCtrl"));
 		// The orders, tasks and downloads, the unpacking, the sub-app resources and lists, the update
 		// checks of the host app and of the sub-apps.
@@ -46,6 +60,57 @@ public static class Scenes
 		var subApps = Global(typeof(SubAppDataController));
 		subApps.AddComponent<NetAppInfoController>();
 		center.OnFinishActiveList.Add(subApps);
+	}
+
+	// The login screen: the pictures' pager and the login buttons, hidden until MainLayerUI shows
+	// them. The admin button calls MainLayerUI.AdminLogin, as the scene's click event would.
+	static void MainScene()
+	{
+		Controller<MainSceneController>("MainSceneController");
+		var layer = Controller<MainLayerUI>("MainLayer");
+		var panel = Node(layer.transform, "Panel");
+		var snap = Child(panel, "ScrollSnap", typeof(MsgUIBehaviour), typeof(ScrollSnap));
+		for (int i = 1; i <= 4; i++) Node(snap.transform, "page" + i);
+		Hide(Labelled(panel, "GuestLoginButton", "游客登录"));
+		Hide(Labelled(panel, "WXLoginButton", "微信登录"));
+		Labelled(panel, "AdminLoginButton", "管理员登录").GetComponent<Button>().onClick.AddListener(layer.AdminLogin);
+	}
+
+	// The bookshelf's menu (user name, head image, log out, the only-Wi-Fi switch, version) and the
+	// yes/no dialog, closed.
+	static void BrowserScene()
+	{
+		Controller<BrowserSceneController>("BrowserSceneController");
+		var menu = new GameObject("Menu");
+		var title = Node(menu.transform, "title");
+		Child(title, "username", typeof(MsgUIBehaviour), typeof(Text), typeof(Button));
+		Child(Node(title, "userimg"), "img", typeof(MsgUIBehaviour), typeof(RawImage));
+		var domain = Node(Node(menu.transform, "content"), "userdomain");
+		Labelled(domain, "LogoutButton", "切换账号");
+		Labelled(domain, "helpButton", "帮助");
+		Labelled(domain, "QAButton", "常见问题");
+		var wifi = Child(domain, "OnlyWiFiSwitch", typeof(RectTransform), typeof(Button));
+		((RectTransform)wifi.transform).sizeDelta = new Vector2(120, 60);
+		var knob = Child(wifi.transform, "slider", typeof(RectTransform));
+		((RectTransform)knob.transform).sizeDelta = new Vector2(50, 50);
+		var onlywifi = wifi.AddComponent<SwitchMsgUI>();
+		onlywifi.key = "OnlyWiFiDown";
+		onlywifi.slider = (RectTransform)knob.transform;
+		onlywifi.spacing = 5;
+		onlywifi.maxOn = true;
+		onlywifi.defaultValue = 1;
+		var version = Labelled(Node(menu.transform, "buttom"), "versionButton", "");
+		Child(version.transform, "tip").SetActive(false);
+		menu.AddComponent<MenuUI>();
+
+		var dialog = new GameObject("DialogTip", typeof(CanvasGroup));
+		Hide(dialog);
+		var div = Node(dialog.transform, "div");
+		Child(div, "errortitle", typeof(MsgUIBehaviour), typeof(Text));
+		Child(div, "errormsg", typeof(MsgUIBehaviour), typeof(Text));
+		Labelled(div, "YesButton", "");
+		Labelled(div, "NoButton", "");
+		dialog.AddComponent<DialogTipUI>();
 	}
 
 	// The frame of an opened sub-app: its controller, the AR camera (started by ExtendSceneActiveState)
@@ -79,5 +144,33 @@ public static class Scenes
 	static T Controller<T>(string name) where T : Component
 	{
 		return new GameObject(name).AddComponent<T>();
+	}
+
+	static Transform Node(Transform parent, string name)
+	{
+		return Child(parent, name).transform;
+	}
+
+	static GameObject Child(Transform parent, string name, params Type[] components)
+	{
+		// Components first: a RectTransform takes the place of the Transform before it is parented.
+		var go = new GameObject(name, components);
+		go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	// A button found by path (MsgUIBehaviour), with its label in a child Text.
+	static GameObject Labelled(Transform parent, string name, string label)
+	{
+		var go = Child(parent, name, typeof(MsgUIBehaviour), typeof(Button));
+		Child(go.transform, "Text", typeof(Text)).GetComponent<Text>().text = label;
+		return go;
+	}
+
+	static void Hide(GameObject go)
+	{
+		var group = go.GetComponent<CanvasGroup>() ?? go.AddComponent<CanvasGroup>();
+		group.alpha = 0;
+		group.blocksRaycasts = false;
 	}
 }

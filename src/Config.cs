@@ -1,5 +1,7 @@
 /*
- * Where the app keeps its files: the roots of the download cache under the persistent data folder.
+ * Where the app keeps its files (the download cache under the persistent data folder, the shipped
+ * StreamingAssets' URL, a sub-app's places on the device and the server) and the device's state
+ * (the network, as NetState's values, and the iPhone X screen).
  */
 using UnityEngine;
 

@@ -16,10 +16,10 @@ public static class TestApp
 		return dir;
 	}
 
-	public static void Start(string dataFolder = null)
+	public static void Start(string dataFolder = null, string streamingAssets = null)
 	{
 		ForgetSingletons();
-		Player.Start(dataFolder ?? NewFolder());
+		Player.Start(dataFolder ?? NewFolder(), streamingAssets);
 	}
 
 	/// <summary>The app's static instances forgotten, as in a new process: ObdaZa's, SceneStudio's

@@ -33,6 +33,8 @@ namespace UnityEngine
 			{
 				if (error != null) failure = error;
 				done = true;
+				// The engine stays busy until the next frame starts, when scripts polling isDone see the end.
+				Engine.Post(() => { });
 			};
 			transfer.Start();
 		}

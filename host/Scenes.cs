@@ -30,6 +30,11 @@ public static class Scenes
 		Engine.Resources["Prefabs/controllers/model/StandardCube"] = Engine.CreateAsset("StandardCube");
 		// XLuaLoader.Instance's prefab, when no scene holds a GameObject "XLuaLoader".
 		Engine.Resources["Prefabs/controllers/hotfix/XluaLoader"] = Engine.CreateAsset("XluaLoader").AddComponent<XLuaLoader>();
+		// A sub-app's item in the bookshelf (SubAppUI) and the looks of an item not yet installed
+		// (blank placeholders).
+		Engine.Resources["Prefabs/controllers/UI/subappui"] = SubAppItem();
+		Engine.Resources["Shaders/grey"] = new Material(Shader.Find("UI/Grey")) { name = "grey" };
+		Engine.Resources["Shaders/normal"] = new Material(Shader.Find("UI/Default")) { name = "normal" };
 	}
 
 	// The boot scene: MessageCenter, and the app's global controllers, inactive until it has set up
@@ -103,6 +108,11 @@ public static class Scenes
 		Child(version.transform, "tip").SetActive(false);
 		menu.AddComponent<MenuUI>();
 
+		SubAppList();
+		SubAppPanel();
+		UpdatePanel();
+		CustomSubAppPanel();
+
 		var dialog = new GameObject("DialogTip", typeof(CanvasGroup));
 		Hide(dialog);
 		var div = Node(dialog.transform, "div");
@@ -111,6 +121,110 @@ public static class Scenes
 		Labelled(div, "YesButton", "");
 		Labelled(div, "NoButton", "");
 		dialog.AddComponent<DialogTipUI>();
+	}
+
+	// The bookshelf (SubAppUI): a scroll view whose content holds the sub-apps' items, the pull-down
+	// refresh sign and the no-list message with its button.
+	static void SubAppList()
+	{
+		var view = new GameObject("Scroll View", typeof(ScrollRect));
+		var viewport = Node(view.transform, "Viewport");
+		view.GetComponent<ScrollRect>().content = (RectTransform)Child(viewport, "content", typeof(RectTransform), typeof(GridLayoutGroup)).transform;
+		var error = Child(viewport, "error", typeof(MsgUIBehaviour));
+		Hide(error);
+		Child(error.transform, "errormsg", typeof(MsgUIBehaviour), typeof(Text));
+		Labelled(error.transform, "Button", "");
+		var refresh = Child(view.transform, "refreshport", typeof(MsgUIBehaviour));
+		Hide(refresh);
+		Child(refresh.transform, "anim", typeof(Animator));
+		view.AddComponent<SubAppUI>();
+	}
+
+	// A sub-app's detail panel (SubAppPanelCtrl), closed: its texts, icon and introduction, and the
+	// download, start and update buttons with the download bar.
+	static void SubAppPanel()
+	{
+		var panel = new GameObject("SubAppPanel", typeof(CanvasGroup), typeof(ScrollRect));
+		Hide(panel);
+		Labelled(Node(panel.transform, "title"), "backButton", "返回");
+		var bottom = Node(panel.transform, "bottom");
+		var downButton = Child(bottom, "DownButton", typeof(RectTransform), typeof(MsgUIBehaviour), typeof(Button));
+		Child(downButton.transform, "Text", typeof(Text)).GetComponent<Text>().text = "下载";
+		Hide(Labelled(bottom, "StartButton", "开始"));
+		Hide(Labelled(bottom, "UpdateButton", "更新"));
+		var down = Child(bottom, "downmodel", typeof(MsgUIBehaviour));
+		Hide(down);
+		var bar = Child(down.transform, "downloadProgressBar", typeof(MsgUIBehaviour), typeof(Slider));
+		Child(bar.transform, "FillArea", typeof(Image));
+		Child(down.transform, "progresssize", typeof(MsgUIBehaviour), typeof(Text));
+		foreach (var name in new[] { "pausedownButton", "resumedownButton", "replayButton" })
+			Hide(Labelled(down.transform, name, ""));
+		Labelled(down.transform, "stopdownButton", "");
+		Child(Node(panel.transform, "preview"), "list", typeof(MsgUIBehaviour));
+		var content = Node(Node(panel.transform, "viewport"), "content");
+		var info = Node(content, "info");
+		foreach (var part in new[] { "text", "anim" })
+		{
+			var texts = Child(info, part, typeof(MsgUIBehaviour));
+			foreach (var name in new[] { "SubApptitle", "subappversion", "subappsize", "subappreleaseid", "subappreleasedate", "subappauthorname" })
+				Child(texts.transform, name, typeof(Text));
+		}
+		Child(info, "icon", typeof(RectTransform), typeof(MsgUIBehaviour), typeof(RawImage));
+		Child(info, "t_icon", typeof(RectTransform));
+		Child(Node(Node(content, "insScrollView"), "Viewport"), "intruduction", typeof(MsgUIBehaviour), typeof(Text));
+		panel.AddComponent<SubAppPanelCtrl>();
+	}
+
+	// The update panel (UpdatePanelUI), closed: the release note and the update button.
+	static void UpdatePanel()
+	{
+		var panel = new GameObject("UpdatePanel", typeof(CanvasGroup));
+		Hide(panel);
+		var content = Node(panel.transform, "content");
+		Child(Node(Node(content, "insScrollView"), "Viewport"), "intruduction", typeof(MsgUIBehaviour), typeof(Text));
+		Labelled(Node(panel.transform, "bottom"), "UpdateButton", "更新");
+		panel.AddComponent<UpdatePanelUI>();
+	}
+
+	// The test mode's own list (CustomSubAppPanelUI), closed: the bucket URL, the app ids and submit.
+	static void CustomSubAppPanel()
+	{
+		var panel = new GameObject("CustomSubAppPanel", typeof(CanvasGroup));
+		Hide(panel);
+		var list = Node(panel.transform, "list");
+		Child(list, "UriInputField", typeof(MsgUIBehaviour), typeof(InputField));
+		Child(list, "SubAppidInputField", typeof(MsgUIBehaviour), typeof(InputField));
+		Labelled(panel.transform, "SubmitButton", "提交");
+		panel.AddComponent<CustomSubAppPanelUI>();
+	}
+
+	// The bookshelf's item (SubAppMsgUI): icon, name, and the overlays of a download, an unpack, an
+	// error and the delete mode, hidden.
+	static GameObject SubAppItem()
+	{
+		var item = Engine.CreateAsset("subappui");
+		item.AddComponent<CanvasGroup>();
+		var ui = item.AddComponent<SubAppMsgUI>();
+		ui.icon = Child(item.transform, "icon", typeof(RawImage));
+		ui.button = ui.icon.AddComponent<Button>();
+		ui.nametext = Child(item.transform, "name", typeof(Text)).GetComponent<Text>();
+		ui.downmodel = Overlay(item, "downmodel");
+		ui.progressBar = Child(ui.downmodel.transform, "progress", typeof(Image)).GetComponent<Image>();
+		ui.decompressmodel = Overlay(item, "decompressmodel");
+		ui.ziptotalsize = Child(ui.decompressmodel.transform, "total", typeof(Text)).GetComponent<Text>();
+		ui.curzipsize = Child(ui.decompressmodel.transform, "current", typeof(Text)).GetComponent<Text>();
+		ui.errormodel = Overlay(item, "errormodel");
+		Child(ui.errormodel.transform, "message", typeof(Text));
+		ui.delmodel = Overlay(item, "delmodel");
+		Labelled(ui.delmodel.transform, "delButton", "删除");
+		return item;
+	}
+
+	static CustomUIBehaviour Overlay(GameObject item, string name)
+	{
+		var go = Child(item.transform, name, typeof(CanvasGroup), typeof(CustomUIBehaviour));
+		Hide(go);
+		return go.GetComponent<CustomUIBehaviour>();
 	}
 
 	// The frame of an opened sub-app: its controller, the AR camera (started by ExtendSceneActiveState)

@@ -63,6 +63,8 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
         initstate.AddTransition((ushort) SubAppPanelTranID.download, (ushort) SubAppPanelStateID.downloadState);
         initstate.AddTransition((ushort) SubAppPanelTranID.loading, (ushort) SubAppPanelStateID.loadingState);
         initstate.AddTransition((ushort) SubAppPanelTranID.error, (ushort) SubAppPanelStateID.errorState);
+        // The machine starts in init and goes to close at once.
+        initstate.AddTransition((ushort) SubAppPanelTranID.close, (ushort) SubAppPanelStateID.closeState);
 
         //zip状态
         zipstate.AddTransition((ushort) SubAppPanelTranID.error, (ushort) SubAppPanelStateID.errorState);
@@ -80,6 +82,8 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
         //云端状态
         cloudstate.AddTransition((ushort) SubAppPanelTranID.local, (ushort) SubAppPanelStateID.localState);
         cloudstate.AddTransition((ushort) SubAppPanelTranID.error, (ushort) SubAppPanelStateID.errorState);
+        // StartDown's download (the download state's CopyStateData handles coming from here).
+        cloudstate.AddTransition((ushort) SubAppPanelTranID.download, (ushort) SubAppPanelStateID.downloadState);
 
         //下载状态
         downloadstate.AddTransition((ushort) SubAppPanelTranID.error, (ushort) SubAppPanelStateID.errorState);
@@ -88,6 +92,8 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
         downloadstate.AddTransition((ushort) SubAppPanelTranID.zip, (ushort) SubAppPanelStateID.zipState);
         downloadstate.AddTransition((ushort) SubAppPanelTranID.cloud, (ushort) SubAppPanelStateID.cloudState);
         downloadstate.AddTransition((ushort) SubAppPanelTranID.update, (ushort) SubAppPanelStateID.updateState);
+        // The download state's Reason goes local once the sub-app is installed.
+        downloadstate.AddTransition((ushort) SubAppPanelTranID.local, (ushort) SubAppPanelStateID.localState);
 
         //更新状态
         updatestate.AddTransition((ushort) SubAppPanelTranID.local, (ushort) SubAppPanelStateID.localState);
@@ -176,7 +182,9 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
             {
                 SubAppBean bean = (msg as ObjectMessage).value as SubAppBean;
 
-                GetUI("viewport/content/info/icon").GetComponent<RawImage>().texture = curAppbean.iconTexture;
+                // Only the open sub-app's icon; the panel has no bean while closed.
+                if (bean == curAppbean)
+                    GetUI("viewport/content/info/icon").GetComponent<RawImage>().texture = curAppbean.iconTexture;
             }
                 break;
             case (ushort) MessageTypeID.CHANGESTATE:

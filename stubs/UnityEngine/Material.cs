@@ -32,6 +32,8 @@ namespace UnityEngine
 		readonly Dictionary<string, string> tags = new Dictionary<string, string>();
 		readonly List<string> keywords = new List<string>();
 
+		// For Object.Instantiate, which copies the fields into a new material.
+		Material() { }
 		public Material(Shader shader)
 		{
 			if (shader == null) throw new ArgumentNullException("shader");

@@ -108,7 +108,7 @@ public static class Scenes
 		Child(version.transform, "tip").SetActive(false);
 		menu.AddComponent<MenuUI>();
 
-		SubAppList();
+		BrowserMainPanel();
 		SubAppPanel();
 		UpdatePanel();
 		CustomSubAppPanel();
@@ -123,11 +123,29 @@ public static class Scenes
 		dialog.AddComponent<DialogTipUI>();
 	}
 
+	// The bookshelf's frame (BrowserMainPanelUI): the title (its text, the delete mode's cancel, the
+	// web view's back), the bottom bar's toggles (the shop one shown to users other than guests) and
+	// the list.
+	static void BrowserMainPanel()
+	{
+		var main = new GameObject("BrowserMainPanel");
+		var title = Child(main.transform, "titlePanel", typeof(RectTransform), typeof(MsgUIBehaviour));
+		Child(title.transform, "text", typeof(MsgUIBehaviour), typeof(Text)).GetComponent<Text>().text = "我的书架";
+		Hide(Labelled(title.transform, "cancle", "取消"));
+		Hide(Labelled(title.transform, "Back", "返回"));
+		var bottom = Child(main.transform, "bottomPanel", typeof(RectTransform), typeof(MsgUIBehaviour));
+		foreach (var name in new[] { "CloudButton", "ShopButton", "SettingButton" })
+			Child(bottom.transform, name, typeof(Toggle));
+		bottom.transform.Find("ShopButton").gameObject.SetActive(false);
+		SubAppList(main.transform);
+		main.AddComponent<BrowserMainPanelUI>();
+	}
+
 	// The bookshelf (SubAppUI): a scroll view whose content holds the sub-apps' items, the pull-down
 	// refresh sign and the no-list message with its button.
-	static void SubAppList()
+	static void SubAppList(Transform parent)
 	{
-		var view = new GameObject("Scroll View", typeof(ScrollRect));
+		var view = Child(parent, "Scroll View", typeof(RectTransform), typeof(ScrollRect));
 		var viewport = Node(view.transform, "Viewport");
 		view.GetComponent<ScrollRect>().content = (RectTransform)Child(viewport, "content", typeof(RectTransform), typeof(GridLayoutGroup)).transform;
 		var error = Child(viewport, "error", typeof(MsgUIBehaviour));

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.RectTransform: a UI element's anchors, pivot, size and position as data.
+// SetSizeWithCurrentAnchors sets the size along one axis (the anchors are taken as together).
 namespace UnityEngine
 {
 	public class RectTransform : Transform
@@ -11,6 +12,12 @@ namespace UnityEngine
 		{
 			get { return localPosition; }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+		}
+		public enum Axis { Horizontal, Vertical }
+
+		public void SetSizeWithCurrentAnchors(Axis axis, float size)
+		{
+			sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
 		}
 		public Rect rect
 		{

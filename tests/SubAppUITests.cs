@@ -1,0 +1,85 @@
+// The bookshelf through the host's scenes and clicks: the list and a sub-app's detail panel (J15), its
+// install from the panel with the list item and the panel following it (J16), and the test mode's
+// own list of a bucket and app ids (J13).
+using System;
+using System.IO;
+using System.Linq;
+using ObdaZa;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SubAppUITests : IDisposable
+{
+	const string Item = "BrowserMainPanel/Scroll View/Viewport/content/subappui(Clone)";
+	const string Info = "SubAppPanel/viewport/content/info/text/";
+
+	public void Dispose()
+	{
+		ExtConfig.ISTEST = 0;
+	}
+
+	static void AsGuest(Action beforeLogin = null)
+	{
+		Net.EnsureServer();
+		TestApp.Start();
+		Player.Settle();
+		if (beforeLogin != null) beforeLogin();
+		Player.Click("MainLayer/Panel/GuestLoginButton");
+		Player.Settle();
+		Net.Until(() => Text(Item + "/name") != "" && Text(Item + "/name") != null, 5);
+	}
+
+	static string Text(string path)
+	{
+		var go = GameObject.Find(path);
+		return go == null ? null : go.GetComponent<Text>().text;
+	}
+
+	static bool Shown(string path)
+	{
+		return GameObject.Find(path).GetComponent<CanvasGroup>().alpha == 1;
+	}
+
+	[Fact]
+	public void TheDetailPanelShowsASubAppAndInstallsIt()
+	{
+		AsGuest();
+		var item = GameObject.Find(Item).GetComponent<SubAppMsgUI>();
+		var panel = GameObject.Find("SubAppPanel").GetComponent<SubAppPanelCtrl>();
+		Assert.Equal("Demo (free)", Text(Item + "/name"));
+		Assert.Equal((ushort)SubAppUIState.cloud, item.getCurState());
+
+		Player.Click(Item + "/icon");
+		Player.Settle();
+		Assert.True(Shown("SubAppPanel"));
+		Assert.Equal(new[] { "Demo (free)", "版本:1.0", "大小:40KB", "书号:ISBN 978-0-00-000001-1", "出版时间:2019-05-01", "作者:Demo Press" },
+			new[] { "SubApptitle", "subappversion", "subappsize", "subappreleaseid", "subappreleasedate", "subappauthorname" }.Select(n => Text(Info + n)));
+		Assert.StartsWith("A free demo book", Text("SubAppPanel/viewport/content/insScrollView/Viewport/intruduction"));
+		Assert.Equal((ushort)SubAppPanelStateID.cloudState, panel.getCurState());
+
+		Player.Click("SubAppPanel/bottom/DownButton");
+		Assert.True(Net.Until(() => panel.getCurState() == (ushort)SubAppPanelStateID.localState));
+		Assert.True(Shown("SubAppPanel/bottom/StartButton"));
+		Assert.True(Net.Until(() => item.getCurState() == (ushort)SubAppUIState.loacl, 2));
+		Assert.True(File.Exists(Config.packetidToConfigPath("demo_free")));
+		var config = DBHelper.GetPacketsDic()["demo_free"];
+		Assert.True(config.Tags.hasType(303));
+		Assert.Equal(0, config.issupportar);
+		Assert.Equal(2, DBHelper.GetSingleAppByAppID("demo_free").type);
+	}
+
+	[Fact]
+	public void InTestModeABucketAndAppIdsTypedInListThoseSubApps()
+	{
+		AsGuest(() => ExtConfig.ISTEST = 1);
+		Assert.True(Shown("CustomSubAppPanel"));
+
+		Player.Type("CustomSubAppPanel/list/UriInputField", ExtConfig.BUCKETROOTURL + "book/book1/newest");
+		Player.Type("CustomSubAppPanel/list/SubAppidInputField", "book1");
+		Player.Click("CustomSubAppPanel/SubmitButton");
+		var list = GameObject.Find("BrowserMainPanel/Scroll View/Viewport/content");
+		Assert.True(Net.Until(() => list.GetComponentsInChildren<SubAppMsgUI>().Any(i => i.nametext.text == "Book One")));
+		Assert.Equal("book1", PlayerPrefs.GetString("CustomSubAppInfoAppid"));
+	}
+}

@@ -41,7 +41,7 @@ public class DownloadTests : IDisposable
 		return ui.Values<SubAppBean>((ushort)MessageTypeID.ADDSUBAPP).Distinct().ToList();
 	}
 
-	internal static List<SubAppBean> Shelf()
+	static List<SubAppBean> Shelf()
 	{
 		Heard ui;
 		return Shelf(out ui);

@@ -1,6 +1,6 @@
-// Installed sub-apps: delete (J18) and the update check (J19) through the bus, then the rules they
-// rest on: the unpack queue (ZIPManager over the lzma stand-in) and RemoteVersion's reading and
-// comparing of version lists.
+// Installed sub-apps' update check (J19) through the bus, then the rules it and the install rest on:
+// the unpack queue (ZIPManager over the lzma stand-in) and RemoteVersion's reading and comparing of
+// version lists.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,24 +30,6 @@ public class SubAppTests
 		var data = Net.Listen<DataManager>(ToolMessageHelper.PKG_UPDATE_SUCCESS);
 		Net.Send(new ObjectMessage((ushort)MessageTypeID.ADDDOWNTHEQUEUE, new SubAppBean { appid = appid, dlurl = url }));
 		Assert.True(Net.Until(() => data.Count(ToolMessageHelper.PKG_UPDATE_SUCCESS) == 1));
-	}
-
-	[Fact]
-	public void DeletingASubAppRemovesItsFilesVersionListAndRow()
-	{
-		Net.StartApp(null, Net.User(1, "guest"));
-		DownloadTests.Shelf();
-		Install("demo_free", ExtConfig.BUCKETROOTURL + "free/demo_free/newest");
-		Assert.NotNull(DBHelper.GetSingleAppByAppID("demo_free"));
-
-		Net.Send(new StringMessage(18090, "demo_free"));
-		Net.Send(new StringMessage((ushort)ResMsgID.Res_Stop_Task_Order, "demo_free"));
-		Net.Send(new StringMessage((ushort)ResMsgID.Res_Delect_App_Order, "demo_free"));
-
-		Assert.False(Directory.Exists(Config.packetidToCachePath("demo_free")));
-		Assert.False(Directory.Exists(Config.packetidToTempPath("demo_free")));
-		Assert.False(File.Exists(Config.packetidToVerInfoPath("demo_free")));
-		Assert.Null(DBHelper.GetSingleAppByAppID("demo_free"));
 	}
 
 	[Fact]

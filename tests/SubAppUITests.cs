@@ -1,6 +1,6 @@
 // The bookshelf through the host's scenes and clicks: the list and a sub-app's detail panel (J15), its
-// install from the panel with the list item and the panel following it (J16), and the test mode's
-// own list of a bucket and app ids (J13).
+// install from the panel with the list item and the panel following it (J16), its uninstall from the
+// list's delete mode (J18), and the test mode's own list of a bucket and app ids (J13).
 using System;
 using System.IO;
 using System.Linq;
@@ -67,6 +67,32 @@ public class SubAppUITests : IDisposable
 		Assert.True(config.Tags.hasType(303));
 		Assert.Equal(0, config.issupportar);
 		Assert.Equal(2, DBHelper.GetSingleAppByAppID("demo_free").type);
+	}
+
+	[Fact]
+	public void ALongPressAndTheDeleteButtonUninstallASubApp()
+	{
+		AsGuest();
+		var item = GameObject.Find(Item).GetComponent<SubAppMsgUI>();
+		Player.Click(Item + "/icon");
+		Player.Settle();
+		Player.Click("SubAppPanel/bottom/DownButton");
+		Assert.True(Net.Until(() => item.getCurState() == (ushort)SubAppUIState.loacl));
+		Player.Click("SubAppPanel/title/backButton");
+
+		item.OnPointerDown(null);
+		Assert.True(Net.Until(() => item.getCurState() == (ushort)SubAppUIState.del, 3));
+		item.OnPointerUp(null);
+		Assert.True(Shown(Item + "/delmodel"));
+		Player.Click(Item + "/delmodel/delButton");
+		Player.Settle();
+		Player.Click("DialogTip/div/YesButton");
+		Assert.True(Net.Until(() => item.getCurState() == (ushort)SubAppUIState.cloud, 3));
+
+		Assert.False(Directory.Exists(Config.packetidToCachePath("demo_free")));
+		Assert.False(File.Exists(Config.packetidToVerInfoPath("demo_free")));
+		Assert.Null(DBHelper.GetSingleAppByAppID("demo_free"));
+		Assert.False(DBHelper.GetPacketsDic().ContainsKey("demo_free"));
 	}
 
 	[Fact]

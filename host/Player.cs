@@ -84,6 +84,9 @@ public static class Player
 				string[] field = rest.Split(new[] { ' ' }, 2);
 				Type(field[0], field.Length > 1 ? field[1] : "");
 				break;
+			case "net":
+				DeviceNetwork.Change(int.Parse(rest));
+				break;
 			default:
 				Log("unknown command: " + line);
 				break;

@@ -57,6 +57,7 @@ namespace UnityEngine
 			lock (posted) posted.Clear();
 			Scenes.Clear(); Resources.Clear();
 			loading = null; activeHandle = 0; QuitRequested = false;
+			Application.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			scenes.Add(new SceneData { handle = -1, name = "DontDestroyOnLoad" });
 			Time.Reset(clock.Elapsed.TotalSeconds);
 			SceneManager.ClearEvents();

@@ -8,6 +8,17 @@ namespace UnityEngine.UI
 	public class Selectable : EventSystems.UIBehaviour
 	{
 		public bool interactable { get; set; } = true;
+
+		/// <summary>Interactable, and no CanvasGroup above it (up to one that ignores its parents) forbids it.</summary>
+		public bool IsInteractable()
+		{
+			if (!interactable) return false;
+			foreach (var group in GetComponentsInParent<CanvasGroup>()) {
+				if (!group.interactable) return false;
+				if (group.ignoreParentGroups) break;
+			}
+			return true;
+		}
 	}
 
 	public class Button : Selectable

@@ -87,6 +87,9 @@ public static class Player
 			case "net":
 				DeviceNetwork.Change(int.Parse(rest));
 				break;
+			case "send":
+				ObdaZa.MessageCenter.Instance.SendMsg(new ObdaZa.MessageBase(ushort.Parse(rest)));
+				break;
 			default:
 				Log("unknown command: " + line);
 				break;
@@ -178,6 +181,10 @@ public static class Player
 		if (label != null) return "Text \"" + label.text + "\"";
 		var image = c as UnityEngine.UI.RawImage;
 		if (image != null && image.texture != null) return "RawImage " + image.texture.width + "x" + image.texture.height;
+		var toggle = c as UnityEngine.UI.Toggle;
+		if (toggle != null) return "Toggle " + (toggle.isOn ? "on" : "off");
+		var web = c as UniWebView;
+		if (web != null) return "UniWebView " + web.Url + (web.Visible ? "" : " (hidden)");
 		return c.GetType().Name;
 	}
 }

@@ -38,6 +38,9 @@ public static class Scenes
 	{
 		var center = new GameObject("MessageCenter").AddComponent<MessageCenter>();
 		center.OnFinishActiveList.Add(Global<BrowserApplicationCtrl>("BrowserApplicationCtrl"));
+		// The device's messages (network state) and the canvas of prompts that outlive scene changes.
+		center.OnFinishActiveList.Add(Global<NativeDataController>("NativeDataController"));
+		center.OnFinishActiveList.Add(SystemCanvas());
 		// The local config and the database: this version's database file (ExtConfig.sqlversion names
 		// it) and the previous version's, which is merged into it.
 		var data = Global<BrowserDataController>("BrowserDataController");
@@ -109,6 +112,95 @@ public static class Scenes
 		Labelled(div, "YesButton", "");
 		Labelled(div, "NoButton", "");
 		dialog.AddComponent<DialogTipUI>();
+		// The dialog's buttons close it as well, as the scene's click events do.
+		var tip = dialog.GetComponent<DialogTipUI>();
+		foreach (var answer in new[] { "div/YesButton", "div/NoButton" })
+			dialog.transform.Find(answer).GetComponent<Button>().onClick.AddPersistentListener(() => tip.close());
+		BrowserPanels();
+	}
+
+	// The system canvas, kept across scenes: its spinning image, the loading spinner shown while a
+	// sub-app opens and the prompt to turn the device before a scene of another orientation, closed.
+	static GameObject SystemCanvas()
+	{
+		var canvas = new GameObject("SystemBgCanvas", typeof(Canvas));
+		canvas.SetActive(false);
+		Child(canvas.transform, "Image", typeof(Image));
+		var loading = Child(canvas.transform, "LoadingPanel", typeof(CanvasGroup));
+		Hide(loading);
+		Child(loading.transform, "Image", typeof(Image));
+		loading.AddComponent<LoadingPanel>();
+		var turn = Child(canvas.transform, "ScreenOrientationPanel", typeof(CanvasGroup), typeof(Image));
+		Hide(turn);
+		Child(turn.transform, "RawImage", typeof(RawImage));
+		Child(turn.transform, "Text", typeof(Text)).GetComponent<Text>().text = "请旋转手机";
+		turn.AddComponent<ScreenOrientationPanelUI>();
+		canvas.AddComponent<SystemBgCanvas>();
+		return canvas;
+	}
+
+	// The bookshelf's canvas, scaled to the screen's orientation: the main panel's title and tabs (the
+	// shop tab, for users other than guests, opens the web view's panel), help, Q&A, the permissions
+	// prompt, the toast and a tip, each closed; their close buttons close them as the scene's click
+	// events do.
+	static void BrowserPanels()
+	{
+		var canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler));
+		canvas.AddComponent<CanvasUIBehaviour>().matchHeight = 0f;
+		var main = Child(canvas.transform, "BrowserMainPanel", typeof(RectTransform));
+		var title = Child(main.transform, "titlePanel", typeof(RectTransform), typeof(MsgUIBehaviour));
+		Child(title.transform, "text", typeof(MsgUIBehaviour), typeof(Text)).GetComponent<Text>().text = "我的书架";
+		Hide(Labelled(title.transform, "cancle", "取消"));
+		Hide(Labelled(title.transform, "Back", "返回"));
+		var bottom = Child(main.transform, "bottomPanel", typeof(RectTransform), typeof(MsgUIBehaviour), typeof(ToggleGroup));
+		foreach (var tab in new[] { "CloudButton", "ShopButton", "SettingButton" })
+			Child(bottom.transform, tab, typeof(Toggle)).GetComponent<Toggle>().group = bottom.GetComponent<ToggleGroup>();
+		bottom.transform.Find("CloudButton").GetComponent<Toggle>().isOn = true;
+		bottom.transform.Find("ShopButton").gameObject.SetActive(false);
+		Child(main.transform, "Scroll View", typeof(RectTransform));
+		main.AddComponent<BrowserMainPanelUI>();
+
+		var web = Child(canvas.transform, "WebViewPanel", typeof(RectTransform));
+		((RectTransform)web.transform).sizeDelta = new Vector2(1080, 1600);
+		var error = Child(web.transform, "error", typeof(MsgUIBehaviour));
+		Hide(error);
+		Labelled(error.transform, "Button", "重新加载");
+		web.AddComponent<UniWebViewUI>();
+
+		Panel<HelpPanelUI>(canvas.transform, "HelpPanel", "CloseButton");
+		var qa = Panel<QAPanelUI>(canvas.transform, "QAPanel", "CloseButton");
+		Labelled(qa.transform, "CopyButton", "复制QQ号");
+		Labelled(qa.transform, "CallButton", "拨打电话");
+		var auth = Panel<AuthPanelUI>(canvas.transform, "AuthPanel", "buttom/CloseButton");
+		Labelled(auth.transform.Find("buttom"), "SettingButton", "去设置");
+
+		var toast = Child(canvas.transform, "NotifyTips", typeof(CanvasGroup));
+		Hide(toast);
+		var tap = Child(toast.transform, "Button", typeof(Button));
+		Child(tap.transform, "errormsg", typeof(Text));
+		var notify = toast.AddComponent<NotifyTipsUI>();
+		tap.GetComponent<Button>().onClick.AddPersistentListener(() => notify.close());
+
+		var hint = Child(canvas.transform, "CustomTips", typeof(CanvasGroup));
+		Hide(hint);
+		var box = Child(hint.transform, "anim", typeof(CanvasGroup));
+		var tips = hint.AddComponent<CustomTipsUI>();
+		tips.animctrl = box;
+		tips.title = Child(box.transform, "title", typeof(Text)).GetComponent<Text>();
+		tips.message = Child(box.transform, "message", typeof(Text)).GetComponent<Text>();
+	}
+
+	// A closed panel whose button at closePath closes it.
+	static T Panel<T>(Transform parent, string name, string closePath) where T : PanelUIBehaviour
+	{
+		var go = Child(parent, name, typeof(CanvasGroup));
+		Hide(go);
+		var panel = go.AddComponent<T>();
+		var at = go.transform;
+		var steps = closePath.Split('/');
+		for (int i = 0; i < steps.Length - 1; i++) at = Node(at, steps[i]);
+		Labelled(at, steps[steps.Length - 1], "关闭").GetComponent<Button>().onClick.AddPersistentListener(() => panel.close());
+		return panel;
 	}
 
 	// The frame of an opened sub-app: its controller, the AR camera (started by ExtendSceneActiveState)

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners.
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners and the
+// scene's own (persistent) ones.
 using System;
 using System.Collections.Generic;
 
@@ -14,14 +15,19 @@ namespace UnityEngine.Events
 	{
 		[NonSerialized] internal List<Delegate> calls = new List<Delegate>();
 		internal List<Delegate> Calls { get { return calls ?? (calls = new List<Delegate>()); } }
-		public void RemoveAllListeners() { Calls.Clear(); }
-		public int GetPersistentEventCount() { return 0; }
+		// The first persistentCount calls are the scene's own (set in the Inspector): RemoveAllListeners keeps them.
+		[NonSerialized] internal int persistentCount;
+		public void RemoveAllListeners() { Calls.RemoveRange(persistentCount, Calls.Count - persistentCount); }
+		public int GetPersistentEventCount() { return persistentCount; }
+		internal void AddPersistent(Delegate call) { Calls.Insert(persistentCount++, call); }
 	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { Calls.Add(call); }
+		/// <summary>A listener the scene sets (the host's layouts), called first and kept by RemoveAllListeners.</summary>
+		public void AddPersistentListener(UnityAction call) { AddPersistent(call); }
 		public void RemoveListener(UnityAction call) { Calls.Remove(call); }
 		public void Invoke() { foreach (UnityAction c in Calls.ToArray()) c(); }
 	}

@@ -1,4 +1,4 @@
-// Stand-in for uGUI's controls (Selectable, Button, Toggle, Slider, InputField) and images (Image,
+// Stand-in for uGUI's controls (Selectable, Button, Toggle and its group, Slider, InputField) and images (Image,
 // RawImage), kept as data with their events; the host's click and type commands drive them.
 using System;
 using UnityEngine.Events;
@@ -35,7 +35,31 @@ namespace UnityEngine.UI
 		public bool isOn
 		{
 			get { return on; }
-			set { if (on == value) return; on = value; onValueChanged.Invoke(value); }
+			set
+			{
+				if (on == value) return;
+				on = value;
+				if (value && group != null) group.TurnOthersOff(this);
+				onValueChanged.Invoke(value);
+			}
+		}
+		ToggleGroup inGroup;
+		/// <summary>The group of tabs it belongs to: one on at a time.</summary>
+		public ToggleGroup group
+		{
+			get { return inGroup; }
+			set { if (inGroup != null) inGroup.toggles.Remove(this); inGroup = value; if (value != null) value.toggles.Add(this); }
+		}
+	}
+
+	public class ToggleGroup : EventSystems.UIBehaviour
+	{
+		internal readonly System.Collections.Generic.List<Toggle> toggles = new System.Collections.Generic.List<Toggle>();
+
+		internal void TurnOthersOff(Toggle on)
+		{
+			foreach (var toggle in toggles.ToArray())
+				if (toggle != on) toggle.isOn = false;
 		}
 	}
 

@@ -236,3 +236,73 @@ public class PanelTests : IDisposable
 		Assert.Equal(0f, scaler.matchWidthOrHeight);
 	}
 }
+
+// The generic web view's events (CallbackFromWebToUnity) and the bound button (ButtonBinder with its
+// ButtonParameter) that panels rest on.
+public class WebViewAndBinderTests
+{
+	public class Shelf
+	{
+		public readonly List<object> opened = new List<object>();
+		public void Open(object context) { opened.Add(context); }
+	}
+
+	[Fact]
+	public void TheGenericWebViewReportsItsPagesAsTextAndKeepsItsObjectUntilDestroyed()
+	{
+		Net.EnsureServer();
+		TestApp.Start();
+		var web = new GameObject("Page").AddComponent<CallbackFromWebToUnity>();
+		var heard = new List<string>();
+		web.OnPageFinished.AddListener(text => heard.Add(text));
+		web.OnPageErrorReceived.AddListener(text => heard.Add(text.Split('@')[0]));
+		web.OnReceived.AddListener(text => heard.Add(text));
+
+		web.LoadFromFile("http://127.0.0.1:18080/free/shop/index.html", (int)UniWebViewTransitionEdge.Top, 0, 100);
+		Player.Settle();
+		Assert.Equal(new Rect(0, 100, Screen.width, Screen.height), web._webView.Frame);
+		web._webView.Load("uniwebview://buy?id=7");
+		web.LoadFromFile("http://127.0.0.1:18080/free/none.html", 0, 0, 0, 10, 10);
+		Player.Settle();
+		Assert.Equal(new[] { "200@http://127.0.0.1:18080/free/shop/index.html", "uniwebview://buy?id=7", "-1" }, heard);
+
+		web.destroy();
+		Player.Settle();
+		Assert.Null(web._webView);
+		Assert.Null(GameObject.Find("WebView").GetComponent<UniWebView>());
+		web.DestroyWebView();
+		Player.Settle();
+		Assert.Null(GameObject.Find("WebView"));
+	}
+
+	[Fact]
+	public void ABoundButtonCallsItsCommandWithTheContextOnceInteractableAndOnADoubleClickWhenAsked()
+	{
+		TestApp.Start();
+		var shelf = new Shelf();
+		var root = new GameObject("Shelf");
+		root.AddComponent<ObservableBehaviour>().DataInstance = shelf;
+		var go = new GameObject("Open");
+		go.SetActive(false);
+		go.transform.SetParent(root.transform, false);
+		var binder = go.AddComponent<ButtonBinder>();
+		go.AddComponent<ButtonParameter>();
+		binder.OnClickBinding.MemberName = "Open";
+		go.SetActive(true);
+		var button = go.GetComponent<Button>();
+
+		button.onClick.Invoke();
+		Assert.Equal(new object[] { shelf }, shelf.opened);
+		root.AddComponent<CanvasGroup>().interactable = false;
+		button.onClick.Invoke();
+		Assert.Single(shelf.opened);
+
+		root.GetComponent<CanvasGroup>().interactable = true;
+		binder.doubleClick = true;
+		Player.Run(0.3);
+		button.onClick.Invoke();
+		Assert.Single(shelf.opened);
+		button.onClick.Invoke();
+		Assert.Equal(2, shelf.opened.Count);
+	}
+}

@@ -11,7 +11,7 @@ using Xunit;
 
 public class SubAppUITests : IDisposable
 {
-	const string Item = "BrowserMainPanel/Scroll View/Viewport/content/subappui(Clone)";
+	const string Item = "Canvas/BrowserMainPanel/Scroll View/Viewport/content/subappui(Clone)";
 	const string Info = "SubAppPanel/viewport/content/info/text/";
 
 	public void Dispose()
@@ -104,7 +104,7 @@ public class SubAppUITests : IDisposable
 		Player.Type("CustomSubAppPanel/list/UriInputField", ExtConfig.BUCKETROOTURL + "book/book1/newest");
 		Player.Type("CustomSubAppPanel/list/SubAppidInputField", "book1");
 		Player.Click("CustomSubAppPanel/SubmitButton");
-		var list = GameObject.Find("BrowserMainPanel/Scroll View/Viewport/content");
+		var list = GameObject.Find("Canvas/BrowserMainPanel/Scroll View/Viewport/content");
 		Assert.True(Net.Until(() => list.GetComponentsInChildren<SubAppMsgUI>().Any(i => i.nametext.text == "Book One")));
 		Assert.Equal("book1", PlayerPrefs.GetString("CustomSubAppInfoAppid"));
 	}

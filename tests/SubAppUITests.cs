@@ -1,6 +1,7 @@
 // The bookshelf through the host's scenes and clicks: the list and a sub-app's detail panel (J15), its
 // install from the panel with the list item and the panel following it (J16), its uninstall from the
-// list's delete mode (J18), and the test mode's own list of a bucket and app ids (J13).
+// list's delete mode (J18), the installed sub-app opened from its start button (J20), and the test
+// mode's own list of a bucket and app ids (J13).
 using System;
 using System.IO;
 using System.Linq;
@@ -67,6 +68,23 @@ public class SubAppUITests : IDisposable
 		Assert.True(config.Tags.hasType(303));
 		Assert.Equal(0, config.issupportar);
 		Assert.Equal(2, DBHelper.GetSingleAppByAppID("demo_free").type);
+	}
+
+	[Fact]
+	public void TheStartButtonOpensAnInstalledSubAppsScene()
+	{
+		AsGuest();
+		Player.Click(Item + "/icon");
+		Player.Settle();
+		var panel = GameObject.Find("SubAppPanel").GetComponent<SubAppPanelCtrl>();
+		Player.Click("SubAppPanel/bottom/DownButton");
+		Assert.True(Net.Until(() => panel.getCurState() == (ushort)SubAppPanelStateID.localState));
+
+		Player.Click("SubAppPanel/bottom/StartButton");
+		Assert.True(Net.Until(() => GameObject.Find("Main Storyboard") != null
+			&& GameObject.Find("Main Storyboard").GetComponent<EzStoryboard.Player.EzStoryboardPlayer>().Path == Config.packetidToCachePath("demo_free"), 10));
+		Assert.NotNull(GameObject.Find("Prop"));
+		Assert.NotNull(GameObject.Find("MainController"));
 	}
 
 	[Fact]

@@ -203,18 +203,5 @@ namespace DG.Tweening
 				});
 			return Add(tw);
 		}
-
-		public static int Kill(object targetOrId, bool complete = false)
-		{
-			int n = 0;
-			foreach (var t in tweens.ToArray()) if (Equals(t.target, targetOrId)) { t.Kill(complete); n++; }
-			return n;
-		}
-		public static int KillAll(bool complete = false)
-		{
-			int n = tweens.Count;
-			foreach (var t in tweens.ToArray()) t.Kill(complete);
-			return n;
-		}
 	}
 }

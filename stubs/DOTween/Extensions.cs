@@ -12,11 +12,7 @@ namespace DG.Tweening
 		public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loopType = loopType; return t.SetLoops(loops); }
 		public static T SetRelative<T>(this T t) where T : Tween { t.relative = true; return t; }
 		public static T SetRelative<T>(this T t, bool isRelative) where T : Tween { t.relative = isRelative; return t; }
-		public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
-		public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
-		public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-		public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
 	}
 
 	public static class TweenExtensions

@@ -103,7 +103,6 @@ namespace UnityEngine
 		public static bool autorotateToLandscapeLeft { get; set; }
 		public static bool autorotateToLandscapeRight { get; set; }
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, G = 103, P = 112, R = 114, S = 115, Home = 278, Menu = 319 }

@@ -45,7 +45,6 @@ namespace UnityEngine.SceneManagement
 			return true;
 		}
 		public static Scene GetSceneByName(string name) { return Engine.Find(name); }
-		public static Scene CreateScene(string sceneName) { return Engine.CreateScene(sceneName, false); }
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode)
@@ -73,6 +72,5 @@ namespace UnityEngine.SceneManagement
 			return op;
 		}
 		public static void MergeScenes(Scene sourceScene, Scene destinationScene) { Engine.Merge(sourceScene, destinationScene); }
-		public static void MoveGameObjectToScene(GameObject go, Scene scene) { go.MoveToScene(scene); }
 	}
 }

@@ -35,7 +35,11 @@ public class SubAppTests
 	[Fact]
 	public void TheUpdateCheckInstallsANewerReleaseAndMarksATooOldSubApp()
 	{
-		Net.StartApp(null, Net.User(1, "guest"));
+		Net.EnsureServer();
+		TestApp.Start();
+		Player.Settle();
+		Player.Click("MainLayer/Panel/GuestLoginButton");
+		Player.Settle();
 		string release = Path.Combine(CopyOfRelease("free/demo_free"), "newest");
 		string url = "file://" + release;
 		Install("demo_free", url);
@@ -44,17 +48,19 @@ public class SubAppTests
 		File.WriteAllText(Path.Combine(release, "demo_free_android.ver.txt"),
 			File.ReadAllText(Path.Combine(release, "demo_free_android.ver.txt")).Replace("Ver:1|FileCount:1", "Ver:2|FileCount:2"));
 
-		var data = Net.Listen<DataManager>(18019, ToolMessageHelper.PKG_UPDATE_SUCCESS);
-		var current = new PacketResConfig { packetid = "demo_free", url = url, minver = 1, Type = 303 };
+		var data = Net.Listen<DataManager>(ToolMessageHelper.PKG_UPDATE_SUCCESS);
 		var old = new PacketResConfig { packetid = "old", url = url, minver = 0, Type = 303 };
-		Net.Send(new ObjectMessage(ToolMessageHelper.PACKAGE_LOADED, current));
 		Net.Send(new ObjectMessage(ToolMessageHelper.PACKAGE_LOADED, old));
 		GameObject.Find("PacketResHotfixCtrl").SendMessage("CheckUpdate");
 		Assert.True(old.Tags.hasType(302));
-		Assert.True(Net.Until(() => data.Count(18019) == 1));
+		// The found update's order waits; its config is marked for the panel's update state.
+		Assert.True(Net.Until(() => DBHelper.GetPacketsDic()["demo_free"].Tags.hasType(302)));
 
-		Net.Send(new StringMessage((ushort)MessageTypeID.ADDSUBAPPRESUME, "demo_free"));
+		Net.Send(new ObjectMessage(SSID.REQ_UPDATE_PACKET, new SubAppBean { appid = "demo_free", dlurl = url }));
+		Player.Settle();
+		Player.Click("UpdatePanel/bottom/UpdateButton");
 		Assert.True(Net.Until(() => data.Count(ToolMessageHelper.PKG_UPDATE_SUCCESS) == 1));
+		Assert.True(DBHelper.GetPacketsDic()["demo_free"].Tags.hasType(303));
 		Assert.Equal("new", File.ReadAllText(Config.packetidToCachePath("demo_free") + "notes.txt"));
 		Assert.StartsWith("Ver:2|", File.ReadLines(Config.packetidToVerInfoPath("demo_free")).First());
 	}

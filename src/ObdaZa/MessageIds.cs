@@ -111,7 +111,9 @@ namespace ObdaZa
 		public const ushort LOCAL_CONFIG_LOAD_OVER = 18202;
 		public const ushort GET_ALL_PACKET_CONFIG = 18203;
 		public const ushort ACCESS_RECORD_INIT = 18204;
-		public const ushort PKG_DEL_SUCCESS = 18205;
+		// PacketResCtrl sends 18019 with a found update's order (not started): the packet config
+		// is marked 302, which puts the panel in its update state.
+		public const ushort PKG_DEL_SUCCESS = 18019;
 		// A sub-app's delete (SubAppMsgUI: SubAppDataController's 18090 with the appid) also drops
 		// its packet config.
 		public const ushort PKG_TO_DEL = 18090;

@@ -1,7 +1,7 @@
 // The bookshelf through the host's scenes and clicks: the list and a sub-app's detail panel (J15), its
 // install from the panel with the list item and the panel following it (J16), its uninstall from the
-// list's delete mode (J18), the installed sub-app opened from its start button (J20), and the test
-// mode's own list of a bucket and app ids (J13).
+// list's delete mode (J18), the installed sub-app opened from its start button with its Lua scripts,
+// error message and back button (J20-J22, J28), and the test mode's own list of a bucket and app ids (J13).
 using System;
 using System.IO;
 using System.Linq;
@@ -85,6 +85,15 @@ public class SubAppUITests : IDisposable
 			&& GameObject.Find("Main Storyboard").GetComponent<EzStoryboard.Player.EzStoryboardPlayer>().Path == Config.packetidToCachePath("demo_free"), 10));
 		Assert.NotNull(GameObject.Find("Prop"));
 		Assert.NotNull(GameObject.Find("MainController"));
+		// The package's Lua: its xlua.bundle's script in place of the scene's own starts the loader's
+		// lua/main.lua, which keeps the title and wires the back button and an error message's button.
+		Assert.Equal("Demo (free)", XLuaLoader.Instance.GetData("title"));
+		Player.Click("ErrorButton");
+		Assert.True(GameObject.Find("ErrorController").transform.Find("LuaBehavior_Error").gameObject.activeSelf);
+
+		Player.Click("BackButton");
+		Player.Settle();
+		Assert.True(Net.Until(() => GameObject.Find(Item) != null, 5));
 	}
 
 	[Fact]

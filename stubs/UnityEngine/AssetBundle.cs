@@ -4,7 +4,7 @@
 // ("main.lua.txt" is "main.lua"); entries ending in ".unity" are the scenes the bundle holds, each a
 // list of its root objects' names, one a line ("!" before a name: the object starts inactive). While
 // the bundle is loaded, SceneManager can load its scenes by name. Entries ending in ".prefab" are
-// GameObjects, described in JSON (see Prefab below).
+// GameObjects, described in JSON (see Prefab below); a scene's root named as one of them is a copy of it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -59,9 +59,16 @@ namespace UnityEngine
 			foreach (var path in bundle.GetAllScenePaths())
 			{
 				string[] roots = new StreamReader(new MemoryStream(bundle.entries[path])).ReadToEnd().Split(new[] { '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
+				var prefabs = bundle.entries.Where(e => e.Key.EndsWith(".prefab")).ToDictionary(e => Path.GetFileNameWithoutExtension(e.Key), e => e.Value);
 				Engine.Scenes[Path.GetFileNameWithoutExtension(path)] = () =>
 				{
-					foreach (var root in roots) new GameObject(root.TrimStart('!')).SetActive(!root.StartsWith("!"));
+					foreach (var root in roots)
+					{
+						string name = root.TrimStart('!');
+						GameObject go = prefabs.ContainsKey(name) ? Object.Instantiate(Prefab(JObject.Parse(Encoding.UTF8.GetString(prefabs[name])), null)) : new GameObject(name);
+						go.name = name;
+						go.SetActive(!root.StartsWith("!"));
+					}
 				};
 			}
 			return bundle;
@@ -94,7 +101,7 @@ namespace UnityEngine
 
 		// A prefab entry is JSON: {"name", "active", "position", "rotation" (Euler angles), "scale",
 		// "components": [{"type": name, member: value, ...}], "children": [...]}. A component's members
-		// are its fields or properties by name; a material is {"name", "shader"}.
+		// are its fields or properties by name; a material is {"name", "shader"}, a text asset {"name", "text"}.
 		static GameObject Prefab(JObject json, Transform parent)
 		{
 			var go = Engine.CreateAsset((string)json["name"] ?? "GameObject", parent);
@@ -141,6 +148,7 @@ namespace UnityEngine
 		{
 			if (type == typeof(Material)) return new Material(Shader.Find((string)value["shader"])) { name = (string)value["name"] ?? "" };
 			if (type == typeof(Material[])) return value.Select(v => (Material)Value(v, typeof(Material))).ToArray();
+			if (type == typeof(TextAsset)) return new TextAsset((string)value["name"], Encoding.UTF8.GetBytes((string)value["text"]));
 			return value.ToObject(type);
 		}
 

@@ -3,7 +3,7 @@
 // AddLoader callbacks first and then package.path (seeded "./?.lua"); C# objects reach Lua as
 // userdata whose members scripts call with ':'; the global CS reaches every loaded type by its full
 // name (CS.UnityEngine.GameObject.Find(...); a constructor is CS.X.__new(...)), typeof(CS.X) gives
-// its System.Type, and a Lua function passes where C# takes an Action. Lua and C# errors surface
+// its System.Type, and a Lua function passes where C# takes an Action or a UnityAction. Lua and C# errors surface
 // as LuaException.
 using System;
 using System.Collections.Generic;
@@ -37,6 +37,8 @@ namespace XLua
 			UserData.RegistrationPolicy = InteropRegistrationPolicy.Automatic;
 			Script.GlobalOptions.CustomConverters.SetScriptToClrCustomConversion(DataType.Function, typeof(Action),
 				v => (Action)(() => v.Function.Call()));
+			Script.GlobalOptions.CustomConverters.SetScriptToClrCustomConversion(DataType.Function, typeof(UnityEngine.Events.UnityAction),
+				v => (UnityEngine.Events.UnityAction)(() => v.Function.Call()));
 		}
 
 		public LuaEnv()
@@ -131,12 +133,22 @@ namespace XLua
 				Type type = null;
 				foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
 					if ((type = assembly.GetType(name, false)) != null) break;
-				if (type != null) UserData.RegisterType(type);
+				if (type != null && !UserData.IsTypeRegistered(type)) UserData.RegisterType(type, Descriptor(type));
 				DynValue value = type != null ? UserData.CreateStatic(type) : Namespace(name + ".");
 				table.Set(a[1], value);
 				return value;
 			});
 			return DynValue.NewTable(table);
+		}
+
+		// A type's members with the static ones of its base types (as xLua reaches them, e.g. a
+		// singleton base's Instance), which MoonSharp's own description leaves out.
+		static IUserDataDescriptor Descriptor(Type type)
+		{
+			var descriptors = new List<IUserDataDescriptor>();
+			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+				descriptors.Add(new StandardUserDataDescriptor(t, InteropAccessMode.Default));
+			return new CompositeUserDataDescriptor(descriptors, type);
 		}
 
 		// require's search: the custom loaders, then each "?" pattern of package.path.

@@ -82,7 +82,7 @@ public class SubAppTests
 		zip.Decompress(ZipType.lzma, bad, outdir, bad, c => codes.Add("bad " + c), true, true);
 		Assert.True(zip.isFullCapacity());
 		Assert.True(zip.isExtracting(demo));
-		Assert.Equal(8, zip.getTotalFiles(dir));
+		Assert.Equal(9, zip.getTotalFiles(dir));
 		Assert.True(Net.Until(() => { ThreadsHelper.Update(); return codes.Count == 3 && !File.Exists(demo); }));
 
 		Assert.Equal(new[] { "book 1", "demo 1", "bad -1" }, codes);

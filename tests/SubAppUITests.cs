@@ -83,10 +83,10 @@ public class SubAppUITests : IDisposable
 		Player.Click("SubAppPanel/bottom/StartButton");
 		Assert.True(Net.Until(() => GameObject.Find("Main Storyboard") != null
 			&& GameObject.Find("Main Storyboard").GetComponent<EzStoryboard.Player.EzStoryboardPlayer>().Path == Config.packetidToCachePath("demo_free"), 10));
-		Assert.NotNull(GameObject.Find("Prop"));
-		Assert.NotNull(GameObject.Find("MainController"));
-		// The package's Lua: its xlua.bundle's script in place of the scene's own starts the loader's
-		// lua/main.lua, which keeps the title and wires the back button and an error message's button.
+		// The package's Lua: its xlua.bundle's scripts in place of the scene's own. MainController's,
+		// woken with the storyboard's path, plays the package's story.qsc (which renames Prop); Lua's
+		// starts the loader's lua/main.lua, which keeps the title and wires the back and error buttons.
+		Assert.True(Net.Until(() => GameObject.Find("Prop (played)") != null, 2));
 		Assert.Equal("Demo (free)", XLuaLoader.Instance.GetData("title"));
 		Player.Click("ErrorButton");
 		Assert.True(GameObject.Find("ErrorController").transform.Find("LuaBehavior_Error").gameObject.activeSelf);

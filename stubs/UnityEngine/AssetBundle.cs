@@ -65,9 +65,9 @@ namespace UnityEngine
 					foreach (var root in roots)
 					{
 						string name = root.TrimStart('!');
-						GameObject go = prefabs.ContainsKey(name) ? Object.Instantiate(Prefab(JObject.Parse(Encoding.UTF8.GetString(prefabs[name])), null)) : new GameObject(name);
-						go.name = name;
+						GameObject go = prefabs.ContainsKey(name) ? Prefab(JObject.Parse(Encoding.UTF8.GetString(prefabs[name])), null) : new GameObject(name);
 						go.SetActive(!root.StartsWith("!"));
+						if (prefabs.ContainsKey(name)) Object.Instantiate(go).name = name;
 					}
 				};
 			}

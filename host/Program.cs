@@ -13,6 +13,7 @@ public static class Program
 		string data = null;
 		for (int i = 0; i + 1 < args.Length; i++)
 			if (args[i] == "--data") data = args[i + 1];
+			else if (args[i] == "--wechat") WeChatApp.Account = args[i + 1];
 		Player.Start(data ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N")));
 		string line;
 		while (!Engine.QuitRequested && (line = Console.In.ReadLine()) != null)

@@ -197,6 +197,7 @@ public static class Scenes
 		Hide(hint);
 		var box = Child(hint.transform, "anim", typeof(CanvasGroup));
 		var tips = hint.AddComponent<CustomTipsUI>();
+		tips.id = 32944;
 		tips.animctrl = box;
 		tips.title = Child(box.transform, "title", typeof(Text)).GetComponent<Text>();
 		tips.message = Child(box.transform, "message", typeof(Text)).GetComponent<Text>();

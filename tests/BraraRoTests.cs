@@ -494,8 +494,8 @@ public class BraraRoTests
 		editor.LoadIV();
 		Until(() => editor.scenes.Length > 0);
 		Assert.Equal(new[] { "Main" }, editor.scenes);
+		// The scene's button, pressed on a GUI pass of the frames.
 		GUI.Pressed = "Main";
-		go.SendMessage("OnGUI");
 		Until(() => editor.CurrentScene != null);
 		TimelineData timeline = editor.CurrentScene.SceneData.TimelineData;
 		Transform box = editor.CurrentScene.SceneData.Root.transform.Find("box");

@@ -527,7 +527,7 @@ public class ComponentTests
 		try
 		{
 			Debug.Log("shown in the viewer");
-			viewer.SendMessage("OnGUI");
+			Frames(2);
 		}
 		finally { viewer.SetActive(false); }
 

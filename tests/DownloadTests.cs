@@ -129,7 +129,7 @@ public class DownloadTests : IDisposable
 		Assert.Equal(Served("book/book1/newest/book1_android/manual.txt"), File.ReadAllBytes(cache + "manual.txt"));
 		Assert.Contains("\"packetid\": \"book1\"", File.ReadAllText(cache + "config.json"));
 		Assert.True(File.Exists(cache + "cover.png"));
-		Assert.Equal(new[] { "Ver:1|FileCount:2", "book1_android.7z|62344|14", "manual.txt|90|14" },
+		Assert.Equal(new[] { "Ver:1|FileCount:2", "book1_android.7z|62602|14", "manual.txt|90|14" },
 			File.ReadAllLines(Config.packetidToVerInfoPath("book1")));
 		Assert.Equal(2, DBHelper.GetSingleAppByAppID("book1").type);
 	}

@@ -182,13 +182,32 @@ public class PanelTests : IDisposable
 		Shelf();
 		Send(new ObjectMessage(SSID.SHOW_HIT, new TipsBean { id = 3, title = "提示", message = "别处" }));
 		Assert.False(Shown("Canvas/CustomTips"));
-		Send(new ObjectMessage(SSID.SHOW_HIT, new TipsBean { id = 0, title = "提示", message = "长按删除" }));
+		Send(new ObjectMessage(SSID.SHOW_HIT, new TipsBean { id = 32944, title = "提示", message = "长按删除" }));
 		Player.Run(0.4);
 		Assert.True(Shown("Canvas/CustomTips"));
 		Assert.Equal("长按删除", TextAt("Canvas/CustomTips/anim/message"));
-		Send(new ObjectMessage(15006, new TipsBean { id = 0 }));
+		Send(new ObjectMessage(15006, new TipsBean { id = 32944 }));
 		Player.Run(0.6);
 		Assert.False(Shown("Canvas/CustomTips"));
+	}
+
+	[Fact]
+	public void AHandlersExceptionOnASentMessageIsLoggedAndTheAppGoesOn()
+	{
+		Shelf();
+		var logged = new List<string>();
+		var sink = Debug.Sink;
+		Debug.Sink = (type, text) => logged.Add(text);
+		try
+		{
+			// Bare toast and tip messages: their handlers read a TipsBean that is not there.
+			Player.Execute("send 15003");
+			Player.Execute("send 15005");
+		}
+		finally { Debug.Sink = sink; }
+		Assert.Equal(2, logged.FindAll(l => l.Contains("NullReferenceException")).Count);
+		Click(Domain + "helpButton");
+		Assert.True(Shown("Canvas/HelpPanel"));
 	}
 
 	[Fact]
@@ -264,7 +283,7 @@ public class WebViewAndBinderTests
 		web._webView.Load("uniwebview://buy?id=7");
 		web.LoadFromFile("http://127.0.0.1:18080/free/none.html", 0, 0, 0, 10, 10);
 		Player.Settle();
-		Assert.Equal(new[] { "200@http://127.0.0.1:18080/free/shop/index.html", "uniwebview://buy?id=7", "-1" }, heard);
+		Assert.Equal(new[] { "200@http://127.0.0.1:18080/free/shop/index.html", "uniwebview://buy?id=7", "404" }, heard);
 
 		web.destroy();
 		Player.Settle();

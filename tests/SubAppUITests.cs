@@ -107,9 +107,8 @@ public class SubAppUITests : IDisposable
 		Assert.True(Net.Until(() => item.getCurState() == (ushort)SubAppUIState.loacl));
 		Player.Click("SubAppPanel/title/backButton");
 
-		item.OnPointerDown(null);
-		Assert.True(Net.Until(() => item.getCurState() == (ushort)SubAppUIState.del, 3));
-		item.OnPointerUp(null);
+		Player.Execute("hold " + Item + " 1");
+		Assert.Equal((ushort)SubAppUIState.del, item.getCurState());
 		Assert.True(Shown(Item + "/delmodel"));
 		Player.Click(Item + "/delmodel/delButton");
 		Player.Settle();
@@ -134,5 +133,19 @@ public class SubAppUITests : IDisposable
 		var list = GameObject.Find("Canvas/BrowserMainPanel/Scroll View/Viewport/content");
 		Assert.True(Net.Until(() => list.GetComponentsInChildren<SubAppMsgUI>().Any(i => i.nametext.text == "Book One")));
 		Assert.Equal("book1", PlayerPrefs.GetString("CustomSubAppInfoAppid"));
+	}
+
+	[Fact]
+	public void TheUiTellsSameNamedItemsApartAndAClickReachesTheSecond()
+	{
+		AsGuest(() => ExtConfig.ISTEST = 1);
+		Player.Type("CustomSubAppPanel/list/UriInputField", ExtConfig.BUCKETROOTURL + "book/book1/newest");
+		Player.Type("CustomSubAppPanel/list/SubAppidInputField", "book1");
+		Player.Click("CustomSubAppPanel/SubmitButton");
+		Assert.True(Net.Until(() => Player.Describe().Contains(Item + "[2]/name  [Text \"Book One\"]")));
+
+		Player.Execute("click " + Item + "[2]/icon");
+		Player.Settle();
+		Assert.Equal("Book One", Text(Info + "SubApptitle"));
 	}
 }

@@ -24,7 +24,7 @@ namespace DG.Tweening
 	public abstract class Tween
 	{
 		internal float duration, position, delay;
-		internal int loops = 1, completedLoops;
+		internal int loops = 1;
 		internal LoopType loopType;
 		internal Ease ease = Ease.OutQuad;
 		internal bool playing = true, killed, started, relative, autoKill = true, inSequence;
@@ -33,7 +33,6 @@ namespace DG.Tweening
 		public object target;
 
 		internal float FullDuration { get { return loops < 0 ? float.PositiveInfinity : duration * loops; } }
-		public bool active { get { return !killed; } }
 
 		/// <summary>Places the tween at a time since its start (loops included) and applies its value.</summary>
 		internal void Seek(float t)
@@ -178,12 +177,6 @@ namespace DG.Tweening
 		public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
 		{
 			return Value(getter, setter, endValue, duration, (a, b, r) => a + (b - a) * r, (a, b) => a + b, (a, b) => a - b);
-		}
-		public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-		{
-			return Value(getter, setter, endValue, duration,
-				(a, b, r) => new Color(a.r + (b.r - a.r) * r, a.g + (b.g - a.g) * r, a.b + (b.b - a.b) * r, a.a + (b.a - a.a) * r),
-				(a, b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a), (a, b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a));
 		}
 
 		// A value tween: the start is read at startup, the end made relative if asked, and each

@@ -9,16 +9,13 @@ namespace DG.Tweening
 	{
 		public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
 		public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops == 0 ? 1 : loops; return t; }
-		public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loopType = loopType; return t.SetLoops(loops); }
 		public static T SetRelative<T>(this T t) where T : Tween { t.relative = true; return t; }
-		public static T SetRelative<T>(this T t, bool isRelative) where T : Tween { t.relative = isRelative; return t; }
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 	}
 
 	public static class TweenExtensions
 	{
 		public static T Play<T>(this T t) where T : Tween { t.playing = !t.killed; return t; }
-		public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
 		public static void TogglePause(this Tween t) { t.playing = !t.playing && !t.killed; }
 		public static bool IsPlaying(this Tween t) { return t.playing && !t.killed; }
 		public static void Kill(this Tween t, bool complete = false)
@@ -77,10 +74,6 @@ namespace DG.Tweening
 		public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
 		{
 			return On(DOTween.To(() => target.localScale, x => target.localScale = x, endValue, duration), target);
-		}
-		public static Tweener DOScale(this Transform target, float endValue, float duration)
-		{
-			return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
 		}
 		public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
 		{

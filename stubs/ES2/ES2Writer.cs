@@ -20,7 +20,6 @@ public sealed class ES2Writer : IDisposable
 	}
 
 	public static ES2Writer Create(string path) { return new ES2Writer(path, new ES2Settings(path)); }
-	public static ES2Writer Create(string path, ES2Settings settings) { return new ES2Writer(path, settings); }
 
 	internal void WriteValue(object value, Type declared)
 	{
@@ -40,7 +39,6 @@ public sealed class ES2Writer : IDisposable
 	public void WriteRaw(byte[] bytes) { writer.Write(bytes); }
 
 	/// <summary>Puts what was written in the file (its folder made if missing), replacing it.</summary>
-	public void Save() { Save(true); }
 	public void Save(bool checkForOverwrite)
 	{
 		writer.Flush();

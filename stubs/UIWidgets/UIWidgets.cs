@@ -42,7 +42,6 @@ namespace UIWidgets
 		public event OnChange OnChange;
 
 		public ObservableList() { }
-		public ObservableList(IEnumerable<T> collection) { items.AddRange(collection); }
 
 		void Changed()
 		{
@@ -61,7 +60,6 @@ namespace UIWidgets
 		public int Count { get { return items.Count; } }
 		public bool IsReadOnly { get { return false; } }
 		public void Add(T item) { items.Add(item); Changed(); }
-		public void AddRange(IEnumerable<T> collection) { items.AddRange(collection); Changed(); }
 		public void Insert(int index, T item) { items.Insert(index, item); Changed(); }
 		public bool Remove(T item) { bool removed = items.Remove(item); if (removed) Changed(); return removed; }
 		public void RemoveAt(int index) { items.RemoveAt(index); Changed(); }

@@ -1,12 +1,13 @@
 // Stand-in for the UniWebView plug-in (a native web view over the app): nothing is drawn. It records
-// the URL it is asked to show (Url) and its history, fetches the page with WWW and raises its page
-// events: OnPageStarted at once, then OnPageFinished (200) or OnPageErrorReceived (-1 and the error)
-// on the frame the transfer ends. A page talks to the app by navigating to a "uniwebview://" URL,
+// the URL it is asked to show (Url) and its history, fetches the page with UnityWebRequest and raises
+// its page events: OnPageStarted at once, then, on the frame the transfer ends, OnPageFinished with the
+// page's HTTP status, or OnPageErrorReceived with an HTTP error's status (-1 when no answer came) and the error. A page talks to the app by navigating to a "uniwebview://" URL,
 // which raises OnMessageReceived with that message instead of loading a page. Compiled into the
 // app's assembly, beside the plug-in's enums in src/UniWebView.cs.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Networking;
 
 public class UniWebView : MonoBehaviour
 {
@@ -32,10 +33,9 @@ public class UniWebView : MonoBehaviour
 	/// <summary>The URL of the page shown or loading (null before the first Load).</summary>
 	public string Url { get; private set; }
 	public bool Visible { get; private set; }
-	public bool BackButtonEnabled { get; private set; }
 
 	readonly List<string> history = new List<string>();
-	WWW loading;
+	UnityWebRequest loading;
 
 	public bool CanGoBack { get { return history.Count > 1; } }
 
@@ -54,7 +54,8 @@ public class UniWebView : MonoBehaviour
 	{
 		Url = url;
 		Stop();
-		loading = new WWW(url);
+		loading = UnityWebRequest.Get(url);
+		loading.SendWebRequest();
 		if (OnPageStarted != null)
 			OnPageStarted(this, url);
 	}
@@ -63,15 +64,15 @@ public class UniWebView : MonoBehaviour
 	{
 		if (loading == null || !loading.isDone)
 			return;
-		var www = loading;
+		var request = loading;
 		loading = null;
-		if (string.IsNullOrEmpty(www.error)) {
+		if (string.IsNullOrEmpty(request.error)) {
 			if (OnPageFinished != null)
-				OnPageFinished(this, 200, www.url);
+				OnPageFinished(this, (int)request.responseCode, request.url);
 		} else if (OnPageErrorReceived != null) {
-			OnPageErrorReceived(this, -1, www.error);
+			OnPageErrorReceived(this, request.isNetworkError ? -1 : (int)request.responseCode, request.error);
 		}
-		www.Dispose();
+		request.Dispose();
 	}
 
 	public void Stop()
@@ -87,26 +88,6 @@ public class UniWebView : MonoBehaviour
 			return;
 		history.RemoveAt(history.Count - 1);
 		Open(history[history.Count - 1]);
-	}
-
-	/// <summary>The device's back key: the previous page, else the view closes when OnShouldClose allows.</summary>
-	public void PressBack()
-	{
-		if (OnKeyCodeReceived != null)
-			OnKeyCodeReceived(this, 4);
-		if (!BackButtonEnabled)
-			return;
-		if (CanGoBack)
-			GoBack();
-		else if (OnShouldClose == null || OnShouldClose(this))
-			Destroy(this);
-	}
-
-	/// <summary>The screen turned: the view hears of it.</summary>
-	public void ChangeOrientation(ScreenOrientation orientation)
-	{
-		if (OnOreintationChanged != null)
-			OnOreintationChanged(this, orientation);
 	}
 
 	public bool Show(bool fade = false, UniWebViewTransitionEdge edge = UniWebViewTransitionEdge.None, float duration = 0.4f, Action completionHandler = null)
@@ -131,10 +112,8 @@ public class UniWebView : MonoBehaviour
 			Frame = ReferenceRectTransform.rect;
 	}
 
-	public void SetBackButtonEnabled(bool enabled)
-	{
-		BackButtonEnabled = enabled;
-	}
+	/// <summary>The device has no back key here.</summary>
+	public void SetBackButtonEnabled(bool enabled) { }
 
 	/// <summary>No page cache is kept: every Load fetches the page.</summary>
 	public void CleanCache() { }
@@ -153,26 +132,14 @@ public class UniWebView : MonoBehaviour
 public struct UniWebViewMessage
 {
 	public string RawMessage { get; private set; }
-	public string Scheme { get; private set; }
 	public string Path { get; private set; }
-	public Dictionary<string, string> Args { get; private set; }
 
 	public UniWebViewMessage(string rawMessage) : this()
 	{
 		RawMessage = rawMessage;
-		Args = new Dictionary<string, string>();
-		int colon = rawMessage.IndexOf("://", StringComparison.Ordinal);
-		Scheme = rawMessage.Substring(0, colon);
-		string rest = rawMessage.Substring(colon + 3);
+		string rest = rawMessage.Substring(rawMessage.IndexOf("://", StringComparison.Ordinal) + 3);
 		int query = rest.IndexOf('?');
 		Path = Uri.UnescapeDataString(query < 0 ? rest : rest.Substring(0, query)).TrimEnd('/');
-		if (query < 0)
-			return;
-		foreach (var pair in rest.Substring(query + 1).Split('&')) {
-			int eq = pair.IndexOf('=');
-			if (eq > 0)
-				Args[Uri.UnescapeDataString(pair.Substring(0, eq))] = Uri.UnescapeDataString(pair.Substring(eq + 1));
-		}
 	}
 }
 

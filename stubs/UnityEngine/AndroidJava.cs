@@ -10,9 +10,6 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
 		public void Call(string methodName, params object[] args) { AndroidDevice.Invoke(className, methodName, args); }
-		public T Call<T>(string methodName, params object[] args) { return (T)AndroidDevice.Invoke(className, methodName, args, typeof(T)); }
-		public void CallStatic(string methodName, params object[] args) { AndroidDevice.Invoke(className, methodName, args); }
-		public T CallStatic<T>(string methodName, params object[] args) { return (T)AndroidDevice.Invoke(className, methodName, args, typeof(T)); }
 		public T GetStatic<T>(string fieldName)
 		{
 			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(className + "." + fieldName);

@@ -13,7 +13,6 @@ namespace UnityEngine
 	public struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
@@ -45,7 +44,6 @@ namespace UnityEngine
 			list.Insert(i, key);
 			return i;
 		}
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
 
 		public float Evaluate(float time)
 		{
@@ -77,8 +75,6 @@ namespace UnityEngine
 
 		public bool legacy { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public float frameRate { get; set; } = 60f;
-		public bool empty { get { return bindings.Count == 0; } }
 		public float length
 		{
 			get
@@ -179,15 +175,9 @@ namespace UnityEngine
 		public AnimationClip clip { get; internal set; }
 		public float time { get; set; }
 		public float speed { get; set; } = 1f;
-		public float weight { get; set; } = 1f;
 		public bool enabled { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip.length; } }
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable
@@ -214,8 +204,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return states.Exists(s => s.enabled); } }
 		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
 		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
-		public int GetClipCount() { return states.Count; }
-		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -223,7 +211,6 @@ namespace UnityEngine
 			states.RemoveAll(s => s.name == newName);
 			states.Add(new AnimationState { owner = this, name = newName, clip = clip, wrapMode = clip.wrapMode });
 		}
-		public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
 
 		public bool Play() { return clip != null && Play(states.Find(s => s.clip == clip)?.name ?? clip.name); }
 		/// <summary>Plays the named clip from its state's time, stopping the others.</summary>
@@ -248,11 +235,6 @@ namespace UnityEngine
 		{
 			foreach (var s in states) { s.enabled = false; s.time = 0f; }
 			playing.Remove(this);
-		}
-		public void Stop(string name)
-		{
-			var s = this[name];
-			if (s != null) { s.enabled = false; s.time = 0f; }
 		}
 		/// <summary>Puts the objects where the enabled clips have them now.</summary>
 		public void Sample()

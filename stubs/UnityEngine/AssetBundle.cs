@@ -22,18 +22,6 @@ namespace UnityEngine
 
 		Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
 
-		public static AssetBundle LoadFromFile(string path)
-		{
-			if (!File.Exists(path))
-			{
-				Debug.LogError("Unable to open archive file: " + path);
-				return null;
-			}
-			var bundle = LoadFromMemory(File.ReadAllBytes(path));
-			if (bundle != null) bundle.name = Path.GetFileName(path);
-			return bundle;
-		}
-
 		public static AssetBundle LoadFromMemory(byte[] binary)
 		{
 			var bundle = new AssetBundle();

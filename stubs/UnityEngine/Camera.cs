@@ -63,7 +63,6 @@ namespace UnityEngine
 
 		public bool Create() { created = true; return true; }
 		public bool IsCreated() { return created; }
-		public void Release() { created = false; }
 	}
 
 	public static class Graphics

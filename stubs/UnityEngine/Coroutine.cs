@@ -22,12 +22,6 @@ namespace UnityEngine
 		public bool MoveNext() { return keepWaiting; }
 		public virtual void Reset() { }
 	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-	}
 	public sealed class WaitUntil : CustomYieldInstruction
 	{
 		readonly Func<bool> predicate;
@@ -46,8 +40,6 @@ namespace UnityEngine
 		bool done;
 		public bool isDone { get { return done; } }
 		public float progress { get; protected set; }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 		protected internal void Finish()
 		{
@@ -64,7 +56,6 @@ namespace UnityEngine
 		object waitingOn;
 		float until;
 		int frame;
-		internal string methodName;
 		internal bool done;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)

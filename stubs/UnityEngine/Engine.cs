@@ -86,7 +86,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs one frame: pending scene loads, Start, Update, coroutines, LateUpdate, rendering, end of frame, destruction.</summary>
+		/// <summary>Runs one frame: pending scene loads, Start, Update, coroutines, LateUpdate, rendering, the GUI pass, end of frame, destruction.</summary>
 		public static void Frame()
 		{
 			Time.Advance(clock.Elapsed.TotalSeconds);
@@ -106,6 +106,7 @@ namespace UnityEngine
 			ResumeCoroutines(false);
 			foreach (var b in live.ToArray()) if (b.enabledLive && b.started) Call(b, "LateUpdate", null);
 			Camera.Render();
+			foreach (var b in live.ToArray()) if (b.enabledLive && b.started) Call(b, "OnGUI", null);
 			ResumeCoroutines(true);
 			var dead = destroyQueue.ToArray();
 			destroyQueue.Clear();

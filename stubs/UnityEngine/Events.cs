@@ -8,7 +8,6 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 	[Serializable]
 	public abstract class UnityEventBase
@@ -18,7 +17,6 @@ namespace UnityEngine.Events
 		// The first persistentCount calls are the scene's own (set in the Inspector): RemoveAllListeners keeps them.
 		[NonSerialized] internal int persistentCount;
 		public void RemoveAllListeners() { Calls.RemoveRange(persistentCount, Calls.Count - persistentCount); }
-		public int GetPersistentEventCount() { return persistentCount; }
 		internal void AddPersistent(Delegate call) { Calls.Insert(persistentCount++, call); }
 	}
 
@@ -36,7 +34,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { Calls.Remove(call); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in Calls.ToArray()) c(arg0); }
 	}
 
@@ -44,7 +41,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0, T1> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0, T1> call) { Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { Calls.Remove(call); }
 		public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> c in Calls.ToArray()) c(arg0, arg1); }
 	}
 }

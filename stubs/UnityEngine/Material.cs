@@ -57,8 +57,6 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = 2000;
 		public MaterialGlobalIlluminationFlags globalIlluminationFlags { get; set; } = MaterialGlobalIlluminationFlags.EmissiveIsBlack;
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		/// <summary>Whether the material holds a value under that property name.</summary>
 		public bool HasProperty(string propertyName)
@@ -78,21 +76,13 @@ namespace UnityEngine
 		public void SetColor(string name, Color value) { colors[name] = value; }
 		public float GetFloat(string name) { return Get(floats, name, 0f); }
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public int GetInt(string name) { return (int)GetFloat(name); }
 		public void SetInt(string name, int value) { floats[name] = value; }
 
 		public void SetOverrideTag(string tag, string val) { tags[tag] = val; }
-		public string GetTag(string tag, bool searchFallbacks) { return GetTag(tag, searchFallbacks, ""); }
-		public string GetTag(string tag, bool searchFallbacks, string defaultValue) { return Get(tags, tag, defaultValue); }
 
 		public void EnableKeyword(string keyword) { if (!keywords.Contains(keyword)) keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
 		public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
-		public string[] shaderKeywords
-		{
-			get { return keywords.ToArray(); }
-			set { keywords.Clear(); if (value != null) keywords.AddRange(value); }
-		}
 	}
 }
 

@@ -67,10 +67,8 @@ namespace UnityEngine
 
 		public int blendShapeCount { get { return shapes.Count; } }
 		public string GetBlendShapeName(int shapeIndex) { return shapes[shapeIndex].name; }
-		public int GetBlendShapeIndex(string blendShapeName) { return shapes.FindIndex(s => s.name == blendShapeName); }
 		public int GetBlendShapeFrameCount(int shapeIndex) { return shapes[shapeIndex].frames.Count; }
 		public float GetBlendShapeFrameWeight(int shapeIndex, int frameIndex) { return shapes[shapeIndex].frames[frameIndex].weight; }
-		public void ClearBlendShapes() { shapes.Clear(); }
 
 		/// <summary>As Unity: the deltas must have one entry per vertex, and a shape's frame weights must grow.</summary>
 		public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)

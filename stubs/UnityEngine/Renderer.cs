@@ -23,7 +23,6 @@ namespace UnityEngine
 			set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; }
 		}
 		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -31,7 +30,6 @@ namespace UnityEngine
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Transform[] bones { get; set; } = new Transform[0];
-		public Transform rootBone { get; set; }
 		public Mesh sharedMesh { get; set; }
 		public SkinQuality quality { get; set; }
 		public bool skinnedMotionVectors { get; set; } = true;

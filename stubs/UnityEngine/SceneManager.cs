@@ -14,16 +14,10 @@ namespace UnityEngine.SceneManagement
 		internal Scene(int handle) { this.handle = handle; }
 
 		public string name { get { return Engine.NameOf(this); } }
-		public string path { get { return name; } }
-		public bool isLoaded { get { return Engine.NameOf(this) != null; } }
-		public int rootCount { get { return Engine.RootsOf(this).Length; } }
-		public int buildIndex { get { return -1; } }
 		public bool IsValid() { return handle != 0 && Engine.NameOf(this) != null; }
 		public GameObject[] GetRootGameObjects() { return Engine.RootsOf(this); }
 		public override int GetHashCode() { return handle; }
 		public override bool Equals(object other) { return other is Scene && ((Scene)other).handle == handle; }
-		public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
-		public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
 	}
 
 	public static class SceneManager
@@ -38,12 +32,6 @@ namespace UnityEngine.SceneManagement
 		public static int sceneCount { get { return Engine.SceneCount; } }
 		public static Scene GetSceneAt(int index) { return Engine.SceneAt(index); }
 		public static Scene GetActiveScene() { return Engine.Active; }
-		public static bool SetActiveScene(Scene scene)
-		{
-			if (!scene.IsValid()) return false;
-			Engine.Active = scene;
-			return true;
-		}
 		public static Scene GetSceneByName(string name) { return Engine.Find(name); }
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -51,7 +39,6 @@ namespace UnityEngine.SceneManagement
 		{
 			Engine.Defer(() => Engine.LoadNow(sceneName, mode));
 		}
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
 			if (!Engine.Scenes.ContainsKey(sceneName))

@@ -36,6 +36,5 @@ namespace Vuforia
 		public void InitVuforia() { InitializationState = InitState.INITIALIZED; }
 
 		public void RegisterVuforiaInitErrorCallback(Action<VuforiaUnity.InitError> callback) { initErrorCallbacks += callback; }
-		public void UnregisterVuforiaInitErrorCallback(Action<VuforiaUnity.InitError> callback) { initErrorCallbacks -= callback; }
 	}
 }

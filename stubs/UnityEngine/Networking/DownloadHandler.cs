@@ -37,7 +37,6 @@ namespace UnityEngine.Networking
 	public class DownloadHandlerScript : DownloadHandler
 	{
 		public DownloadHandlerScript() { }
-		public DownloadHandlerScript(byte[] preallocatedBuffer) { }
 	}
 
 	public sealed class DownloadHandlerBuffer : DownloadHandler

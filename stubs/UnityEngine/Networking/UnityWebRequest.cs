@@ -27,8 +27,6 @@ namespace UnityEngine.Networking
 		UnityWebRequestAsyncOperation operation;
 		long contentLength = -1;
 
-		public UnityWebRequest() { method = kHttpVerbGET; }
-		public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
 		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
 			: this(url, method)

@@ -21,10 +21,16 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Button : Selectable
+	public class Button : Selectable, EventSystems.ISubmitHandler
 	{
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+		/// <summary>An input module's submit (the VR cursor's) clicks the button while it is active and interactable.</summary>
+		public void OnSubmit(EventSystems.BaseEventData eventData)
+		{
+			if (isActiveAndEnabled && IsInteractable()) onClick.Invoke();
+		}
 	}
 
 	public class Toggle : Selectable

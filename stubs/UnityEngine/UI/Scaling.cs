@@ -10,8 +10,6 @@ namespace UnityEngine.UI
 	{
 		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
 
-		public ScaleMode uiScaleMode { get; set; } = ScaleMode.ScaleWithScreenSize;
-		public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
 		/// <summary>0 scales the canvas by the screen's width, 1 by its height.</summary>
 		public float matchWidthOrHeight { get; set; }
 	}
@@ -22,9 +20,6 @@ namespace UnityEngine.UI
 
 		public class OptionData
 		{
-			public string text { get; set; }
-			public OptionData() { }
-			public OptionData(string text) { this.text = text; }
 		}
 
 		public List<OptionData> options { get; set; } = new List<OptionData>();

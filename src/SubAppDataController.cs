@@ -31,6 +31,7 @@ public class SubAppDataController : ObdaZa.DataControllerBase
             18094,// seton pause all and deletettextures;type = 4, nofity all buttom stop edit
 
             18075,
+            18078,// mobile data: pause the installs when only Wi-Fi is allowed
             9003,
         };
         RegisterSelf(this, this.msgids);

@@ -150,4 +150,15 @@ public class LuaTests : IDisposable
 		Assert.True(panel.activeSelf);
 		Assert.Equal("it's broken", loader.GetData("ErrorContent"));
 	}
+
+	[Fact]
+	public void ASubAppsLuaListensToTheModelLoads()
+	{
+		var loader = Loader(@"
+			CS.SubScene.SSMessageManager.Instance.LoadModel:AddListener(function(name) loader:SetData('model', name) end)
+			CS.SubScene.SSMessageManager.Instance:ReceiveMessage('LoadModel', 'heart')");
+		loader.require();
+
+		Assert.Equal("heart", loader.GetData("model"));
+	}
 }

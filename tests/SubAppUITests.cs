@@ -18,15 +18,17 @@ public class SubAppUITests : IDisposable
 	public void Dispose()
 	{
 		ExtConfig.ISTEST = 0;
+		WeChatApp.Account = "wxuser";
+		Application.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 	}
 
-	static void AsGuest(Action beforeLogin = null)
+	static void AsGuest(Action beforeLogin = null, string login = "GuestLoginButton")
 	{
 		Net.EnsureServer();
 		TestApp.Start();
 		Player.Settle();
 		if (beforeLogin != null) beforeLogin();
-		Player.Click("MainLayer/Panel/GuestLoginButton");
+		Player.Click("MainLayer/Panel/" + login);
 		Player.Settle();
 		Net.Until(() => Text(Item + "/name") != "" && Text(Item + "/name") != null, 5);
 	}
@@ -94,6 +96,55 @@ public class SubAppUITests : IDisposable
 		Player.Click("BackButton");
 		Player.Settle();
 		Assert.True(Net.Until(() => GameObject.Find(Item) != null, 5));
+	}
+
+	[Fact]
+	public void MobileDataPausesADownloadWhenOnlyWiFiIsAllowedAndItResumesOnWiFi()
+	{
+		AsGuest();
+		string archive = Config.packetidToTempPath("demo_free") + "demo_free_android.7z";
+		var panel = GameObject.Find("SubAppPanel").GetComponent<SubAppPanelCtrl>();
+		Player.Click(Item + "/icon");
+		Player.Settle();
+		Player.Click("SubAppPanel/bottom/DownButton");
+		Assert.True(Net.Until(() => Net.Length(archive) > 0));
+
+		Player.Execute("net 2");
+		Assert.True(Net.Until(() => panel.getCurState() == (ushort)SubAppPanelStateID.pendingDownState, 3));
+		long paused = Net.Length(archive);
+		Net.Until(() => false, 1);
+		Assert.Equal(paused, Net.Length(archive));
+
+		Player.Execute("net 1");
+		Player.Click("SubAppPanel/bottom/downmodel/resumedownButton");
+		Assert.True(Net.Until(() => panel.getCurState() == (ushort)SubAppPanelStateID.localState));
+	}
+
+	[Fact]
+	public void AFailedDownloadShowsThePanelsErrorStateWhoseButtonsRetryAndStopIt()
+	{
+		AsGuest(() => WeChatApp.Account = "wxtwo", "WXLoginButton");
+		var panel = GameObject.Find("SubAppPanel").GetComponent<SubAppPanelCtrl>();
+		var item = GameObject.Find(Item).GetComponent<SubAppMsgUI>();
+		Player.Click(Item + "/icon");
+		Player.Settle();
+		Assert.Equal("Book Two", Text(Info + "SubApptitle"));
+
+		// The release's archive is not on the server.
+		Player.Click("SubAppPanel/bottom/DownButton");
+		Assert.True(Net.Until(() => panel.getCurState() == (ushort)SubAppPanelStateID.errorState));
+		Assert.Equal(SubAppBean.ERROR, item.data.type);
+		Assert.Equal(TipString.errors.HTTP_ERROR, item.data.errorbean.message);
+		Assert.Equal("发生错误", Text("SubAppPanel/bottom/downmodel/progresssize"));
+
+		var down = Net.Listen<DownloadManager>((ushort)DownloadMSG.Msg_Down_Single_Error);
+		Player.Click("SubAppPanel/bottom/downmodel/resumedownButton");
+		Assert.True(Net.Until(() => down.Count((ushort)DownloadMSG.Msg_Down_Single_Error) == 1 && panel.getCurState() == (ushort)SubAppPanelStateID.errorState));
+		Player.Click("SubAppPanel/bottom/downmodel/stopdownButton");
+		Player.Settle();
+		Player.Click("DialogTip/div/YesButton");
+		Assert.True(Net.Until(() => panel.getCurState() == (ushort)SubAppPanelStateID.cloudState, 3));
+		Assert.True(Shown("SubAppPanel/bottom/DownButton"));
 	}
 
 	[Fact]

@@ -8,8 +8,8 @@ namespace ObdaZa
 {
 	/// <summary>
 	/// SubAppBean.type: 1 listed from the server, 2 installed (its config loaded), 3 downloading
-	/// (queued by ADDSUBAPPPENDING), 4 download paused or left off, 6 downloaded and unpacking;
-	/// nothing in the code sets update or error.
+	/// (queued by ADDSUBAPPPENDING), 4 download paused or left off, 6 downloaded and unpacking,
+	/// 7 its download failed (ErrorManager); nothing in the code sets update.
 	/// </summary>
 	public enum AppBeanType : ushort
 	{

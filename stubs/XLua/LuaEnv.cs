@@ -3,14 +3,17 @@
 // AddLoader callbacks first and then package.path (seeded "./?.lua"); C# objects reach Lua as
 // userdata whose members scripts call with ':'; the global CS reaches every loaded type by its full
 // name (CS.UnityEngine.GameObject.Find(...); a constructor is CS.X.__new(...)), typeof(CS.X) gives
-// its System.Type, and a Lua function passes where C# takes an Action or a UnityAction. Lua and C# errors surface
-// as LuaException.
+// its System.Type, and a Lua function passes where a C# member takes a delegate that returns nothing
+// (Action, UnityAction, UnityAction<T>, ...). Lua and C# errors surface as LuaException.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Linq.Expressions;
 using System.Text;
 using MoonSharp.Interpreter;
 using MoonSharp.Interpreter.Interop;
+using MoonSharp.Interpreter.Interop.RegistrationPolicies;
 using MoonSharp.Interpreter.Loaders;
 
 namespace XLua
@@ -34,11 +37,30 @@ namespace XLua
 			TextWriter console = Console.Out;
 			Console.SetOut(TextWriter.Null);
 			try { Script.WarmUp(); } finally { Console.SetOut(console); }
-			UserData.RegistrationPolicy = InteropRegistrationPolicy.Automatic;
-			Script.GlobalOptions.CustomConverters.SetScriptToClrCustomConversion(DataType.Function, typeof(Action),
-				v => (Action)(() => v.Function.Call()));
-			Script.GlobalOptions.CustomConverters.SetScriptToClrCustomConversion(DataType.Function, typeof(UnityEngine.Events.UnityAction),
-				v => (UnityEngine.Events.UnityAction)(() => v.Function.Call()));
+			UserData.RegistrationPolicy = new Registration();
+		}
+
+		// MoonSharp's automatic registration of a type, which also lets a Lua function pass where one of
+		// the type's methods takes a delegate that returns nothing: the delegate calls the function
+		// with its arguments, as xLua makes it.
+		class Registration : AutomaticRegistrationPolicy, IRegistrationPolicy
+		{
+			public new IUserDataDescriptor HandleRegistration(IUserDataDescriptor newDescriptor, IUserDataDescriptor oldDescriptor)
+			{
+				var delegates = newDescriptor.Type.GetMethods().SelectMany(m => m.GetParameters()).Select(p => p.ParameterType)
+					.Where(t => typeof(Delegate).IsAssignableFrom(t) && t.GetMethod("Invoke").ReturnType == typeof(void));
+				foreach (Type type in delegates.Distinct())
+					Script.GlobalOptions.CustomConverters.SetScriptToClrCustomConversion(DataType.Function, type, v => Delegate(type, v.Function));
+				return base.HandleRegistration(newDescriptor, oldDescriptor);
+			}
+
+			static Delegate Delegate(Type type, Closure function)
+			{
+				var args = type.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
+				var call = Expression.Call(Expression.Constant(function), typeof(Closure).GetMethod("Call", new[] { typeof(object[]) }),
+					Expression.NewArrayInit(typeof(object), args.Select(a => Expression.Convert(a, typeof(object)))));
+				return Expression.Lambda(type, call, args).Compile();
+			}
 		}
 
 		public LuaEnv()

@@ -4,6 +4,7 @@
  */
 using UnityEngine;
 using UnityEngine.Events;
+using UIWidgets;
 using Lean;
 
 public class TapEvents : MonoBehaviour

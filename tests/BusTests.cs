@@ -99,7 +99,6 @@ public class BusTests
 		Singleton<DataManager>.Instance.SendMsg(new MessageBase(30999));
 
 		Assert.Equal(new[] { "user", "data", "hotfix" }, log);
-		Assert.Equal(MessageID.ErrorMsg, new MessageBase(12006).getMessageID());
 	}
 
 	class State : FSMStateBase

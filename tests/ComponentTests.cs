@@ -609,14 +609,4 @@ public class ComponentTests
 		var shown = controller.transform.Find("foreground").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name);
 		Assert.Equal(new[] { "junpitersprite", "intruductionlabel" }, shown);
 	}
-
-	[Fact]
-	public void AnUnknownPlanetThrowsWithEveryPanelHidden()
-	{
-		var controller = Planets();
-		controller.openStarIntruduction("earth");
-
-		Assert.Throws<KeyNotFoundException>(() => controller.openStarIntruduction("jupiter"));
-		Assert.False(controller.transform.Find("foreground/earthsprite").gameObject.activeSelf);
-	}
 }

@@ -1,12 +1,11 @@
 // What the network tests share: the server stand-in (started in this process unless one already
-// answers on its port, as under ./start or .ci/run), the app started with its shipped web settings,
-// its database, a user, and listeners that keep what the app sends.
+// answers on its port, as under ./start or .ci/run), the app started and logged in by a click on the
+// login screen, and listeners that keep what the app sends.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 using ObdaZa;
-using SimpleSQL;
 using UnityEngine;
 
 public static class Net
@@ -29,23 +28,16 @@ public static class Net
 		server = BucketServer.Start(settings);
 	}
 
-	/// <summary>A new start of the app on dataFolder with the shipped settings, a database and a user.</summary>
-	public static void StartApp(string dataFolder = null, UserInfoBean user = null)
+	/// <summary>A new start of the app on dataFolder (a new one when null), then a click on the login
+	/// screen's button (beforeLogin runs first; a start that restores its last user has no button to click).</summary>
+	public static void StartApp(string login = "GuestLoginButton", string dataFolder = null, Action beforeLogin = null)
 	{
 		EnsureServer();
 		TestApp.Start(dataFolder);
-		string assets = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StreamingAssets");
-		JsonHelper.loadExtConfigJSON(File.ReadAllText(Path.Combine(assets, "extconfig.json")));
-		JsonHelper.loadHttpConfigJSON(File.ReadAllText(Path.Combine(assets, "httpconfig.json")));
-		var db = new GameObject("db").AddComponent<SimpleSQLManager>();
-		db.workingName = "test.db";
-		DBHelper.dbManager = db;
-		if (user != null) new DataBase("userbean", user);
-	}
-
-	public static UserInfoBean User(int type, string unionid)
-	{
-		return new UserInfoBean { type = type, unionid = unionid };
+		Player.Settle();
+		if (beforeLogin != null) beforeLogin();
+		Player.Click("MainLayer/Panel/" + login);
+		Player.Settle();
 	}
 
 	public static void Send(MessageBase msg)

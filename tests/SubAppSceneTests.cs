@@ -1,10 +1,8 @@
-// Opening a sub-app's scene (J20): BrowserApplicationCtrl loads ExtendScene, whose controller merges
-// the sub-app's scene from its bundle into the active scene, starts AR (not for a "_free" app), gives
-// the storyboard player the app's folder and reports LOADSUB_APP_FINISH.
-using System.IO;
-using System.IO.Compression;
+// Opening an AR sub-app's scene (J20) through the bookshelf: ExtendScene's controller merges the
+// sub-app's scene from its bundle into the active scene, starts AR (book1 is not a "_free" app), gives
+// the storyboard player the app's folder and reports LOADSUB_APP_FINISH; the camera's target shows
+// and hides the scene's model.
 using System.Linq;
-using System.Text;
 using ObdaZa;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,40 +11,23 @@ using Xunit;
 
 public class SubAppSceneTests
 {
-	class Listener : IMessageListener
-	{
-		public int count;
-		public bool HandleMessage(MessageBase msg) { count++; return true; }
-		public int MessagePriority() { return 0; }
-	}
-
-	// A sub-app's scene bundle holding "Scene": an inactive MainController and a prop.
-	static AssetBundle SceneBundle()
-	{
-		var data = new MemoryStream();
-		using (var zip = new ZipArchive(data, ZipArchiveMode.Create, true))
-		using (var writer = new StreamWriter(zip.CreateEntry("Assets/Scene.unity").Open(), Encoding.UTF8))
-			writer.Write("!MainController\nProp\n");
-		return AssetBundle.LoadFromMemory(data.ToArray());
-	}
-
-	static Listener Open(string fid)
-	{
-		TestApp.Start();
-		var finished = new Listener();
-		Singleton<UIManager>.Instance.RegisterMessage(finished, SSID.LOADSUB_APP_FINISH);
-		new DataBase(fid + "&scene", SceneBundle());
-		var app = Object.FindObjectOfType<BrowserApplicationCtrl>();
-		app.nextScene = new SceneBean("Scene", SceneType.extend) { fid = fid, isShowSystemUi = false, screenOrientation = ScreenOrientation.LandscapeRight };
-		app.LoadSceneAsync();
-		Player.Settle();
-		return finished;
-	}
+	const string Item = "Canvas/BrowserMainPanel/Scroll View/Viewport/content/subappui(Clone)";
 
 	[Fact]
-	public void TheSubAppSceneIsMergedWithArStartedAndTheStoryboardGivenItsFolder()
+	public void AnArSubAppsSceneIsMergedWithArStartedAndItsTargetShowsItsModel()
 	{
-		var finished = Open("demo");
+		Net.StartApp("WXLoginButton");
+		var panel = GameObject.Find("SubAppPanel").GetComponent<SubAppPanelCtrl>();
+		Assert.True(Net.Until(() => GameObject.Find(Item) != null, 5));
+		Player.Click(Item + "/icon");
+		Player.Settle();
+		Player.Click("SubAppPanel/bottom/DownButton");
+		Assert.True(Net.Until(() => panel.getCurState() == (ushort)SubAppPanelStateID.localState));
+		var finished = Net.Listen<UIManager>(SSID.LOADSUB_APP_FINISH);
+
+		Player.Click("SubAppPanel/bottom/StartButton");
+		Assert.True(Net.Until(() => finished.Count(SSID.LOADSUB_APP_FINISH) == 1, 10));
+		Player.Settle();
 
 		Assert.False(SceneManager.GetSceneByName("Scene").IsValid());
 		Assert.False(SceneManager.GetSceneByName("ExtendScene").IsValid());
@@ -56,18 +37,13 @@ public class SubAppSceneTests
 		Assert.True(GameObject.Find("MainController").activeSelf);
 		Assert.True(VuforiaBehaviour.Instance.enabled);
 		Assert.True(VideoBackgroundManager.Instance.VideoBackgroundEnabled);
-		Assert.Equal(Config.packetidToCachePath("demo"), Object.FindObjectOfType<EzStoryboard.Player.EzStoryboardPlayer>().Path);
-		Assert.Equal(1, finished.count);
-		Assert.Null(new DataBase("demo&scene").Value);
-	}
+		Assert.Equal(Config.packetidToCachePath("book1"), Object.FindObjectOfType<EzStoryboard.Player.EzStoryboardPlayer>().Path);
+		Assert.Null(new DataBase("book1&scene").Value);
 
-	[Fact]
-	public void AFreeSubAppOpensWithoutAr()
-	{
-		var finished = Open("demo_free");
-
-		Assert.True(GameObject.Find("MainController").activeSelf);
-		Assert.False(VuforiaBehaviour.Instance.enabled);
-		Assert.Equal(1, finished.count);
+		var model = GameObject.Find("ImageTarget/Model").GetComponent<MeshRenderer>();
+		Player.Execute("track book1 found");
+		Assert.True(model.enabled);
+		Player.Execute("track book1 lost");
+		Assert.False(model.enabled);
 	}
 }

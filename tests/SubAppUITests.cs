@@ -22,14 +22,9 @@ public class SubAppUITests : IDisposable
 		Application.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 	}
 
-	static void AsGuest(Action beforeLogin = null, string login = "GuestLoginButton")
+	static void LogIn(Action beforeLogin = null, string login = "GuestLoginButton")
 	{
-		Net.EnsureServer();
-		TestApp.Start();
-		Player.Settle();
-		if (beforeLogin != null) beforeLogin();
-		Player.Click("MainLayer/Panel/" + login);
-		Player.Settle();
+		Net.StartApp(login, null, beforeLogin);
 		Net.Until(() => Text(Item + "/name") != "" && Text(Item + "/name") != null, 5);
 	}
 
@@ -47,7 +42,7 @@ public class SubAppUITests : IDisposable
 	[Fact]
 	public void TheDetailPanelShowsASubAppAndInstallsIt()
 	{
-		AsGuest();
+		LogIn();
 		var item = GameObject.Find(Item).GetComponent<SubAppMsgUI>();
 		var panel = GameObject.Find("SubAppPanel").GetComponent<SubAppPanelCtrl>();
 		Assert.Equal("Demo (free)", Text(Item + "/name"));
@@ -59,6 +54,7 @@ public class SubAppUITests : IDisposable
 		Assert.Equal(new[] { "Demo (free)", "版本:1.0", "大小:40KB", "书号:ISBN 978-0-00-000001-1", "出版时间:2019-05-01", "作者:Demo Press" },
 			new[] { "SubApptitle", "subappversion", "subappsize", "subappreleaseid", "subappreleasedate", "subappauthorname" }.Select(n => Text(Info + n)));
 		Assert.StartsWith("A free demo book", Text("SubAppPanel/viewport/content/insScrollView/Viewport/intruduction"));
+		Assert.Equal(48, GameObject.Find("SubAppPanel/viewport/content/info/icon").GetComponent<RawImage>().texture.width);
 		Assert.Equal((ushort)SubAppPanelStateID.cloudState, panel.getCurState());
 
 		Player.Click("SubAppPanel/bottom/DownButton");
@@ -75,7 +71,7 @@ public class SubAppUITests : IDisposable
 	[Fact]
 	public void TheStartButtonOpensAnInstalledSubAppsScene()
 	{
-		AsGuest();
+		LogIn();
 		Player.Click(Item + "/icon");
 		Player.Settle();
 		var panel = GameObject.Find("SubAppPanel").GetComponent<SubAppPanelCtrl>();
@@ -101,7 +97,7 @@ public class SubAppUITests : IDisposable
 	[Fact]
 	public void MobileDataPausesADownloadWhenOnlyWiFiIsAllowedAndItResumesOnWiFi()
 	{
-		AsGuest();
+		LogIn();
 		string archive = Config.packetidToTempPath("demo_free") + "demo_free_android.7z";
 		var panel = GameObject.Find("SubAppPanel").GetComponent<SubAppPanelCtrl>();
 		Player.Click(Item + "/icon");
@@ -123,23 +119,26 @@ public class SubAppUITests : IDisposable
 	[Fact]
 	public void AFailedDownloadShowsThePanelsErrorStateWhoseButtonsRetryAndStopIt()
 	{
-		AsGuest(() => WeChatApp.Account = "wxtwo", "WXLoginButton");
+		LogIn(() => WeChatApp.Account = "wxtwo", "WXLoginButton");
 		var panel = GameObject.Find("SubAppPanel").GetComponent<SubAppPanelCtrl>();
 		var item = GameObject.Find(Item).GetComponent<SubAppMsgUI>();
 		Player.Click(Item + "/icon");
 		Player.Settle();
 		Assert.Equal("Book Two", Text(Info + "SubApptitle"));
 
-		// The release's archive is not on the server.
+		// The release's archive is not on the server: the task is tried again, then reported.
+		var down = Net.Listen<DownloadManager>((ushort)DownloadMSG.Msg_Down_Single_Error);
 		Player.Click("SubAppPanel/bottom/DownButton");
 		Assert.True(Net.Until(() => panel.getCurState() == (ushort)SubAppPanelStateID.errorState));
+		var task = down.Values<HttpDownTask>((ushort)DownloadMSG.Msg_Down_Single_Error).Single();
+		Assert.Equal(0, task.autoresettime);
+		Assert.Equal(DownloaderErrorID.httperror, task.errorid);
 		Assert.Equal(SubAppBean.ERROR, item.data.type);
 		Assert.Equal(TipString.errors.HTTP_ERROR, item.data.errorbean.message);
 		Assert.Equal("发生错误", Text("SubAppPanel/bottom/downmodel/progresssize"));
 
-		var down = Net.Listen<DownloadManager>((ushort)DownloadMSG.Msg_Down_Single_Error);
 		Player.Click("SubAppPanel/bottom/downmodel/resumedownButton");
-		Assert.True(Net.Until(() => down.Count((ushort)DownloadMSG.Msg_Down_Single_Error) == 1 && panel.getCurState() == (ushort)SubAppPanelStateID.errorState));
+		Assert.True(Net.Until(() => down.Count((ushort)DownloadMSG.Msg_Down_Single_Error) == 2 && panel.getCurState() == (ushort)SubAppPanelStateID.errorState));
 		Player.Click("SubAppPanel/bottom/downmodel/stopdownButton");
 		Player.Settle();
 		Player.Click("DialogTip/div/YesButton");
@@ -150,7 +149,7 @@ public class SubAppUITests : IDisposable
 	[Fact]
 	public void ALongPressAndTheDeleteButtonUninstallASubApp()
 	{
-		AsGuest();
+		LogIn();
 		var item = GameObject.Find(Item).GetComponent<SubAppMsgUI>();
 		Player.Click(Item + "/icon");
 		Player.Settle();
@@ -175,7 +174,7 @@ public class SubAppUITests : IDisposable
 	[Fact]
 	public void InTestModeABucketAndAppIdsTypedInListThoseSubApps()
 	{
-		AsGuest(() => ExtConfig.ISTEST = 1);
+		LogIn(() => ExtConfig.ISTEST = 1);
 		Assert.True(Shown("CustomSubAppPanel"));
 
 		Player.Type("CustomSubAppPanel/list/UriInputField", ExtConfig.BUCKETROOTURL + "book/book1/newest");
@@ -189,7 +188,7 @@ public class SubAppUITests : IDisposable
 	[Fact]
 	public void TheUiTellsSameNamedItemsApartAndAClickReachesTheSecond()
 	{
-		AsGuest(() => ExtConfig.ISTEST = 1);
+		LogIn(() => ExtConfig.ISTEST = 1);
 		Player.Type("CustomSubAppPanel/list/UriInputField", ExtConfig.BUCKETROOTURL + "book/book1/newest");
 		Player.Type("CustomSubAppPanel/list/SubAppidInputField", "book1");
 		Player.Click("CustomSubAppPanel/SubmitButton");

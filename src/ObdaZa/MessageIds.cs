@@ -70,7 +70,7 @@ namespace ObdaZa
 		// Sent with the new SceneBean after each scene load; the scene controllers' *_START ids
 		// (MessageDef) are this id, so the one scene controller alive starts its FSM.
 		public const ushort LOADAPP = 21001;
-		// The main scene's active state starts the local config load (J1):
+		// The main scene's active state starts the local config load:
 		// BrowserDataController's ToolMessageHelper.TOOL_MANAGER_INIT.
 		public const ushort ENTER_MAIN = ToolMessageHelper.TOOL_MANAGER_INIT;
 		// The browser scene's start fetches the sub-app list (SubAppDataController's 18085,

@@ -18,6 +18,7 @@ using EzStoryboard;
 using EzStoryboard.Nodes;
 using System.IO;
 using System.Text;
+using UnityEngine.Networking;
 
 namespace EzStoryboard.Player
 {

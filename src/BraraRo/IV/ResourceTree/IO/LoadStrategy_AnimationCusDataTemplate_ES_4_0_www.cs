@@ -1,6 +1,7 @@
 using BraraRo.IV.Common;
 using BraraRo.IV.RuntimeData;
 using System;
+using UnityEngine.Networking;
 using UnityEngine;
 
 namespace BraraRo.IV.ResourceTree.IO

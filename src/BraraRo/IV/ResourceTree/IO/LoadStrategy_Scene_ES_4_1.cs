@@ -1,5 +1,7 @@
+using Newtonsoft.Json;
 using BraraRo.IV.Common;
 using BraraRo.IV.RuntimeData;
+using SimpleSQL;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,6 @@
-// The BraraRo resource tree: a new prepared tree (J30), a project with a scene saved and loaded back
-// from file:// and http:// (J31, J33), the scene's references (J32), delete and unload (J34), the
-// look-ups (J35), timelines (J36), the Test/ components (J37) and _pageInfo.json (J27); then the
+// The BraraRo resource tree: a new prepared tree, a project with a scene saved and loaded back
+// from file:// and http://, the scene's references, delete and unload, the
+// look-ups, timelines, the Test/ components and _pageInfo.json; then the
 // strategy factory's choice, the 4.0 readers and the error paths.
 using System;
 using System.Collections.Generic;

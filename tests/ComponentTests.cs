@@ -1,4 +1,4 @@
-// The scene components (J43), each placed on an object in the booted app's scene and run over frames:
+// The scene components, each placed on an object in the booted app's scene and run over frames:
 // DalvoRia's events, messengers and point trackers, the gestures on Lean Touch, the AR tracking and
 // focus helpers, the VR cursor, the log viewer's GUI, depth output and the root folder's helpers;
 // then the branches they rest on.

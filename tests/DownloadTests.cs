@@ -1,5 +1,5 @@
-// The sub-app list from the server after a login (J12, J14), a package's download with resume across
-// a restart (J16), pause, resume, stop and restart (J17), the host app's update check (J23), against
+// The sub-app list from the server after a login, a package's download with resume across
+// a restart, pause, resume, stop and restart, the host app's update check, against
 // the server stand-in; then the rules they rest on: the saved version list and local load orders.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// A sub-app's Lua scripts (J22, J21, J28): XLuaLoader's require of its entry script and the modules it
+// A sub-app's Lua scripts: XLuaLoader's require of its entry script and the modules it
 // requires, the loader's calls from Lua, Back to the bookshelf, and XluaHotfixCtrl's bundle scripts
 // taking the place of an XLuaBehaviour's own, run in the behaviour's environment; an error message's Lua chunk.
 using System;

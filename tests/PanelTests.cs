@@ -1,4 +1,4 @@
-// The panels and dialogs of the bookshelf and the system canvas (J24): help, Q&A, permissions, the
+// The panels and dialogs of the bookshelf and the system canvas: help, Q&A, permissions, the
 // shop page in the web view, the yes/no dialog, the toast, tips, the loading spinner, the prompt to
 // turn the device and the canvas's scaling, through the host's scenes, clicks and the bus.
 using System;

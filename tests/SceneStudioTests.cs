@@ -1,4 +1,4 @@
-// SceneStudio (J38-J42): the model file and its older versions, the project's JSON files, the
+// SceneStudio: the model file and its older versions, the project's JSON files, the
 // hand-off of clip parsing from worker threads, timeline previews, bundle import, the camera image,
 // mesh tools and the object recorder.
 using System;

@@ -1,4 +1,4 @@
-// Opening an AR sub-app's scene (J20) through the bookshelf: ExtendScene's controller merges the
+// Opening an AR sub-app's scene through the bookshelf: ExtendScene's controller merges the
 // sub-app's scene from its bundle into the active scene, starts AR (book1 is not a "_free" app), gives
 // the storyboard player the app's folder and reports LOADSUB_APP_FINISH; the camera's target shows
 // and hides the scene's model.

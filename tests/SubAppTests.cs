@@ -1,4 +1,4 @@
-// Installed sub-apps' update check (J19) through the bus, then the rules it and the install rest on:
+// Installed sub-apps' update check through the bus, then the rules it and the install rest on:
 // the unpack queue (ZIPManager over the lzma stand-in) and RemoteVersion's reading and comparing of
 // version lists.
 using System;

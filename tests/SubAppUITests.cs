@@ -1,7 +1,7 @@
-// The bookshelf through the host's scenes and clicks: the list and a sub-app's detail panel (J15), its
-// install from the panel with the list item and the panel following it (J16), its uninstall from the
-// list's delete mode (J18), the installed sub-app opened from its start button with its Lua scripts,
-// error message and back button (J20-J22, J28), and the test mode's own list of a bucket and app ids (J13).
+// The bookshelf through the host's scenes and clicks: the list and a sub-app's detail panel, its
+// install from the panel with the list item and the panel following it, its uninstall from the
+// list's delete mode, the installed sub-app opened from its start button with its Lua scripts,
+// error message and back button, and the test mode's own list of a bucket and app ids.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,5 @@
-// SubScene: the page catalogue from project folders or AllPageInfo.json and its tile view (J26), and
-// SSMessageManager's LoadStudioData (J28).
+// SubScene: the page catalogue from project folders or AllPageInfo.json and its tile view, and
+// SSMessageManager's LoadStudioData.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The system functions (J25): the device's network state reaching the data controllers, the
+// The system functions: the device's network state reaching the data controllers, the
 // network settings, quit and pause, through the boot scene's controllers and the device's stand-in.
 using System.Collections.Generic;
 using ObdaZa;

@@ -1,6 +1,6 @@
-// The local config and database at boot (J1, J2), the user types of each channel (J3), the login
-// buttons (J4), guest, admin and WeChat logins (J5-J7), the last user's return and the WeChat token's
-// expiry (J8), logging out (J9), the only-Wi-Fi switch (J10) and the menu's user (J11), through the
+// The local config and database at boot, the user types of each channel, the login
+// buttons, guest, admin and WeChat logins, the last user's return and the WeChat token's
+// expiry, logging out, the only-Wi-Fi switch and the menu's user, through the
 // host's scenes and clicks, with the server stand-in answering WeChat.
 using System;
 using System.IO;

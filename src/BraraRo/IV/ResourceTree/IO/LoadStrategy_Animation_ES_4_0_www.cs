@@ -8,6 +8,7 @@ namespace BraraRo.IV.ResourceTree.IO {
 	using System;
 	using BraraRo.IV.Common;
 	using UnityEngine;
+	using UnityEngine.Networking;
 
 	/// <summary>
 	/// 【动画】自适应 ES2 4.0 本地异步加载策略

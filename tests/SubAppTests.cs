@@ -35,11 +35,7 @@ public class SubAppTests
 	[Fact]
 	public void TheUpdateCheckInstallsANewerReleaseAndMarksATooOldSubApp()
 	{
-		Net.EnsureServer();
-		TestApp.Start();
-		Player.Settle();
-		Player.Click("MainLayer/Panel/GuestLoginButton");
-		Player.Settle();
+		Net.StartApp();
 		string release = Path.Combine(CopyOfRelease("free/demo_free"), "newest");
 		string url = "file://" + release;
 		Install("demo_free", url);

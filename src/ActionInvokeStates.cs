@@ -169,7 +169,7 @@ public class SubAppPanelOpenState : FSMStateBase
         {
             for (int j = bean.previewImageUrls.Length; j < images.Length; j++)
             {
-                GameObject.DestroyImmediate(images[j]);
+                GameObject.DestroyImmediate(images[j].gameObject);
             }
 
         }
@@ -479,13 +479,19 @@ public class SubAppUICloudState : FSMStateBase
 
     }
 
+    private Material greyMat;
+
     /// <summary>
-    /// Gives the icon a fresh instance of the grey material on every entry; the local state swaps
-    /// in the normal one.
+    /// Gives the icon this state's own instance of the grey material, created on first entry; the
+    /// local state swaps in the normal one.
     /// </summary>
     public override void DoEnter()
     {
-        target.icon.GetComponent<RawImage>().material = UnityEngine.Object.Instantiate(Resources.Load<Material>("Shaders/grey"));
+        if (greyMat == null)
+        {
+            greyMat = UnityEngine.Object.Instantiate(Resources.Load<Material>("Shaders/grey"));
+        }
+        target.icon.GetComponent<RawImage>().material = greyMat;
     }
 
     public override void DoBeforeLeaving()
@@ -901,9 +907,11 @@ public class SubAppUILocalState : FSMStateBase
 
     }
 
+    private Material normalMat;
+
     /// <summary>
-    /// Subscribes to AppMsgDel, switches the icon to a new instance of the normal material, and
-    /// refreshes resconfig for Reason.
+    /// Subscribes to AppMsgDel, switches the icon to this state's instance of the normal material,
+    /// and refreshes resconfig for Reason.
     /// </summary>
     public override void DoEnter()
     {
@@ -912,7 +920,11 @@ public class SubAppUILocalState : FSMStateBase
         target.RegisterSelf(target, new ushort[] { (ushort)MsgID.AppMsgDel });
 
         //change icom to active
-        target.icon.GetComponent<RawImage>().material = UnityEngine.Object.Instantiate(Resources.Load<Material>("Shaders/normal"));
+        if (normalMat == null)
+        {
+            normalMat = UnityEngine.Object.Instantiate(Resources.Load<Material>("Shaders/normal"));
+        }
+        target.icon.GetComponent<RawImage>().material = normalMat;
 
         target.SendMsg(new EventMessage(MsgID.AppAppGetResConfig, (Action<object[]>)((configdata) =>
         {

@@ -43,13 +43,16 @@ public class AdminUserDataController : DataControllerBase
                 break;
             case msgIDDefine.UserInfoReqDataMsg:
                 EventMessage eventMsg = msg as EventMessage;
-                eventMsg.datas[0] = data.Value;
+                eventMsg.datas[0] = data != null ? data.Value : null;
                 eventMsg.callback(eventMsg.datas);
                 break;
             case msgIDDefine.UserInfoSettingMsg:
                 string xstr = (msg as StringMessage).value;
-                curUserBean.isonlywifi = Convert.ToInt32(xstr);
-                PlayerPrefs.SetInt(curUserBean.unionid + "ONLYWIFI", curUserBean.isonlywifi);
+                if (curUserBean != null)
+                {
+                    curUserBean.isonlywifi = Convert.ToInt32(xstr);
+                    PlayerPrefs.SetInt(curUserBean.unionid + "ONLYWIFI", curUserBean.isonlywifi);
+                }
                 break;
             case msgIDDefine.SystemConfigMsg:
                 PlayerPrefsBean playerPrefsConfigBean = (msg as ObjectMessage).value as PlayerPrefsBean;
@@ -118,7 +121,10 @@ public class AdminUserDataController : DataControllerBase
     //clear user Informations
     public void clearCurUserInfo()
     {
-        data.Value = null;
+        if (data != null)
+        {
+            data.Value = null;
+        }
         data = null;
     }
 

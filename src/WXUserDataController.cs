@@ -57,7 +57,7 @@ public class WXUserDataController : DataControllerBase
 
             case 18102:
                 EventMessage eventmsg = msg as EventMessage;
-                eventmsg.datas[0] = data.Value;
+                eventmsg.datas[0] = data != null ? data.Value : null;
                 eventmsg.callback(eventmsg.datas);
                 break;
             case 18104:
@@ -69,9 +69,12 @@ public class WXUserDataController : DataControllerBase
                 break;
             case 18105:
                 string stat = (msg as StringMessage).value;
-                curUserBean.isonlywifi = Convert.ToInt32(stat);
-                Debug.LogWarning("isonleywifi  setting = " + stat);
-                PlayerPrefs.SetInt(curUserBean.unionid + "ONLYWIFI", curUserBean.isonlywifi);
+                if (curUserBean != null)
+                {
+                    curUserBean.isonlywifi = Convert.ToInt32(stat);
+                    Debug.LogWarning("isonleywifi  setting = " + stat);
+                    PlayerPrefs.SetInt(curUserBean.unionid + "ONLYWIFI", curUserBean.isonlywifi);
+                }
                 break;
             default:
                 break;

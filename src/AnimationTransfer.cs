@@ -68,10 +68,13 @@ public class AnimationTransfer : MonoBehaviour
             if (TypeName.Contains("."))
             {
                 var assablyName = TypeName.Substring(0, TypeName.IndexOf('.'));
-                var assembly = Assembly.Load(assablyName);
-                if (assembly == null) return null;
-                type = assembly.GetType(TypeName);
-                if (type != null) return type;
+                Assembly assembly = null;
+                try { assembly = Assembly.Load(assablyName); } catch (Exception) { }
+                if (assembly != null)
+                {
+                    type = assembly.GetType(TypeName);
+                    if (type != null) return type;
+                }
             }
             var arr = Assembly.GetExecutingAssembly().GetReferencedAssemblies();
             foreach (var item in arr)

@@ -128,7 +128,9 @@ namespace BraraRo.IV.Common
 
                     if (typeName.Contains("."))
                     {
-                        var assembly = Assembly.Load(new AssemblyName(typeName.Substring(0, typeName.IndexOf('.'))));
+                        Assembly assembly;
+                        try { assembly = Assembly.Load(new AssemblyName(typeName.Substring(0, typeName.IndexOf('.')))); }
+                        catch (Exception) { return null; }
                         if (assembly == null) return null;
                         type = assembly.GetType(typeName);
                         if (type != null) return type;

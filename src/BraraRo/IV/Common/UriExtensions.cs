@@ -11,10 +11,12 @@ namespace BraraRo.IV.Common
         static readonly Regex regex = new Regex(@"[\?&](([^&=]+)=([^&=#]*))");
         public static Dictionary<string, string> Params(this Uri uri)
         {
-            return regex.Matches(Uri.UnescapeDataString(uri.AbsoluteUri)).Cast<Match>().ToDictionary
+            return regex.Matches(uri.AbsoluteUri).Cast<Match>()
+                .GroupBy(m => Uri.UnescapeDataString(m.Groups[2].Value))
+                .ToDictionary
             (
-                m => Uri.UnescapeDataString(m.Groups[2].Value),
-                m => Uri.UnescapeDataString(m.Groups[3].Value)
+                g => g.Key,
+                g => Uri.UnescapeDataString(g.First().Groups[3].Value)
             );
         }
     }

@@ -28,5 +28,6 @@ public class SteamDataImage : MonoBehaviour
         {
             GetComponent<RawImage>().texture = www.texture;
         }
+        www.Dispose();
     }
 }

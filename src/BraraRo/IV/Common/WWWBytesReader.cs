@@ -30,6 +30,7 @@ namespace BraraRo.IV.Common
                 Debug.LogWarning("Get bytes by WWW failed, path:" + Uri.UnescapeDataString(uri.AbsoluteUri));
                 loadAction(null);
             }
+            www.Dispose();
         }
     }
 }

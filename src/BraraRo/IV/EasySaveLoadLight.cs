@@ -10,7 +10,7 @@ namespace BraraRo.IV
 			var gO = new GameObject();
 			var obj = gO.AddComponent<Light> ();
 			Read (reader, obj);
-			return gO;
+			return obj;
 		}
 
 		public override void Read (ES2Reader reader, object obj)

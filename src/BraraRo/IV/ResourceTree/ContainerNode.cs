@@ -130,7 +130,7 @@ namespace BraraRo.IV.ResourceTree
 
                             return null;
                         };
-                    return finder(containerNodesChildren);
+                    return recursively ? finder(containerNodesChildren) : null;
                 }
 
             }

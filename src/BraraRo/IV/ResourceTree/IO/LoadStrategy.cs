@@ -54,7 +54,7 @@ namespace BraraRo.IV.ResourceTree.IO
             // not raised for it either.
             if (typeof(T).IsAssignableFrom(resource.GetType()))
             {
-                T r = (T)Convert.ChangeType(resource, typeof(T));
+                T r = (T)resource;
                 Load(r, root);
             }
         }

@@ -153,6 +153,8 @@ namespace BraraRo.IV.ResourceTree.IO
                             var guid = new Guid(reader.ReadArray<byte>());
                             // Textures are looked up by ID under the "studio" child of root.
                             var textureResource = root["studio"].FindNodeByID<TextureResource>(guid, true) as TextureResource;
+                            var textureOffset = reader.Read<UnityVector2>();
+                            var textureScale = reader.Read<UnityVector2>();
                             if (textureResource != null)
                             {
                                 // An uninitialised texture is started here and attached later in
@@ -179,8 +181,8 @@ namespace BraraRo.IV.ResourceTree.IO
                                     material.SetTexture(propertyName, textureResource.Texture2D);
                                 // Offset and scale are applied now, even when the texture itself
                                 // arrives later.
-                                material.SetTextureOffset(propertyName, reader.Read<UnityVector2>());
-                                material.SetTextureScale(propertyName, reader.Read<UnityVector2>());
+                                material.SetTextureOffset(propertyName, textureOffset);
+                                material.SetTextureScale(propertyName, textureScale);
                             }
                         }
                         break;

@@ -157,6 +157,8 @@ namespace BraraRo.IV.ResourceTree.IO
                             // Searches the "studio" subtree of root for a TextureResource with
                             // that ID.
                             var textureResource = root["studio"].FindNodeByID<TextureResource>(guid, true) as TextureResource;
+                            var textureOffset = reader.Read<UnityVector2>();
+                            var textureScale = reader.Read<UnityVector2>();
                             if (textureResource != null)
                             {
                                 // A texture that is not yet ready is loaded now and set on the
@@ -181,8 +183,8 @@ namespace BraraRo.IV.ResourceTree.IO
                                     material.SetTexture(propertyName, textureResource.Texture2D);
                                 // Offset and scale are set immediately, independent of when the
                                 // texture arrives.
-                                material.SetTextureOffset(propertyName, reader.Read<UnityVector2>());
-                                material.SetTextureScale(propertyName, reader.Read<UnityVector2>());
+                                material.SetTextureOffset(propertyName, textureOffset);
+                                material.SetTextureScale(propertyName, textureScale);
                             }
                         }
                         break;

@@ -302,6 +302,7 @@ public class BraraRoTests
 	{
 		NewPlayer();
 		var s = Studio.Build();
+		s.Project.ProjectData.CustomDataList.Add(new CustomData { Name = "notes" });
 		var saved = new List<string>();
 		s.Scene.OnSave += r => saved.Add("scene");
 		s.Project.OnSave += r => saved.Add("project");
@@ -314,6 +315,7 @@ public class BraraRoTests
 		var scene = LoadScene(project, "Main");
 		AssertSameProject(s, project, scene);
 		Assert.Equal("4.1.2", project.ProjectData.EditorVersion);
+		Assert.Equal("notes", project.ProjectData.CustomDataList.Single().Name);
 	}
 
 	[Fact]

@@ -150,6 +150,12 @@ namespace BraraRo.IV.ResourceTree.IO
 						}
 				});
 				}
+				else
+				{
+					if (template != null)
+						customdata.Template = template.CustomDataTemplate;
+					resource.ProjectData.CustomDataList.Add(customdata);
+				}
 			}
 		}
 
@@ -377,6 +383,12 @@ namespace BraraRo.IV.ResourceTree.IO
                             resource.ProjectData.CustomDataList.Add(customdata);
                         }
                     });
+                }
+                else
+                {
+                    if (template != null)
+                        customdata.Template = template.CustomDataTemplate;
+                    resource.ProjectData.CustomDataList.Add(customdata);
                 }
             }
         }

@@ -457,6 +457,10 @@ namespace BraraRo.IV.ResourceTree.IO
                         @object.GetComponent<ObjectData>().CustomDataList.Add(customData);
                     }
                 }
+                else
+                {
+                    @object.GetComponent<ObjectData>().CustomDataList.Add(customData);
+                }
             }
         }
 
@@ -507,6 +511,10 @@ namespace BraraRo.IV.ResourceTree.IO
                         customData.Template = templateRes.CustomDataTemplate;
                         resource.SceneData.CustomDataList.Add(customData);
                     }
+                }
+                else
+                {
+                    resource.SceneData.CustomDataList.Add(customData);
                 }
             }
         }
@@ -610,6 +618,10 @@ namespace BraraRo.IV.ResourceTree.IO
                             customData.Template = templateRes.CustomDataTemplate;
                             timelineDescription.CustomDatas.Add(customData);
                         }
+                    }
+                    else
+                    {
+                        timelineDescription.CustomDatas.Add(customData);
                     }
                 }
 

@@ -401,6 +401,10 @@ namespace BraraRo.IV.ResourceTree.IO
                         @object.GetComponent<ObjectData>().CustomDataList.Add(customdata);
                     }
                 }
+                else
+                {
+                    @object.GetComponent<ObjectData>().CustomDataList.Add(customdata);
+                }
 			}
         }
         
@@ -449,6 +453,10 @@ namespace BraraRo.IV.ResourceTree.IO
                         customdata.Template = resource2.CustomDataTemplate;
                         resource.SceneData.CustomDataList.Add(customdata);
                     }
+                }
+                else
+                {
+                    resource.SceneData.CustomDataList.Add(customdata);
                 }
 			}
 		}
@@ -542,6 +550,10 @@ namespace BraraRo.IV.ResourceTree.IO
                             customdata.Template = resource2.CustomDataTemplate;
                             timelineDescription.CustomDatas.Add(customdata);
                         }
+                    }
+                    else
+                    {
+                        timelineDescription.CustomDatas.Add(customdata);
                     }
                 }
                 list.Add(timelineDescription);

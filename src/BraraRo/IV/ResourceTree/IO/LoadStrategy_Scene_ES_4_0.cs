@@ -325,8 +325,11 @@ namespace BraraRo.IV.ResourceTree.IO
             {
                 var id = reader.Read<Guid>();
                 var meshRes = root["studio"].FindNodeByID<MeshResource>(id, true);
-                if (meshRes == null) return;
-                if (!meshRes.Initialized)
+                if (meshRes == null)
+                {
+                    // 未找到网格资源时继续读取后续材质数据
+                }
+                else if (!meshRes.Initialized)
                 {
                     meshRes.Load(root);
                     Counter++;

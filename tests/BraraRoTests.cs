@@ -359,6 +359,15 @@ public class BraraRoTests
 		NewPlayer();
 		var s = Studio.Build();
 		s.Project.Resources["studio"]["imports"].Nodes.Add(new MeshResource { Name = "unused", Mesh = new Mesh() });
+		// A step that recorded an object deleted since, and a custom action without a template, save and load too.
+		var gone = new GameObject("gone");
+		gone.transform.SetParent(s.Root.transform, false);
+		gone.AddComponent<BraraRo.IV.RuntimeData.ObjectData>();
+		var later = new AnimationStepData(s.Root) { Name = "later" };
+		UnityEngine.Object.DestroyImmediate(gone);
+		later.Groups.Add(new AnimationGroupData { Name = "only" });
+		later.Groups[0].Animations.Add(new CustomAnimationItemData { Name = "note", AnimationCustomData = new CustomData { Name = "note" } });
+		s.Scene.SceneData.TimelineData.SceneTimelineData.Add(later);
 		s.Save();
 
 		var project = LoadProject(s.Project.Uri);
@@ -374,6 +383,9 @@ public class BraraRoTests
 		Assert.Equal(0, studio.FindNodeByName<AnimationResource>("rise").ClipData.Curves.Count);
 		Assert.NotNull(studio.FindNodeByName<ObjectCustomDataTemplateResource>("info").CustomDataTemplate);
 		Assert.False(studio.FindNodeByName<MeshResource>("unused").Initialized);
+		var loaded = scene.SceneData.TimelineData.SceneTimelineData[1];
+		Assert.Equal(later.RecordDic.Count - 1, loaded.RecordDic.Count);
+		Assert.Equal("note", ((CustomAnimationItemData)loaded.Groups[0].Animations[0]).AnimationCustomData.Name);
 	}
 
 	[Fact]

@@ -555,6 +555,14 @@ namespace BraraRo.IV.ResourceTree.IO
                 for (int j = 0; j < recordCount; j++)
                 {
                     Guid guid = reader.Read<Guid>();
+                    if (!objDic.ContainsKey(guid))
+                    {
+                        reader.Read<Vector3>();
+                        reader.Read<Quaternion>();
+                        reader.Read<Vector3>();
+                        reader.Read<bool>();
+                        continue;
+                    }
                     var info = new AnimationStepData.RecordTransform(objDic[guid].transform, false);
                     info.localPosition = reader.Read<Vector3>();
                     info.localRotation = reader.Read<Quaternion>();

@@ -484,6 +484,14 @@ namespace BraraRo.IV.ResourceTree.IO
                 for (int j = 0; j < num2; j++)
                 {
                     Guid guid = reader.Read<Guid>();
+                    if (!objDic.ContainsKey(guid))
+                    {
+                        reader.Read<Vector3>();
+                        reader.Read<Quaternion>();
+                        reader.Read<Vector3>();
+                        reader.Read<bool>();
+                        continue;
+                    }
                     AnimationStepData.RecordTransform recordTransform = new AnimationStepData.RecordTransform(objDic[guid].transform, false);
                     recordTransform.localPosition = reader.Read<Vector3>();
                     recordTransform.localRotation = reader.Read<Quaternion>();

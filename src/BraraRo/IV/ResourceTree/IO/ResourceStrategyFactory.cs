@@ -202,7 +202,7 @@ namespace BraraRo.IV.ResourceTree.IO
 
             PrepareStrategies.Keys.Reverse().ForEach(condition =>
             {
-                if (condition(resource) == true)
+                if (prepareStrategy == null && condition(resource) == true)
                 {
                     prepareStrategy = PrepareStrategies[condition]();
                 }

@@ -35,7 +35,7 @@ namespace BraraRo.IV.ResourceTree.IO
 
 			if (typeof(T).IsAssignableFrom(resource.GetType()))
 			{
-				T r = (T)Convert.ChangeType(resource, typeof(T));
+				T r = (T)resource;
 				this.Save(r, root);
 			}
 		}

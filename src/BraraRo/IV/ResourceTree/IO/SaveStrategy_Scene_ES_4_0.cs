@@ -335,7 +335,7 @@ namespace BraraRo.IV.ResourceTree.IO
                     writer.Write(field.Name);
                     SaveUntypedValue(writer, field.Type.ToString(), field.Value);
                 }
-                Guid guid = root.FindResource(customData.Template, false).Guid;
+                Guid guid = customData.Template != null && root.FindResource(customData.Template, false) != null ? root.FindResource(customData.Template, false).Guid : Guid.Empty;
                 writer.Write(guid);
             }
         }

@@ -314,7 +314,7 @@ namespace BraraRo.IV.ResourceTree.IO
             //添加骨骼信息及其他属性信息
             var boneIDs = reader.ReadArray<Guid>();
 
-            skinnedMeshRenderer.bones = boneIDs.Select(o => { return dictionary_Guid[o].transform; }).ToArray();
+            skinnedMeshRenderer.bones = boneIDs.Select(o => { return dictionary_Guid.ContainsKey(o) ? dictionary_Guid[o].transform : null; }).ToArray();
             skinnedMeshRenderer.quality = (SkinQuality) reader.Read<int>();
             skinnedMeshRenderer.skinnedMotionVectors = reader.Read<bool>();
             skinnedMeshRenderer.updateWhenOffscreen = reader.Read<bool>();
@@ -716,6 +716,7 @@ namespace BraraRo.IV.ResourceTree.IO
                         temp.Value = value;
                         customData.Fields.Add(temp);
                     }
+                    customAnimationItem.AnimationCustomData = customData;
 
                     var templateGuid = new Guid(reader.ReadArray<byte>());
                     var templateRes = root["studio"].FindNodeByID<CustomDataTemplateResource>(templateGuid, true);

@@ -262,7 +262,7 @@ namespace BraraRo.IV.ResourceTree.IO
 			{
 				SkinnedMeshRenderer skinnedMeshRenderer = @object.AddComponent<SkinnedMeshRenderer>();
 				skinnedMeshRenderer.bones = (from o in reader.ReadArray<Guid>()
-				select dictionary_Guid[o].transform).ToArray<Transform>();
+				select dictionary_Guid.ContainsKey(o) ? dictionary_Guid[o].transform : null).ToArray<Transform>();
 				skinnedMeshRenderer.quality = (SkinQuality)reader.Read<int>();
 				skinnedMeshRenderer.skinnedMotionVectors = reader.Read<bool>();
 				skinnedMeshRenderer.updateWhenOffscreen = reader.Read<bool>();
@@ -596,6 +596,7 @@ namespace BraraRo.IV.ResourceTree.IO
                             item.Value = value;
                             customdata.Fields.Add(item);
                         }
+                        customAnimationItem.AnimationCustomData = customdata;
                         Guid id = new Guid(reader.ReadArray<byte>());
                         BraraRo.IV.ResourceTree.CustomDataTemplateResource resource = root["studio"].FindNodeByID<BraraRo.IV.ResourceTree.CustomDataTemplateResource>(id, true);
                         if (resource == null)

@@ -149,7 +149,7 @@ namespace BraraRo.IV.ResourceTree.IO
             writer.Write(have);
             if (have)
             {
-                var guids = skinnedMeshRenderer.bones.Select(o => o.GetComponent<ObjectData>().Guid).ToArray();
+                var guids = skinnedMeshRenderer.bones.Select(o => (o != null && o.GetComponent<ObjectData>() != null) ? o.GetComponent<ObjectData>().Guid : Guid.Empty).ToArray();
                 writer.Write(guids);
                 writer.Write((int)skinnedMeshRenderer.quality);
                 writer.Write(skinnedMeshRenderer.skinnedMotionVectors);

@@ -149,7 +149,7 @@ namespace BraraRo.IV.ResourceTree.IO
             if (isSave)
             {
                 //保存骨骼
-                var guids = skinnedMeshRenderer.bones.Select(o => o.GetComponent<ObjectData>().Guid).ToArray();
+                var guids = skinnedMeshRenderer.bones.Select(o => (o != null && o.GetComponent<ObjectData>() != null) ? o.GetComponent<ObjectData>().Guid : Guid.Empty).ToArray();
                 writer.Write(guids);
                 writer.Write((int)skinnedMeshRenderer.quality);
                 writer.Write(skinnedMeshRenderer.skinnedMotionVectors);
@@ -337,7 +337,7 @@ namespace BraraRo.IV.ResourceTree.IO
                     writer.Write(customField.Name);
                     SaveUntypedValue(writer, customField.Type.ToString(), customField.Value);
                 }
-                var guid = root.FindResource(customData.Template).Guid;
+                var guid = customData.Template != null && root.FindResource(customData.Template) != null ? root.FindResource(customData.Template).Guid : Guid.Empty;
                 writer.Write(guid);
             }
         }

@@ -61,6 +61,7 @@ namespace BraraRo.IV.ResourceTree
         public override void Unload()
         {
             GameObject.Destroy(Material);
+            material = null;
         }
         public override void Load(ContainerNode root = null)
         {

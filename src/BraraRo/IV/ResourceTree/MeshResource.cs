@@ -27,6 +27,7 @@ namespace BraraRo.IV.ResourceTree
         public override void Unload()
         {
             GameObject.Destroy(mesh);
+            mesh = null;
         }
         public override void Load(ContainerNode root = null)
         {

@@ -27,6 +27,7 @@ namespace BraraRo.IV.ResourceTree
         public override void Unload()
         {
             GameObject.Destroy(texture2D);
+            texture2D = null;
         }
         public override void Load(ContainerNode root = null)
         {

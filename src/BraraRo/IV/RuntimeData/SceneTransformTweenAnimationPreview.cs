@@ -59,6 +59,7 @@ namespace BraraRo.IV.RuntimeData
                     Ease ease = data.TransformationType;
                     if (SequenceDic.ContainsKey(data))
                     {
+                        SequenceDic[data].Kill();
                         SequenceDic[data] = DOTween.Sequence();
                     }
                     else

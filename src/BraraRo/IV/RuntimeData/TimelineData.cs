@@ -136,13 +136,20 @@ namespace BraraRo.IV.RuntimeData
             ObservableList<AnimationItemData> preparedAnimations = GetPreparedAnimations(groupData);
             for (int i = 0; i < preparedAnimations.Count; i++)
             {
+                bool handled = false;
                 for (int j = 0; j < previewActions.Count; j++)
                 {
                     if (previewActions.Keys.ToObservableList(true)[j](preparedAnimations[i]))
                     {
                         previewActions[previewActions.Keys.ToObservableList(true)[j]].Apply(preparedAnimations[i]);
-                        return;
+                        handled = true;
+                        break;
                     }
+                }
+
+                if (handled)
+                {
+                    continue;
                 }
 
                 if (preparedAnimations[i] is TweenAnimationItemData)

@@ -29,7 +29,7 @@ public class CameraFocus : MonoBehaviour
         }
         // Runs in the same frame as a failed continuous request, so triggered autofocus is
         // requested again every frame while continuous mode keeps failing.
-        if (!canAutoFocus && VuforiaBehaviour.Instance.isActiveAndEnabled)
+        if (!canAutoFocus && VuforiaBehaviour.Instance != null && VuforiaBehaviour.Instance.isActiveAndEnabled)
         {
             Debug.Log("CameraDevice IsActive FOCUS_MODE_TRIGGERAUTO");
             CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_TRIGGERAUTO);

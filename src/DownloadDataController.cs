@@ -187,8 +187,12 @@ public class DownloadDataController : DataControllerBase {
         for (ushort i = 0; i<keys.Count;i++)
         {
             string key = keys[i];
-            orderTree[key].deleteself();
-            UnRegisterOrder(orderTree[key]);
+            while (orderTree.ContainsKey(key))
+            {
+                OrderBase head = orderTree[key];
+                head.deleteself();
+                UnRegisterOrder(head);
+            }
 
         }
     }

@@ -16,6 +16,7 @@ public class ExtendSceneActiveState : FSMStateBase
 	private bool isfree;
 
     Coroutine mergeSceneCor;
+    System.Action vuforiaStartedCallback;
 
     public ExtendSceneActiveState(ExtendSceneController ctrl)
     {
@@ -32,6 +33,16 @@ public class ExtendSceneActiveState : FSMStateBase
     {
         try
         {
+            if (mergeSceneCor != null)
+            {
+                target.StopCoroutine(mergeSceneCor);
+                mergeSceneCor = null;
+            }
+            if (vuforiaStartedCallback != null)
+            {
+                VuforiaARController.Instance.UnregisterVuforiaStartedCallback(vuforiaStartedCallback);
+                vuforiaStartedCallback = null;
+            }
             if (!VuforiaManager.Instance.ARCameraTransform.gameObject.activeSelf)
             {
                 VuforiaManager.Instance.ARCameraTransform.gameObject.SetActive(true);
@@ -107,6 +118,7 @@ public class ExtendSceneActiveState : FSMStateBase
             VuforiaARController.Instance.UnregisterVuforiaStartedCallback(callback);
         };
         VuforiaARController.Instance.RegisterVuforiaStartedCallback(callback);
+        vuforiaStartedCallback = callback;
 
         yield return null;
         new System.Action(() =>

@@ -72,7 +72,7 @@ namespace EzStoryboard.Nodes
 			finished.Send ();
 		}
 		[NodeMember("Finished", true)] public NodeEvent finished = new NodeEvent ();
-		[NodeMember("Set", true)] public NodeProperty<string> fromValue = new NodeProperty<string>("");
+		[NodeMember("From", true)] public NodeProperty<string> fromValue = new NodeProperty<string>("");
 		[NodeMember("To", true)] public NodeProperty<string> toValue = new NodeProperty<string>("");
 	}
 
@@ -233,7 +233,7 @@ namespace EzStoryboard.Nodes
 			onEvent = new NodeEvent ();
 		[NodeMember("Event Name", true)] public NodeProperty<string>
 			name = new NodeProperty<string> ("default");
-		[NodeMember("Event Name", true)] public NodeResource<string>
+		[NodeMember("Parameter", true)] public NodeResource<string>
 			msg = new NodeResource<string> ("default");
 	}
 

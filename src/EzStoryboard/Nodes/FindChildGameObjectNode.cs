@@ -24,7 +24,7 @@ namespace EzStoryboard.Nodes
 		[NodeMember("Do", true)]
 		public void Do()
 		{
-			Transform transform = parent.GenericValue.transform.Find(name.GenericValue);
+			Transform transform = parent.GenericValue ? parent.GenericValue.transform.Find(name.GenericValue) : null;
 			if ((bool)transform)
 			{
 				gameObject.GenericValue = transform.gameObject;

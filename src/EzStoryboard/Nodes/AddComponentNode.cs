@@ -17,6 +17,10 @@ namespace EzStoryboard.Nodes
         [NodeMember("添加")]
         public void Do()
         {
+            if (gameObject.GenericValue == null)
+            {
+                return;
+            }
             var t = System.Type.GetType(name.GenericValue);
             if (t != null)
             {

@@ -18,6 +18,10 @@ namespace EzStoryboard.Nodes
 		[NodeMember("Get Component", true)]
 		public void GetComponent()
 		{
+			if (gameObject.GenericValue == null)
+			{
+				return;
+			}
 			component.GenericValue = gameObject.GenericValue.GetComponent(name.GenericValue);
 		}
 	}

@@ -17,6 +17,10 @@ namespace EzStoryboard.Nodes
         [NodeMember("获取")]
         public void Do()
         {
+            if (gameObject.GenericValue == null)
+            {
+                return;
+            }
             MonoBehaviour mb = gameObject.GenericValue.GetComponent(name.GenericValue) as MonoBehaviour;
             if (mb)
             {

@@ -14,6 +14,10 @@ namespace EzStoryboard.Nodes
         [NodeMember("移除")]
         public void Do()
         {
+            if (gameObject.GenericValue == null)
+            {
+                return;
+            }
             Component t = gameObject.GenericValue.GetComponent(name.GenericValue);
             if (t != null)
             {

@@ -78,7 +78,7 @@ namespace EzStoryboard.Nodes
 		public int GetSpellByOneChar(char onechar)
 		{
 			string s = onechar.ToString();
-			byte[] bytes = System.Text.Encoding.Default.GetBytes(s);
+			byte[] bytes = System.Text.Encoding.GetEncoding("GB2312").GetBytes(s);
 			if (bytes.Length > 1)
 			{
 				byte b = bytes[0];

@@ -181,6 +181,7 @@ namespace EzStoryboard.Player
 
 			UTF8Encoding utf8 = new UTF8Encoding();
 			string qscJSON = utf8.GetString(www.bytes);
+			www.Dispose();
 
 			if (qscJSON == null)
 				yield break;

@@ -8,7 +8,7 @@ public class GuestUserDataController : DataControllerBase {
 
     UserInfoBean curUserBean;
 
-    string url = "";
+    string url = null;
 
     void Awake()
     {
@@ -38,7 +38,7 @@ public class GuestUserDataController : DataControllerBase {
             case ToolMessageHelper.AFTER_GUEST_LOGIN:
                 
                 saveUserInfo();
-                url = ExtConfig.WEBVIEWURL;
+                if (url == null) url = ExtConfig.WEBVIEWURL;
                 ExtConfig.WEBVIEWURL = ExtConfig.BUCKETROOTURL + "free/shop/index.html";
                 RegisterSelf(this, new ushort[] { ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH });
                 SendMsg(
@@ -47,22 +47,29 @@ public class GuestUserDataController : DataControllerBase {
                 break;
             case ToolMessageHelper.USER_DATA_CLEAR_DEL:
                 clearCurUserInfo();
-                ExtConfig.WEBVIEWURL = url;
+                if (url != null)
+                {
+                    ExtConfig.WEBVIEWURL = url;
+                    url = null;
+                }
                 Debug.Log("ExtConfig.WEBVIEWURL = "+ ExtConfig.WEBVIEWURL);
                 UnRegisterSelf(this, new ushort[] { ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH });
 
                 break;
             case ToolMessageHelper.RECIEVE_USER_GUEST_LOGIN_INFO:
                 EventMessage em = (msg as EventMessage);
-                em.datas[0] = data.Value;
+                em.datas[0] = data != null ? data.Value : null;
                 em.callback(em.datas);
                 break;
             case ToolMessageHelper.SET_NEEDONLYWIFI:
                 string on = (msg as StringMessage).value;
-                curUserBean.isonlywifi = System.Convert.ToInt32(on);
-                Debug.LogWarning("isonleywifi  setting = " + on );
-               
-                PlayerPrefs.SetInt(curUserBean.unionid + "ONLYWIFI", curUserBean.isonlywifi);
+                if (curUserBean != null)
+                {
+                    curUserBean.isonlywifi = System.Convert.ToInt32(on);
+                    Debug.LogWarning("isonleywifi  setting = " + on );
+                   
+                    PlayerPrefs.SetInt(curUserBean.unionid + "ONLYWIFI", curUserBean.isonlywifi);
+                }
                 break;
             case ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH:
                 PlayerPrefsBean bean = (msg as ObjectMessage).value as PlayerPrefsBean;
@@ -144,6 +151,7 @@ public class GuestUserDataController : DataControllerBase {
 
     public void clearCurUserInfo()
     {
+        if (data == null) return;
         UserInfoBean olduser = data.Value as UserInfoBean;
         data.Value = null;
        

@@ -17,6 +17,7 @@ public class LoadingPanel : PanelUIBehaviour
         {
             case 15088:
                 open();
+                if (_loading != null) _loading.Kill();
                 _loading = transform.Find("Image").DOBlendableRotateBy(new Vector3(0, 0, -180f), 1f, RotateMode.Fast).SetLoops(-1).Play();
                 break;
             case 15089:

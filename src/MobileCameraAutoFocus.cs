@@ -16,6 +16,8 @@ public class MobileCameraAutoFocus : MonoBehaviour
     /// </summary>
     private bool canAutofoucs = true;// 用于判断Vuforia是否支持自动对焦
 
+    private Coroutine foucsRoutine;
+
     private void OnEnable()
     {
             turnAutoFoucs(true);
@@ -33,12 +35,13 @@ public class MobileCameraAutoFocus : MonoBehaviour
     {
         if (isactive)
         {
-            StopCoroutine(foucs());
-            StartCoroutine(foucs());
+            if (foucsRoutine != null) StopCoroutine(foucsRoutine);
+            foucsRoutine = StartCoroutine(foucs());
         }
         else
         {
-            StopCoroutine(foucs());
+            if (foucsRoutine != null) StopCoroutine(foucsRoutine);
+            foucsRoutine = null;
         }
     }
 
@@ -49,12 +52,12 @@ public class MobileCameraAutoFocus : MonoBehaviour
             canAutofoucs = CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO);// 设置为自动对焦
         }
         yield return new WaitForSeconds(0.5f);
-        if (!canAutofoucs && VuforiaBehaviour.Instance.isActiveAndEnabled)// 判断Vuforia是否支持自动对焦
+        if (!canAutofoucs && VuforiaBehaviour.Instance != null && VuforiaBehaviour.Instance.isActiveAndEnabled)// 判断Vuforia是否支持自动对焦
         {
             canAutofoucs = CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_TRIGGERAUTO);// 设置为触发自动对焦
         }
         yield return new WaitForSeconds(0.5f);
-        if (!canAutofoucs && VuforiaBehaviour.Instance.isActiveAndEnabled)// 判断Vuforia是否支持自动对焦
+        if (!canAutofoucs && VuforiaBehaviour.Instance != null && VuforiaBehaviour.Instance.isActiveAndEnabled)// 判断Vuforia是否支持自动对焦
         {
             canAutofoucs = CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_NORMAL); // 设置为常规对焦
         }

@@ -33,6 +33,7 @@ public class NotifyTipsUI : ObdaZa.PanelUIBehaviour
 
                 transform.Find("Button/errormsg").GetComponent<Text>().text = bean.message;
                 open();
+                yesbutton.GetComponent<Button>().onClick.RemoveAllListeners();
                 if (bean.yesmsgs != null && bean.yesmsgs.Length > 0)
                 {
                     yesbutton.GetComponent<Button>().onClick.AddListener(()=> {
@@ -67,7 +68,7 @@ public class NotifyTipsUI : ObdaZa.PanelUIBehaviour
             StopCoroutine(autocloseCoroutine);
             autocloseCoroutine = null;
         }
-        if (coroutine == null)//防止子类调用base.open，从而反复启动协程
+        if (coroutine == null && (!isopen || (closeTween != null && closeTween.IsPlaying())))//防止子类调用base.open，从而反复启动协程
             coroutine=StartCoroutine(_open());
     }
 

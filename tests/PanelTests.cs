@@ -174,6 +174,20 @@ public class PanelTests : IDisposable
 		Player.Run(0.6);
 		Assert.False(Shown("Canvas/NotifyTips"));
 		Assert.Equal(1, heard.Count(27101));
+
+		// A toast over one that is still shown closes by itself, and its tap sends nothing the earlier toast asked for.
+		MessageCenter.Instance.SendMsg(new ObjectMessage(15003, new TipsBean { message = "已暂停" }));
+		Player.Run(1);
+		MessageCenter.Instance.SendMsg(new ObjectMessage(15003, new TipsBean { message = "已暂停" }));
+		Player.Run(4);
+		Assert.False(Shown("Canvas/NotifyTips"));
+		Send(new ObjectMessage(15003, new TipsBean { message = "去看看", yesmsgs = new[] { new MessageBase(27101) } }));
+		MessageCenter.Instance.SendMsg(new ObjectMessage(15003, new TipsBean { message = "已暂停" }));
+		Player.Run(0.6);
+		Click("Canvas/NotifyTips/Button");
+		Player.Run(0.6);
+		Assert.False(Shown("Canvas/NotifyTips"));
+		Assert.Equal(1, heard.Count(27101));
 	}
 
 	[Fact]

@@ -337,5 +337,7 @@ public class WebViewAndBinderTests
 		Assert.Single(shelf.opened);
 		button.onClick.Invoke();
 		Assert.Equal(2, shelf.opened.Count);
+		button.onClick.Invoke();
+		Assert.Equal(2, shelf.opened.Count);
 	}
 }

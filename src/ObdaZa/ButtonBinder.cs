@@ -58,8 +58,9 @@ namespace ObdaZa
 				if (lasthit + 0.2f > Time.time) {
 					lasthit = 0;
 					SetValue (OnClickBinding.MemberName, (parameter == null) ? null : parameter.GetValue ());
+				} else {
+					lasthit = Time.time;
 				}
-				lasthit = Time.time;
 			} else {
 				SetValue(OnClickBinding.MemberName, (parameter == null) ? null : parameter.GetValue());
 			}

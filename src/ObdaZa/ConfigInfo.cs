@@ -41,20 +41,20 @@ namespace ObdaZa
 			foreach (string line in lines) {
 				if (line.IndexOf ("appname:") == 0) {
 					string[] strs = line.Split (new string[]{ "appname:" }, System.StringSplitOptions.RemoveEmptyEntries);
-					appname = strs [0];
+					appname = strs.Length > 0 ? strs [0] : "";
 				}
 				if (line.IndexOf ("appver:") == 0) {
 					string[] strs = line.Split (new string[]{ "appver:" }, System.StringSplitOptions.RemoveEmptyEntries);
-					Version = strs [0];
+					Version = strs.Length > 0 ? strs [0] : "";
 				}
 				if (line.IndexOf ("appdes:") == 0) {
 					string[] strs = line.Split (new string[]{ "appdes:" }, System.StringSplitOptions.RemoveEmptyEntries);
-					instruction = strs [0];
+					instruction = strs.Length > 0 ? strs [0] : "";
 					Debug.Log(instruction);
 				}
 				if (line.IndexOf ("appsize:") == 0) {
 					string[] strs = line.Split (new string[]{ "appsize:" }, System.StringSplitOptions.RemoveEmptyEntries);
-					sizeinfo = strs [0];
+					sizeinfo = strs.Length > 0 ? strs [0] : "";
 				}
 			}
 		}

@@ -45,7 +45,7 @@ namespace ObdaZa
 
             for (int i = 0; t != null && i < 1; i++)
             {
-                DownloadManager.Instance.GetDownloader(t.runnerid).ChangeState(DownloaderTranID.pause);
+                DownloadManager.Instance.GetDownloader(t.runnerid)?.ChangeState(DownloaderTranID.pause);
                 t = t.next as DownResTask;
             }
         }
@@ -60,7 +60,7 @@ namespace ObdaZa
 
                 Debug.Log("start downloader id" + t.CreatorID);
 
-                runner.ChangeState(DownloaderTranID.download);
+                runner?.ChangeState(DownloaderTranID.download);
                 t = t.next as DownResTask;
             }
         }
@@ -72,7 +72,7 @@ namespace ObdaZa
 
             for (int i = 0; t != null && i < 1; i++)
             {
-                DownloadManager.Instance.GetDownloader(t.runnerid).ChangeState(DownloaderTranID.stop);
+                DownloadManager.Instance.GetDownloader(t.runnerid)?.ChangeState(DownloaderTranID.stop);
                 t = t.next as DownResTask;
             }
         }

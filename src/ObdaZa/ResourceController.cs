@@ -57,7 +57,7 @@ namespace ObdaZa
 
             for (int i = 0; t != null && i < 1; i++)
             {
-                ResourceManager.Instance.GetRunner(t.runnerid).ChangeState(ResHandlerTranID.pause);
+                ResourceManager.Instance.GetRunner(t.runnerid)?.ChangeState(ResHandlerTranID.pause);
                 t = t.next as ResTask;
             }
         }
@@ -72,7 +72,7 @@ namespace ObdaZa
 
                 Debug.Log("start taskRunner id"+t.CreatorID);
 
-                runner.ChangeState(ResHandlerTranID.start);
+                runner?.ChangeState(ResHandlerTranID.start);
                 t = t.next as ResTask;
             }
         }
@@ -84,7 +84,7 @@ namespace ObdaZa
 
             for (int i = 0; t != null && i < 1; i++)
             {
-                ResourceManager.Instance.GetRunner(t.runnerid).ChangeState(ResHandlerTranID.stop);
+                ResourceManager.Instance.GetRunner(t.runnerid)?.ChangeState(ResHandlerTranID.stop);
                 t = t.next as ResTask;
             }
         }

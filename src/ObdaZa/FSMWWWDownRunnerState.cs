@@ -70,6 +70,10 @@ namespace ObdaZa
             UnityEngine.Debug.Log("target.task.url = " + target.task.url);
             beforeTime = Time.time;
             beforeProgress = 0f;
+            if (target.www != null)
+            {
+                target.www.Dispose();
+            }
             target.www = new WWW(target.task.url);
         }
         private void onDownloadFinish()
@@ -280,7 +284,7 @@ namespace ObdaZa
             WWW www = target.www;
             Action<System.Exception> callback = (System.Exception e) =>
             {
-                target.task.successful = true;
+                target.task.successful = e == null;
                 target.ChangeState(DownloaderTranID.downfinish);
             };
             target.saveFile(www.bytes, www.bytes.Length, target.task.savepath, callback);

@@ -68,7 +68,7 @@ namespace ObdaZa
             else
             {
                 //通过下载显得大小应该与请求监测到的大小一致
-                if(target.task.size==target.request.downloadHandler.data.Length)
+                if(target.task.size==0 || target.task.size==target.request.downloadHandler.data.Length)
                 {
                     Debug.Log(target.id+" downloadfinish");
                    
@@ -77,6 +77,8 @@ namespace ObdaZa
                 else
                 {
                     Debug.Log(target.id+" downloadfinish\n But size error");
+                    OnError(DownloaderErrorID.reserror);
+                    return;
 
                 }
 
@@ -135,6 +137,10 @@ namespace ObdaZa
                 {
                     OnError(DownloaderErrorID.httperror);
 
+                }
+                else
+                {
+                    OnError(DownloaderErrorID.httperror);
                 }
                 return error;
             }
@@ -214,6 +220,7 @@ namespace ObdaZa
                 
                 Debug.Log("task.resinfo.size = "+target.task.size);
                 OnError(DownloaderErrorID.reserror);
+                return;
             }
 
             if (target.task.size == 0)

@@ -32,6 +32,13 @@ namespace ObdaZa
             Debug.Log("range.ContentLength = " + range.ContentLength);
 
             target.request.downloadHandler.Dispose();
+            if (e != null)
+            {
+                Debug.LogError(e);
+                target.task.successful = false;
+                target.ChangeState(DownloaderTranID.downfinish);
+                return;
+            }
             if (range.LastBytePos == range.ContentLength - 1)
             {
                 target.task.successful = true;
@@ -57,12 +64,25 @@ namespace ObdaZa
 
                     target.saveFile(target.request.downloadHandler.data, range.ContentLength, target.task.savepath, saveFinish);
                 }
+                else
+                {
+                    // A 200 reply carries the whole file.
+                    target.saveFile(target.request.downloadHandler.data, target.request.downloadHandler.data.Length, target.task.savepath, delegate (Exception e)
+                    {
+                        target.task.successful = e == null;
+                        target.ChangeState(DownloaderTranID.downfinish);
+                    });
+                }
             }
             else
             {
-                Action<Exception> saveFinish =delegate
+                Action<Exception> saveFinish =delegate(Exception e)
                 {
-                    target.task.successful = true;
+                    if (e != null)
+                    {
+                        Debug.LogError(e);
+                    }
+                    target.task.successful = e == null;
                     target.ChangeState(DownloaderTranID.downfinish);
                 };
                 target.saveFile(target.request.downloadHandler.data, target.request.downloadHandler.data.Length, target.task.savepath, saveFinish);

@@ -10,6 +10,7 @@ namespace ObdaZa
         protected bool isInit = false;
         protected Sprite original;
         protected Image target;
+        private Sprite createdSprite;
         [HideInInspector]
         public BindingInfo colorBinding = new BindingInfo
         {
@@ -62,7 +63,12 @@ namespace ObdaZa
                 if (arg is Texture2D)
                 {
                     Texture2D texture = (Texture2D)arg;
-                    target.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
+                    if (createdSprite)
+                    {
+                        Destroy(createdSprite);
+                    }
+                    createdSprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
+                    target.sprite = createdSprite;
                 }
                 else if (arg is Sprite)
                 {

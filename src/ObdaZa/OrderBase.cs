@@ -63,7 +63,7 @@ namespace ObdaZa
 		public float progress;
 		public int autoStartTask=0;
 		public string CreatorID;
-		public string CreatedTime = DateTime.Now.ToString ("yyyyMMddhhmmss");
+		public string CreatedTime = DateTime.Now.ToString ("yyyyMMddHHmmss");
 		public List<ushort> orderFinishMsgID, orderTaskFinishMsgID;
 
 		public OrderBean(){			

@@ -177,7 +177,8 @@ namespace ObdaZa
 
 					return data;
 				}
-			} catch (Exception) {
+			} catch (Exception e) {
+				UnityEngine.Debug.Log ("LoadAsBytes " + savepath + " " + e.Message);
 				return null;
 			}
 		}

@@ -639,13 +639,24 @@ namespace ObdaZa
 				MessageException me = null;
 				try{
 					if(msg.isAsync){
+						MessageNodeBase node = tmp;
 						ThreadsHelper.StartThread(new IdWorker().nextId().ToString(),()=>{
-							if(!tmp.listener.HandleMessage(msg))
+							bool result = node.listener.HandleMessage(msg);
+							if(!result && msg.errorPriority!=ErrorPriority.ignore)
 							{
 								Debug.Log("message false!");
 								ThreadsHelper.QueueOnMainThread(()=>{
-									throw new MessageException();
+									MessageException ae = new MessageException();
+									ErrorHandleEntry aentry = new ErrorHandleEntry();
+									aentry.errormsg = msg;
+									aentry.errornode = node;
+									ae.errorentry = aentry;
+									HandleError(ae);
 								});
+								return;
+							}
+							if(msg.callback!=null){
+								msg.callback(result);
 							}
 						},true);
 					}else{

@@ -20,7 +20,7 @@ namespace ObdaZa
         {
             try
             {
-                return JsonUtility.ToJson(obj);
+                return JsonUtility.ToJson(obj, readableOutput);
             }
             catch (Exception ex)
             {

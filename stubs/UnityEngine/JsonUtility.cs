@@ -59,9 +59,9 @@ namespace UnityEngine
 			ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
 		};
 
-		public static string ToJson(object obj)
+		public static string ToJson(object obj, bool prettyPrint = false)
 		{
-			return obj == null ? "" : JsonConvert.SerializeObject(obj, Formatting.None, Settings);
+			return obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);
 		}
 
 		/// <summary>A new T filled from the JSON object; null for empty text, ArgumentException for text that is not JSON.</summary>

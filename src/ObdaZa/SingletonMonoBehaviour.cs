@@ -43,6 +43,7 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
     }
     protected virtual void OnApplicationQuit()
     {
+        _applicationIsQuitting = true;
         if (_instance == null)
         {
             return;

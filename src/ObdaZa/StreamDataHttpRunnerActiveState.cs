@@ -102,6 +102,10 @@ namespace ObdaZa
                     OnError(DownloaderErrorID.httperror);
 
                 }
+                else
+                {
+                    OnError(DownloaderErrorID.httperror);
+                }
                 return error;
             }
 
@@ -130,6 +134,7 @@ namespace ObdaZa
                 Debug.Log("downloadlength = "+ downloadlength);
                 Debug.Log("task.resinfo.size = " + target.task.size);
                 OnError(DownloaderErrorID.reserror);
+                return;
             }
             target.task.progress = progress;
             checkError();

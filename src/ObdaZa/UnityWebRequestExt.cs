@@ -82,10 +82,10 @@ namespace ObdaZa
                 if (int.TryParse(contentLength, out l))
                     return l;
                 else
-                    return GetRange(request).ContentLength;
+                    return GetRange(request)?.ContentLength ?? -1;
             }
 
-            return GetRange(request).ContentLength;
+            return GetRange(request)?.ContentLength ?? -1;
         }
 
         /// <summary>

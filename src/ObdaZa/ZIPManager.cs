@@ -4,7 +4,7 @@
  * list is over maxtask, the job is then extracted at once or on a ThreadsHelper thread.
  * DecompressFile stores the plugin's result code in state and hands the job back to the main
  * thread. There decompressFinish calls onFinish, drops the entry, deletes the used archive when
- * asked and starts the job at the head of the list. The progress and file-count queries,
+ * asked and starts the first waiting job. The progress and file-count queries,
  * isExtracting, Resume and Stop all find jobs in that list by id.
  */
 using System;
@@ -27,7 +27,7 @@ namespace ObdaZa
 
         /// <summary>
         /// Holds waiting and running jobs alike. Entries are added by Decompress and Compress and
-        /// removed only by decompressFinish and Stop, and every query below scans this list.
+        /// removed only by decompressFinish, CompressFile and Stop, and every query below scans this list.
         /// </summary>
         private List<ZIPParam> ziparams = new List<ZIPParam>();
 
@@ -215,7 +215,7 @@ namespace ObdaZa
             if (isAsync)//异步处理
             {
                 // On this path the worker runs CompressFile, which neither sets state nor queues
-                // decompressFinish, so the entry stays in ziparams.
+                // decompressFinish; it drops the entry from ziparams itself.
                 ThreadsHelper.StartThread(name, AsyncCompressFile, zip);
             }
             else //同步处理
@@ -315,7 +315,8 @@ namespace ObdaZa
         private void CompressFile(ZIPParam p)
         {
             // Any exception is logged and swallowed; inpath is deleted only when the call before
-            // it returned normally, and no callback or list removal happens here.
+            // it returned normally, and no callback happens here. The entry is dropped on the main
+            // thread afterwards.
             try
             {
                 ZipType type = p.type;
@@ -334,6 +335,15 @@ namespace ObdaZa
             {
                 Debug.Log("EXCEPTION = " + e.Message);
             }
+
+            ThreadsHelper.QueueOnMainThread(()=> {
+                int index = ziparams.IndexOf(p);
+                ziparams.Remove(p);
+                if (index >= 0 && index < Math.Max(maxtask, 1))
+                {
+                    startWaiting();
+                }
+            });
 
 
         }
@@ -424,15 +434,19 @@ namespace ObdaZa
         public void Resume(string id)
         {
             // Restarts the first exact match found from the end of the list, with no capacity
-            // check. AsyncDecompressFile is called directly rather than through ThreadsHelper, so
-            // both branches extract on the calling thread.
+            // check. Entries before index maxtask are already running and are left alone; an
+            // asynchronous job is started on a ThreadsHelper thread.
             for (int i = ziparams.Count - 1; i >= 0; i--)
             {
                 if (ziparams[i].id.Equals(id))
                 {
+                    if (i < maxtask)
+                    {
+                        return;
+                    }
                     if (ziparams[i].isAsync)
                     {
-                        AsyncDecompressFile(ziparams[i]);
+                        ThreadsHelper.StartThread(ziparams[i].id, AsyncDecompressFile, ziparams[i]);
                     }
                     else
                     {
@@ -463,6 +477,10 @@ namespace ObdaZa
                         Directory.Delete(outpath, true);
                     }
                     ziparams.Remove(ziparams[i]);
+                    if (i < Math.Max(maxtask, 1))
+                    {
+                        startWaiting();
+                    }
                     return;
                 }
             }
@@ -477,10 +495,15 @@ namespace ObdaZa
             // The callback runs before the entry is removed, so queries made inside onFinish still
             // see this job.
             zipparam.onFinish(zipparam.state);
+            int index = ziparams.IndexOf(zipparam);
             ziparams.Remove(zipparam);
+            //额外的压缩包待解压处理
+            if (index >= 0 && index < Math.Max(maxtask, 1))
+            {
+                startWaiting();
+            }
 
-            // Deleting the archive and starting the next job are posted as a further main-thread
-            // action rather than run inline.
+            // Deleting the archive is posted as a further main-thread action rather than run inline.
             ThreadsHelper.QueueOnMainThread(()=> {
 
                 //删除
@@ -496,30 +519,34 @@ namespace ObdaZa
                         }
                         if (Directory.Exists(zipparam.inpath))
                         {
-                            Directory.Delete(Path.GetDirectoryName(zipparam.inpath));
+                            Directory.Delete(zipparam.inpath, true);
                         }
-                    }
-                }
-                
-                //额外的压缩包待解压处理
-                if (ziparams.Count > 0)
-                {
-                    // The head of the list starts next; with maxtask 1 that is the oldest job
-                    // still listed.
-                    ZIPParam temp = ziparams[0];
-                    if (temp.isAsync)
-                    {
-                        ThreadsHelper.StartThread(temp.id, AsyncDecompressFile, temp);
-                    }
-                    else
-                    {
-                        DecompressFile(temp);
                     }
                 }
 
             });
 
 
+        }
+
+        /// <summary>
+        /// Starts the first waiting job; the maxtask - 1 entries before it are still running.
+        /// </summary>
+        private void startWaiting()
+        {
+            int next = Math.Max(maxtask, 1) - 1;
+            if (ziparams.Count > next)
+            {
+                ZIPParam temp = ziparams[next];
+                if (temp.isAsync)
+                {
+                    ThreadsHelper.StartThread(temp.id, AsyncDecompressFile, temp);
+                }
+                else
+                {
+                    DecompressFile(temp);
+                }
+            }
         }
 
         /// <summary>

@@ -103,6 +103,8 @@ public class PacketDataController : DataControllerBase {
             case ToolMessageHelper.PACKET_CONTENT_RECEIVE:
                 OrderBase contentorder = (msg as ObjectMessage).value as OrderBase;
                 List<InfoBase> infos = contentorder.needhandleRes;
+                if (!configs.ContainsKey(contentorder.CreatorID))
+                    break;
                 for (int i = 0; i < infos.Count; i++)
                 {
 

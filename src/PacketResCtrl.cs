@@ -181,6 +181,11 @@ public class PacketResCtrl : ResourceController
     }
     private void InitInstallPacketResFinish(List<PacketResInfo> resinfos)
     {
+        if (resinfos == null || resinfos.Count <= 0)
+        {
+            Debug.Log("resinfos count is 0");
+            return;
+        }
         var downorder=CreateResDownOrder(resinfos);
         downorder.autoAssignTask = true;
         var decorder = CreateDecompressOrder(downorder.CreatorID, resinfos);

@@ -25,7 +25,7 @@ public class AppHotfixCtrl : HotfixControllerBase
 
 	private void Start()
 	{
-		update_span = PlayerPrefs.GetFloat("APP_CHECK_UPDATE_SPAN");
+		update_span = PlayerPrefs.GetFloat("APP_CHECK_UPDATE_SPAN", update_span);
 		info = new AppConfigInfo();
 		info.Build = PlayerPrefs.GetInt("buildVersionCode", 1);
 		info.platform = Config.DEVICE;

@@ -22,7 +22,7 @@ public class PacketResHotfixCtrl : HotfixControllerBase
 
 	private void Start()
 	{
-		update_span = PlayerPrefs.GetFloat("SUBAPP_CHECK_UPDATE_SPAN");
+		update_span = PlayerPrefs.GetFloat("SUBAPP_CHECK_UPDATE_SPAN", update_span);
 		InvokeRepeating("CheckUpdate", 5f, update_span);
 	}
 

@@ -36,6 +36,7 @@ namespace QuickUtils
             // For example, "Saves/level1.txt" gives the directory "Saves" and the name
             // "level1.txt", which are joined again with "/" below.
             currentPath = QuickPath.GetDirectoryName(path);
+            if (currentPath == "") currentPath = ".";
             if (!Directory.Exists(currentPath))
             {
                 Directory.CreateDirectory(currentPath);
@@ -64,6 +65,7 @@ namespace QuickUtils
                 Debug.LogError("QuickFile Error: File name contains illegal characters!");
             }
             currentPath = QuickPath.GetDirectoryName(path);
+            if (currentPath == "") currentPath = ".";
             if (Directory.Exists(currentPath) && File.Exists(currentPath + "/" + filename))
             {
                 string results = Encoding.UTF8.GetString(File.ReadAllBytes(currentPath + "/" + filename));
@@ -307,7 +309,7 @@ namespace QuickUtils
         {
             // Writes the XML as UTF-8 into an in-memory stream, then decodes the stream's whole
             // buffer back into a string.
-            XmlTextWriter memoryWriter = new XmlTextWriter(new MemoryStream(), System.Text.Encoding.UTF8);
+            XmlTextWriter memoryWriter = new XmlTextWriter(new MemoryStream(), new UTF8Encoding(false));
             serializer.Serialize(memoryWriter, obj);
             return UTF8ByteArrayToString(((MemoryStream)memoryWriter.BaseStream).ToArray());
         }

@@ -157,6 +157,8 @@ public class ResLoadOrderCtrl : OrderController
     void DisposeOrder(string creatorID)
     {
         Debug.Log("DisposeOrder = " + creatorID);
+        if (!orderTree.ContainsKey(creatorID))
+            return;
         ResLoadOrder removeorder = orderTree[creatorID] as ResLoadOrder;
      
         UnRegisterOrder(orderTree[removeorder.CreatorID],true);

@@ -151,6 +151,10 @@ public class ResModifyOrderCtrl : OrderController
 
     void DisposeOrder(string creatorID)
     {
+        if (!orderTree.ContainsKey(creatorID))
+        {
+            return;
+        }
         OrderBase removeorder = orderTree[creatorID];
         
         UnRegisterOrder(orderTree[removeorder.CreatorID],true);

@@ -107,6 +107,7 @@ namespace SceneStudio
         void OnFinished(Texture2D texture)
         {
             Destroy(takeImageCamera.gameObject);
+            takeImageCamera = null;
 
             // Iterates a copy so that removing callbacks inside the loop does not break
             // enumeration.

@@ -43,6 +43,8 @@ namespace SceneStudio
 
             RenderTexture.active = delegateActive;
 
+            RenderTexture.ReleaseTemporary(temp);
+
             // Apply uploads the read pixels so the texture can be drawn.
             tex2d.Apply();
 

@@ -61,6 +61,8 @@ namespace UnityEngine
 			return new RenderTexture(width, height, depthBuffer, format);
 		}
 
+		public static void ReleaseTemporary(RenderTexture temp) { }
+
 		public bool Create() { created = true; return true; }
 		public bool IsCreated() { return created; }
 	}

@@ -3,7 +3,7 @@
  * the same sequence in the same order, so a field added to one must be added at the same position
  * in the other. The cookie texture is optional and is preceded by a flag, and enum settings are
  * stored as ints. Reading without a target creates a new GameObject with a Light and returns that
- * GameObject.
+ * Light.
  */
 using UnityEngine;
 
@@ -21,7 +21,7 @@ namespace SceneStudio
             GameObject load = new GameObject();
             Light v = load.AddComponent<Light>();
             Read(reader, v);
-            return load;
+            return v;
         }
 
         /*复写构建方法*/

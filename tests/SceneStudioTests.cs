@@ -87,7 +87,7 @@ public class SceneStudioTests
 		paint.SetTextureScale("_MainTex", new Vector2(2, 3));
 		paint.SetColor("_Color", Color.red);
 		paint.SetFloat("_Mode", 1);
-		body.AddComponent<MeshRenderer>().sharedMaterials = new[] { paint };
+		body.AddComponent<MeshRenderer>().sharedMaterials = new[] { paint, null };
 		body.AddComponent<BoxCollider>().size = new Vector3(2, 4, 6);
 		var arm = Obj("arm", body.transform);
 		arm.transform.localRotation = Quaternion.Euler(0, 90, 0);
@@ -112,6 +112,7 @@ public class SceneStudioTests
 		Assert.Equal(new[] { "arm", "body", "lamp" }, loaded.Keys.OrderBy(k => k));
 		body = loaded["body"]; arm = loaded["arm"]; lamp = loaded["lamp"];
 		Assert.Same(SceneObjectsManager.Instance.SceneRoot.transform, body.transform.parent);
+		Assert.True(body.transform.GetSiblingIndex() < lamp.transform.GetSiblingIndex());
 		Assert.Same(body.transform, arm.transform.parent);
 		Near(new Vector3(1, 2, 3), body.transform.localPosition);
 		Near(new Vector3(0, 90, 0), arm.transform.localEulerAngles);

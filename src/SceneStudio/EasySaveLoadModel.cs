@@ -67,8 +67,8 @@ namespace SceneStudio
                         {
                             return o.GetComponent<ObjectData>().ID == kvp.Value.id;
                         }), false);
+                    kvp.Key.SetSiblingIndex(kvp.Value.index);
                 }
-                kvp.Key.SetSiblingIndex(kvp.Value.index);
             }
         }
 
@@ -389,7 +389,7 @@ namespace SceneStudio
                         if (be_have_materials)
                         {
                             Material[] materials = (meshRenderer.sharedMaterials != null) ? meshRenderer.sharedMaterials : meshRenderer.materials;
-                            writer.Write(materials.Select((Material o) => { return dictionary_materials[o]; }).ToArray());
+                            writer.Write(materials.Where((Material o) => { return o != null; }).Select((Material o) => { return dictionary_materials[o]; }).ToArray());
                         }
                     });
                 }
@@ -447,7 +447,7 @@ namespace SceneStudio
                         writer.Write(skinnedMeshRenderer.updateWhenOffscreen);
 
                         Material[] materials = (skinnedMeshRenderer.sharedMaterials != null) ? skinnedMeshRenderer.sharedMaterials : skinnedMeshRenderer.materials;
-                        writer.Write(materials.Select((Material o) => { return dictionary_materials[o]; }).ToArray());
+                        writer.Write(materials.Where((Material o) => { return o != null; }).Select((Material o) => { return dictionary_materials[o]; }).ToArray());
                     });
                 }
 
@@ -1203,6 +1203,8 @@ namespace SceneStudio
 
                         BoxCollider boxCollider = obj.gameObject.AddComponent<BoxCollider>();
                         reader.Read(boxCollider);
+
+                        break;
                     }
                 }
             }
@@ -1218,6 +1220,8 @@ namespace SceneStudio
 
                         SphereCollider sphereCollider = obj.gameObject.AddComponent<SphereCollider>();
                         reader.Read(sphereCollider);
+
+                        break;
                     }
                 }
             }
@@ -1233,6 +1237,8 @@ namespace SceneStudio
 
                         CapsuleCollider capsuleCollider = obj.gameObject.AddComponent<CapsuleCollider>();
                         reader.Read(capsuleCollider);
+
+                        break;
                     }
                 }
             }

@@ -56,6 +56,7 @@ namespace SceneStudio
                 var bundle = www.assetBundle;
                 if (bundle == null)
                 {
+                    www.Dispose();
                     continue;
                 }
                 var request = bundle.LoadAllAssetsAsync(typeof(object));
@@ -102,6 +103,7 @@ namespace SceneStudio
                     }
                 }
                 bundle.Unload(false);
+                www.Dispose();
 
                 yield return null;
                 clip = null;

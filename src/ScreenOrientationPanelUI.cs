@@ -56,6 +56,7 @@ public class ScreenOrientationPanelUI : PanelUIBehaviour
 
                 }
 
+                if (anim != null) anim.Kill(false);
                 anim = DOTween.Sequence()
                            .Append(rawimage.DOFade(1, 0.5f))
                            .Append(rawimage.transform.DOBlendableLocalRotateBy(rot, 1.5f).SetEase(Ease.InOutExpo))

@@ -4,7 +4,7 @@
  * _pageInfo.json in the same folder. Each project callback records its scene count in
  * projectScenes and starts the scene loads. Each scene callback unloads its scene, decrements that
  * count and calls LoadFinish. LoadFinish unloads a project when its count reaches zero and writes
- * the JSON once no tracked project remains.
+ * the JSON once every project callback has run and no tracked project remains.
  */
 using System;
 using System.Collections.Generic;
@@ -82,6 +82,9 @@ public class StudioIVPageInfo : MonoBehaviour
     // 记录projectResrouce里包含的scene数
     private Dictionary<Guid, int> projectScenes = new Dictionary<Guid, int>();
 
+    // Number of project load callbacks that have not run yet.
+    private int pendingProjects;
+
     /// <summary>
     /// 开始加载studio项目
     /// </summary>
@@ -107,6 +110,7 @@ public class StudioIVPageInfo : MonoBehaviour
         UnityEngine.Debug.Log(studioProjects.Count + " projects found!");
         // If no project is found, no callback runs, so LoadFinish is never called and no JSON file
         // is written.
+        pendingProjects = studioProjects.Count;
         foreach (var proejct in studioProjects)
         {
             LoadProjectResource(proejct.FullName);
@@ -139,16 +143,23 @@ public class StudioIVPageInfo : MonoBehaviour
                     // present keeps its earlier count.
                     projectScenes.Add(projectResource.Guid, projectResource.Resources["studio"]["scenes"].Nodes.Count);
                 }
+                pendingProjects--;
 
                 Guid[] sceneGuids = projectResource.Resources["studio"]["scenes"].Nodes.Select(node => node.Guid).ToArray();
                 foreach (var i in sceneGuids)
                 {
                     LoadSceneResource(projectResource, i);
                 }
+                if (sceneGuids.Length == 0)
+                {
+                    LoadFinish(projectResource);
+                }
             }
             else
             {
                 UnityEngine.Debug.LogError("Project " + projectResource.Name + " load failed!");
+                pendingProjects--;
+                LoadFinish(projectResource);
             }
         });
     }
@@ -186,20 +197,20 @@ public class StudioIVPageInfo : MonoBehaviour
                             UnityEngine.Debug.Log(sceneResource.Name + " has pageInfo!");                     
                             UnityEngine.Debug.Log("ProjectPath:"+ projectResource.Uri.ToString().Substring(projectResource.Uri.ToString().IndexOf(Path, StringComparison.Ordinal) + Path.Length));                     
                             UnityEngine.Debug.Log("Guid:" + sceneResource.Guid);
-                            UnityEngine.Debug.Log("SceneName:" + (projectResource.Uri.ToString().Substring(projectResource.Uri.ToString().IndexOf(Path, StringComparison.Ordinal) + Path.Length)).Substring(1, (projectResource.Uri.ToString().Substring(projectResource.Uri.ToString().IndexOf(Path, StringComparison.Ordinal) + Path.Length)).LastIndexOf("/", StringComparison.Ordinal) - 1));
+                            UnityEngine.Debug.Log("SceneName:" + SceneNameOf(projectResource.Uri.ToString().Substring(projectResource.Uri.ToString().IndexOf(Path, StringComparison.Ordinal) + Path.Length)));
                             UnityEngine.Debug.Log("PageName:" + (customdata.GetCustomField("page-name").Value.ToString()));
                             UnityEngine.Debug.Log("ModelName:" + (customdata.GetCustomField("model-name").Value.ToString()));
                             UnityEngine.Debug.Log("SortingName:" + (customdata.GetCustomField("sort-name").Value.ToString()));
                             
                                 // ProjectPath is the project URI after the first occurrence of
-                                // Path. SceneName is that remainder from its second character up
-                                // to, but not including, its last slash. Example: a remainder of
-                                // "/Solar/solar.studio" gives the SceneName "Solar".
+                                // Path. SceneName is that remainder without leading slashes, up
+                                // to, but not including, its last slash, or empty if it has none.
+                                // Example: a remainder of "/Solar/solar.studio" gives "Solar".
                                 SubScene.PageInfo pagInfo = new SubScene.PageInfo()
                                 {
                                     ProjectPath = projectResource.Uri.ToString().Substring(projectResource.Uri.ToString().IndexOf(Path, StringComparison.Ordinal) + Path.Length),
                                     SceneGuid = sceneResource.Guid.ToString(),
-                                    SceneName = (projectResource.Uri.ToString().Substring(projectResource.Uri.ToString().IndexOf(Path, StringComparison.Ordinal) + Path.Length)).Substring(1, (projectResource.Uri.ToString().Substring(projectResource.Uri.ToString().IndexOf(Path, StringComparison.Ordinal) + Path.Length)).LastIndexOf("/", StringComparison.Ordinal) - 1),
+                                    SceneName = SceneNameOf(projectResource.Uri.ToString().Substring(projectResource.Uri.ToString().IndexOf(Path, StringComparison.Ordinal) + Path.Length)),
                                     PageName = customdata.GetCustomField("page-name").Value.ToString(),
                                     ModelName = customdata.GetCustomField("model-name").Value.ToString(),
                                     SortingName = customdata.GetCustomField("sort-name").Value.ToString()
@@ -216,9 +227,9 @@ public class StudioIVPageInfo : MonoBehaviour
                         }
                         catch (Exception e)
                         {
-                            // Rethrows with the original exception's full text as the message; the
-                            // throw leaves the callback before the unload and countdown below run.
-                            throw new Exception($"{e}");
+                            // Logs the original exception's full text; the unload and countdown
+                            // below still run.
+                            UnityEngine.Debug.LogError($"{e}");
                         }
                         break;
                     }
@@ -248,17 +259,17 @@ public class StudioIVPageInfo : MonoBehaviour
     {
         // A project is unloaded only after its last scene callback, since its scenes were loaded
         // against its resources.
-        if (projectScenes[projectResource.Guid] == 0)
+        if (projectScenes.ContainsKey(projectResource.Guid) && projectScenes[projectResource.Guid] == 0)
         {
             projectResource.Unload();
             projectScenes.Remove(projectResource.Guid);
         }
 
         //所有project的scene加载完后生成_pageInfo.json
-        if (projectScenes.Count == 0)
+        if (projectScenes.Count == 0 && pendingProjects == 0)
         {
-            // Reached once every tracked project has been removed; pageInfos then holds pages from
-            // all projects, in the order their callbacks ran.
+            // Reached once every project callback has run and every tracked project has been
+            // removed; pageInfos then holds pages from all projects, in the order their callbacks ran.
             projectScenes = null;
             UnityEngine.Debug.Log(pageInfos.Count + " pageInfo added!");
             //序列化数组
@@ -282,6 +293,13 @@ public class StudioIVPageInfo : MonoBehaviour
             sw.Close();  
             UnityEngine.Debug.Log("_pageInfo has generated~");
         }
+    }
+
+    private string SceneNameOf(string projectPath)
+    {
+        string trimmed = projectPath.TrimStart('/');
+        int end = trimmed.LastIndexOf("/", StringComparison.Ordinal);
+        return end < 0 ? string.Empty : trimmed.Substring(0, end);
     }
     #endregion
 }

@@ -564,6 +564,12 @@ public class BraraRoTests
 		Assert.Equal(s.Scene.Guid.ToString(), (string)pages[0]["SceneGuid"]);
 		Assert.Equal(new[] { "Sun", "sun", "01", "/Files/cover.png", "marker.dat" },
 			new[] { "PageName", "ModelName", "SortingName", "CoverName", "MarkerName" }.Select(k => (string)pages[0][k]));
+
+		// A Path that ends in a slash, as the default one does, still names the scene by its whole folder.
+		File.Delete(json);
+		new GameObject("pages").AddComponent<StudioIVPageInfo>().Path = s.Dir + "/";
+		Until(() => File.Exists(json));
+		Assert.Equal("Solar", (string)JArray.Parse(File.ReadAllText(json))[0]["SceneName"]);
 	}
 
 	[Fact]

@@ -18,27 +18,27 @@ public class SubAppConfigInfo : ConfigInfo
             if (str.IndexOf("appname:") == 0)
             {
                 var aa = str.Split(new string[1] { "appname:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                appname = aa[0];
+                appname = aa.Length > 0 ? aa[0] : string.Empty;
             }
             if (str.IndexOf("appver:") == 0)
             {
                 var aa = str.Split(new string[1] { "appver:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                Version = aa[0];
+                Version = aa.Length > 0 ? aa[0] : string.Empty;
             }
             if (str.IndexOf("appsize:") == 0)
             {
                 var aa = str.Split(new string[1] { "appsize:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                sizeinfo = aa[0];
+                sizeinfo = aa.Length > 0 ? aa[0] : string.Empty;
             }
             if (str.IndexOf("android_size:") == 0)
             {
                 var aa = str.Split(new string[1] { "android_size:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                sizeinfo = aa[0];
+                sizeinfo = aa.Length > 0 ? aa[0] : string.Empty;
             }
             if (str.IndexOf("preview_imageurls:") == 0)
             {
                 var aa = str.Split(new string[1] { "preview_imageurls:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                var tags=aa[0];
+                var tags=aa.Length > 0 ? aa[0] : string.Empty;
                 previewImageUrls = tags.Split(';');
             
             }

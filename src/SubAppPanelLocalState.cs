@@ -18,7 +18,7 @@ public class SubAppPanelLocalState : FSMStateBase
 
 	public override void Reason()
 	{
-		if (target.resconfig.Tags.hasType(Config.Tag.UPDATE))
+		if (target.resconfig != null && target.resconfig.Tags.hasType(Config.Tag.UPDATE))
 		{
 			target.ChangeState(SubAppPanelTranID.update);
 		}

@@ -21,17 +21,17 @@ public class SubAppReleaseInfo : ConfigInfo
             if (str.IndexOf("authorname:") == 0)
             {
                 var aa = str.Split(new string[1] { "authorname:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                authorname = aa[0];
+                authorname = aa.Length > 0 ? aa[0] : string.Empty;
             }
             if (str.IndexOf("releasedata:") == 0)
             {
                 var aa = str.Split(new string[1] { "releasedata:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                releasedate = aa[0];
+                releasedate = aa.Length > 0 ? aa[0] : string.Empty;
             }
             if (str.IndexOf("releaseid:") == 0)
             {
                 var aa = str.Split(new string[1] { "releaseid:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                releaseid = aa[0];
+                releaseid = aa.Length > 0 ? aa[0] : string.Empty;
             }
         }
     }

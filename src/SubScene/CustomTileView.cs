@@ -33,7 +33,9 @@ public class CustomTileView : TileViewCustom<CustomTileViewComponent, CustomTile
 			item.IsSelected = false;          
 		}
 		DataSource [index].IsSelected = true;
-		(component as CustomTileViewComponent).SelectedSignal.SetActive (DataSource [index].IsSelected);
+		if (component != null) {
+			(component as CustomTileViewComponent).SelectedSignal.SetActive (DataSource [index].IsSelected);
+		}
 		string s = "pagelist://doType?#";
 		OnPageSelect.Invoke (s + index + "|projectPath=" + DataSource [index].ProjectPath + "&sceneGuid="
 			+ DataSource [index].SceneGuid + "&sceneName=" + DataSource [index].SceneName + "&pageName="

@@ -103,10 +103,22 @@ namespace SubScene{
 		{
 			if (Item == null)
 			{
-				CoverIcon.sprite = null;
-				PageName.text = string.Empty;
-				FigureNumber.text = string.Empty;
-				SelectedSignal.SetActive (false);
+				if (CoverIcon != null)
+				{
+					CoverIcon.sprite = null;
+				}
+				if (PageName != null)
+				{
+					PageName.text = string.Empty;
+				}
+				if (FigureNumber != null)
+				{
+					FigureNumber.text = string.Empty;
+				}
+				if (SelectedSignal != null)
+				{
+					SelectedSignal.SetActive (false);
+				}
 				return;
 			}
 		}

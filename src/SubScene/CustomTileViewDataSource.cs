@@ -61,6 +61,8 @@ namespace SubScene
                 else
                 {
                     Debug.LogWarning(www.url + ":" + www.error);
+                    www.Dispose();
+                    www = null;
                     // A failed download leaves the tile without a cover instead of stopping the
                     // loop.
                     Icon = null;
@@ -78,9 +80,9 @@ namespace SubScene
                     SortingName = pageInfo.SortingName
                 });
                 GC.Collect();
-                items.EndUpdate();
             }
 
+            items.EndUpdate();
             Icon = null;
             GC.Collect();
 

@@ -52,6 +52,7 @@ namespace SubScene
                         AllPageInfo = JsonConvert.DeserializeObject<Dictionary<string, List<PageInfo>>>(www.text);
                         Debug.Log("Loaded AllPageInfo from AllPageInfo.json~");
                     }
+                    www.Dispose();
                     break;
 
                 case 1:
@@ -81,8 +82,8 @@ namespace SubScene
                                 // "Heart^Fig 3" splits into PageName "Heart" and FigureNumber "Fig
                                 // 3". Without a caret the whole name is kept and FigureNumber is
                                 // empty, and line breaks are stripped from every text field.
-                                pageInfo.PageName = pageInfo.PageName.Contains('^') ? pageInfo.PageName.Replace("\r", "").Replace("\n", "").Substring(0, pageInfo.PageName.IndexOf('^')) : pageInfo.PageName.Replace("\r", "").Replace("\n", "");
-                                pageInfo.FigureNumber = rawPageName.Contains('^') ? rawPageName.Replace("\r", "").Replace("\n", "").Substring(rawPageName.IndexOf('^') + 1) : "";
+                                pageInfo.PageName = pageInfo.PageName.Contains('^') ? pageInfo.PageName.Replace("\r", "").Replace("\n", "").Substring(0, pageInfo.PageName.Replace("\r", "").Replace("\n", "").IndexOf('^')) : pageInfo.PageName.Replace("\r", "").Replace("\n", "");
+                                pageInfo.FigureNumber = rawPageName.Contains('^') ? rawPageName.Replace("\r", "").Replace("\n", "").Substring(rawPageName.Replace("\r", "").Replace("\n", "").IndexOf('^') + 1) : "";
                                 pageInfo.ModelName = pageInfo.ModelName.Replace("\r", "").Replace("\n", "");
                                 pageInfo.MarkerName = pageInfo.MarkerName.Replace("\r", "").Replace("\n", "");
                                 pageInfo.SortingName = pageInfo.SortingName.Replace("\r", "").Replace("\n", "");

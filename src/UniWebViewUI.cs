@@ -56,7 +56,7 @@ public class UniWebViewUI : UIControllerBase
         if (webview.CanGoBack)
         {
             webview.ReferenceRectTransform.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Bottom,
-                -150, webview.ReferenceRectTransform.rect.height + 150);
+                -150, _height + 150);
             SendMsg(new IntegerMessage(UIEvent.EVENT_WEBVIEW_BACKFINISH, 1));
         }
         else

@@ -43,7 +43,7 @@ public class WXUserWidget : UserWidgetBase
         SendMsg(new NetMessage(NetEventType.EVENT_DOWNLOAD_WXTOKEN, wxcode,
                 data =>
                 {
-                    foreach (ResponseBean.refreshTokenBean ufb in (List<ResponseBean.refreshTokenBean>)data)
+                    foreach (ResponseBean.wxAccessTokenBean ufb in (List<ResponseBean.wxAccessTokenBean>)data)
                     {
                         EventMessage msg = new EventMessage(UserEvent.EVENT_GET_WXUSERINFO,
                             datas =>

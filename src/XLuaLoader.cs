@@ -144,6 +144,11 @@ public class XLuaLoader : MonoBehaviour
 			list[i] = null;
 		}
 		list = null;
+		if (luaEnv != null)
+		{
+			luaEnv.Dispose();
+			luaEnv = null;
+		}
 	}
 
 	public void SetData(string id, object value)

@@ -74,7 +74,7 @@ public class XluaHotfixCtrl : HotfixControllerBase
 		for (int i = 0; i < scripts.Length; i++)
 		{
 			string key = scripts[i].name.Substring(0, scripts[i].name.LastIndexOf('.'));
-			luaScripts.Add(key, scripts[i]);
+			luaScripts[key] = scripts[i];
 		}
 	}
 
@@ -127,6 +127,20 @@ public class XluaHotfixCtrl : HotfixControllerBase
 			list[i] = null;
 		}
 		list = null;
+	}
+
+	private void OnDestroy()
+	{
+		// Hides the base class's OnDestroy, so it unregisters the messages as that one does.
+		if (msgids != null)
+		{
+			UnRegisterSelf(this, msgids);
+		}
+		if (luaEnv != null)
+		{
+			luaEnv.Dispose();
+			luaEnv = null;
+		}
 	}
 
 	private void Update()

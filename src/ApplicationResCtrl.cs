@@ -21,23 +21,23 @@ public class ApplicationResCtrl : ResourceController
             case 6029:
                 {
                     OrderMessage message = msg as OrderMessage;
-                    ResLoadOrder iolo = CreateAppConfigLoadOrder(message.creatorID);
-                    iolo.OrderFinishTargetMsgID.AddRange(message.orderfinishMsgID);
-                    SendMsg(new ObjectMessage(18024, iolo));
+                    ResLoadOrder configOrder = CreateAppConfigLoadOrder(message.creatorID);
+                    configOrder.OrderFinishTargetMsgID.AddRange(message.orderfinishMsgID);
+                    SendMsg(new ObjectMessage(18024, configOrder));
                     break;
                 }
             case 6030:
                 {
                     OrderMessage message = msg as OrderMessage;
-                    ResLoadOrder sillo = CreateAppSceneLoadOrder(message.creatorID);
-                    ResLoadOrder xlualo = null;
+                    ResLoadOrder sceneOrder = CreateAppSceneLoadOrder(message.creatorID);
+                    ResLoadOrder xluaOrder = null;
                     if (File.Exists(Config.appidToHotfixFile(message.creatorID)))
                     {
-                        xlualo = CreateAppXluaBundleLoadOrder(message.creatorID);
-                        sillo.next = xlualo;
+                        xluaOrder = CreateAppXluaBundleLoadOrder(message.creatorID);
+                        sceneOrder.next = xluaOrder;
                     }
-                    sillo.OrderFinishTargetMsgID.AddRange(message.orderfinishMsgID);
-                    SendMsg(new ObjectMessage(18024, sillo));
+                    sceneOrder.OrderFinishTargetMsgID.AddRange(message.orderfinishMsgID);
+                    SendMsg(new ObjectMessage(18024, sceneOrder));
                     break;
                 }
             case 6028:
@@ -68,20 +68,20 @@ public class ApplicationResCtrl : ResourceController
     /// <returns></returns>
     private ResLoadOrder CreateAppConfigLoadOrder(string packetid)
     {
-        ResLoadOrder reslod = new ResLoadOrder();
-        ResloadInfo verinfo = new ResloadInfo();
-        verinfo.path = Config.packetidToConfigPath(packetid);
-        verinfo.resname = packetid;
-        verinfo.type = InfoType.TextInfo;
-        verinfo.Tag += "@appresconfig";
-        reslod.needhandleRes.Add(verinfo);
-        reslod.CreatorID = packetid;
-        reslod.autoStartTask = true;
-        reslod.autoAssignTask = true;
-        reslod.tag += "@appresconfig";
-        reslod.needsave = false;
-        reslod.OrderFinishTargetMsgID.Add(18020);
-        return reslod;
+        ResLoadOrder order = new ResLoadOrder();
+        ResloadInfo configInfo = new ResloadInfo();
+        configInfo.path = Config.packetidToConfigPath(packetid);
+        configInfo.resname = packetid;
+        configInfo.type = InfoType.TextInfo;
+        configInfo.Tag += "@appresconfig";
+        order.needhandleRes.Add(configInfo);
+        order.CreatorID = packetid;
+        order.autoStartTask = true;
+        order.autoAssignTask = true;
+        order.tag += "@appresconfig";
+        order.needsave = false;
+        order.OrderFinishTargetMsgID.Add(18020);
+        return order;
     }
     /// <summary>
     /// 创建xlua下载订单
@@ -90,25 +90,25 @@ public class ApplicationResCtrl : ResourceController
     /// <returns></returns>
     private ResLoadOrder CreateAppXluaBundleLoadOrder(string packetid)
     {
-        ResLoadOrder Reslod = new ResLoadOrder();
-        string Scenepath = Config.appidToHotfixFile(packetid);
-        if (File.Exists(Scenepath))
+        ResLoadOrder order = new ResLoadOrder();
+        string hotfixPath = Config.appidToHotfixFile(packetid);
+        if (File.Exists(hotfixPath))
         {
-            XluaLoadInfo Xlualod = new XluaLoadInfo();
-            Xlualod.path = Scenepath;
-            Xlualod.resname = ("xlua.bundle");
-            Xlualod.dataid = packetid + "&xlua";
-            Xlualod.type = InfoType.ABInfo;
-            Xlualod.Tag += "@apphotfix";
-            Reslod.needhandleRes.Add(Xlualod);
+            XluaLoadInfo xluaInfo = new XluaLoadInfo();
+            xluaInfo.path = hotfixPath;
+            xluaInfo.resname = ("xlua.bundle");
+            xluaInfo.dataid = packetid + "&xlua";
+            xluaInfo.type = InfoType.ABInfo;
+            xluaInfo.Tag += "@apphotfix";
+            order.needhandleRes.Add(xluaInfo);
         }
-        Reslod.CreatorID = (packetid);
-        Reslod.tag += "@xlua";
-        Reslod.autoStartTask = true;
-        Reslod.autoAssignTask = true;
-        Reslod.needsave = false;
-        Reslod.OrderFinishTargetMsgID.Add(30003);
-        return Reslod;
+        order.CreatorID = (packetid);
+        order.tag += "@xlua";
+        order.autoStartTask = true;
+        order.autoAssignTask = true;
+        order.needsave = false;
+        order.OrderFinishTargetMsgID.Add(30003);
+        return order;
     }
     /// <summary>
     /// 创建场景下载订单
@@ -117,21 +117,21 @@ public class ApplicationResCtrl : ResourceController
     /// <returns></returns>
     public ResLoadOrder CreateAppSceneLoadOrder(string packetid)
     {
-        ResLoadOrder Reslod = new ResLoadOrder();
-        ResloadInfo Sillod = new ResloadInfo();
+        ResLoadOrder order = new ResLoadOrder();
+        ResloadInfo sceneInfo = new ResloadInfo();
 
-        Sillod.path = (Config.appidToSceneFile(packetid));
-        Sillod.taskType = (TaskType.WWWLoadTask);
-        Sillod.type = (InfoType.ABInfo);
-        Sillod.dataid = packetid + "&scene";
-        Sillod.resname = packetid;
-        Sillod.Tag += "@app@scene";
-        Reslod.CreatorID = (packetid);
-        Reslod.needhandleRes.Add(Sillod);
-        Reslod.autoStartTask = true;
-        Reslod.autoAssignTask = true;
-        Reslod.needsave = false;
-        return Reslod;
+        sceneInfo.path = (Config.appidToSceneFile(packetid));
+        sceneInfo.taskType = (TaskType.WWWLoadTask);
+        sceneInfo.type = (InfoType.ABInfo);
+        sceneInfo.dataid = packetid + "&scene";
+        sceneInfo.resname = packetid;
+        sceneInfo.Tag += "@app@scene";
+        order.CreatorID = (packetid);
+        order.needhandleRes.Add(sceneInfo);
+        order.autoStartTask = true;
+        order.autoAssignTask = true;
+        order.needsave = false;
+        return order;
     }
 
     #region 在线获取型
@@ -167,52 +167,52 @@ public class ApplicationResCtrl : ResourceController
     private StreamDataOrder CreateAppConfigdataOrder(AppDataBean bean)
     {
         Debug.Log("CreateSubAppConfigdataOrder");
-        StreamDataOrder subsdo = new StreamDataOrder();
-        subsdo.CreatorID = bean.Packetid;
-        SubAppConfigInfo wgoreq = new SubAppConfigInfo();
-        wgoreq.url = (bean.Url + "/" + Config.packetidToConfig(bean.Packetid) + "/appinfo.txt");
-        wgoreq.resname = ("appinfo.txt");
-        wgoreq.dataid = bean.Packetid;
-        wgoreq.Tag += "@config@" + (bean.Packetid);
-        wgoreq.type = (InfoType.TextInfo);
-        wgoreq.taskType = (TaskType.StreamDataTask);
-        wgoreq.isCookiesEnable = true;
+        StreamDataOrder order = new StreamDataOrder();
+        order.CreatorID = bean.Packetid;
+        SubAppConfigInfo appinfoRes = new SubAppConfigInfo();
+        appinfoRes.url = (bean.Url + "/" + Config.packetidToConfig(bean.Packetid) + "/appinfo.txt");
+        appinfoRes.resname = ("appinfo.txt");
+        appinfoRes.dataid = bean.Packetid;
+        appinfoRes.Tag += "@config@" + (bean.Packetid);
+        appinfoRes.type = (InfoType.TextInfo);
+        appinfoRes.taskType = (TaskType.StreamDataTask);
+        appinfoRes.isCookiesEnable = true;
 
-        ResloadInfo wtreq = new ResloadInfo();
-        wtreq.url = (bean.Url + "/" + Config.packetidToConfig(bean.Packetid) + "/appicon.png");
-        wtreq.resname = ("appicon.png");
-        wtreq.dataid = bean.Packetid;
-        wtreq.Tag += "@texture@" + (bean.Packetid);
-        wtreq.type = (InfoType.TextureInfo);
-        wtreq.taskType = (TaskType.StreamDataTask);
-        wtreq.isCookiesEnable = true;
-        SubAppReleaseInfo wgoreqre = new SubAppReleaseInfo();
-        wgoreqre.url = (bean.Url + "/" + Config.packetidToConfig(bean.Packetid) + "/releaseinfo.txt");
-        wgoreqre.dataid = bean.Packetid;
-        wgoreqre.resname = ("releaseinfo.txt");
-        wgoreqre.Tag += "@release@" + (bean.Packetid);
-        wgoreqre.type = (InfoType.TextInfo);
-        wgoreqre.taskType = (TaskType.StreamDataTask);
-        wgoreqre.isCookiesEnable = true;
-        ResloadInfo wg2oreq = new ResloadInfo();
-        wg2oreq.url = (bean.Url + "/" + Config.packetidToConfig(bean.Packetid) + "/readme.txt");
-        wg2oreq.resname = ("readme.txt");
-        wg2oreq.dataid = bean.Packetid;
-        wg2oreq.Tag += "@readme@" + (bean.Packetid);
-        wg2oreq.type = (InfoType.TextInfo);
-        wg2oreq.taskType = (TaskType.StreamDataTask);
-        wg2oreq.isCookiesEnable = true;
+        ResloadInfo iconRes = new ResloadInfo();
+        iconRes.url = (bean.Url + "/" + Config.packetidToConfig(bean.Packetid) + "/appicon.png");
+        iconRes.resname = ("appicon.png");
+        iconRes.dataid = bean.Packetid;
+        iconRes.Tag += "@texture@" + (bean.Packetid);
+        iconRes.type = (InfoType.TextureInfo);
+        iconRes.taskType = (TaskType.StreamDataTask);
+        iconRes.isCookiesEnable = true;
+        SubAppReleaseInfo releaseRes = new SubAppReleaseInfo();
+        releaseRes.url = (bean.Url + "/" + Config.packetidToConfig(bean.Packetid) + "/releaseinfo.txt");
+        releaseRes.dataid = bean.Packetid;
+        releaseRes.resname = ("releaseinfo.txt");
+        releaseRes.Tag += "@release@" + (bean.Packetid);
+        releaseRes.type = (InfoType.TextInfo);
+        releaseRes.taskType = (TaskType.StreamDataTask);
+        releaseRes.isCookiesEnable = true;
+        ResloadInfo readmeRes = new ResloadInfo();
+        readmeRes.url = (bean.Url + "/" + Config.packetidToConfig(bean.Packetid) + "/readme.txt");
+        readmeRes.resname = ("readme.txt");
+        readmeRes.dataid = bean.Packetid;
+        readmeRes.Tag += "@readme@" + (bean.Packetid);
+        readmeRes.type = (InfoType.TextInfo);
+        readmeRes.taskType = (TaskType.StreamDataTask);
+        readmeRes.isCookiesEnable = true;
 
-        subsdo.needhandleRes.Add(wg2oreq);
-        subsdo.needhandleRes.Add(wgoreq);
-        subsdo.needhandleRes.Add(wtreq);
-        subsdo.needhandleRes.Add(wgoreqre);
-        subsdo.autoStartTask = true;
-        subsdo.autoAssignTask = true;
-        subsdo.updateOrderTargetMsgID.Add(18086);
-        ObjectMessage msg = new ObjectMessage(18024, subsdo);
+        order.needhandleRes.Add(readmeRes);
+        order.needhandleRes.Add(appinfoRes);
+        order.needhandleRes.Add(iconRes);
+        order.needhandleRes.Add(releaseRes);
+        order.autoStartTask = true;
+        order.autoAssignTask = true;
+        order.updateOrderTargetMsgID.Add(18086);
+        ObjectMessage msg = new ObjectMessage(18024, order);
         SendMsg(msg);
-        return subsdo;
+        return order;
     }
     #endregion
 
@@ -220,46 +220,46 @@ public class ApplicationResCtrl : ResourceController
     private ResLoadOrder CreateAppConfigLoadOrder(AppDataBean bean)
     {
         Debug.Log("CreateSubAppConfigdataOrder");
-        ResLoadOrder subsdo = new ResLoadOrder();
-        subsdo.CreatorID = bean.Packetid + "@info";
-        subsdo.autoStartTask = true;
-        subsdo.needsave = false;
-        SubAppConfigInfo wgoreq = new SubAppConfigInfo();
-        wgoreq.path = Path.Combine(bean.Url, Config.packetidToConfig(bean.Packetid) + "/appinfo.txt");
-        Debug.Log(wgoreq.path);
-        wgoreq.dataid = bean.Packetid;
-        wgoreq.Tag += "@config@" + bean.Packetid;
-        wgoreq.type = InfoType.TextInfo;
-        wgoreq.taskType = TaskType.WWWLoadTask;
-        SubAppConfigInfo wtreq = new SubAppConfigInfo();
-        wtreq.path = Path.Combine(bean.Url, Config.packetidToConfig(bean.Packetid) + "/appicon.png");
-        wtreq.dataid = bean.Packetid;
-        wtreq.Tag += "@texture@" + bean.Packetid;
-        wtreq.type = InfoType.TextureInfo;
-        wtreq.taskType = TaskType.WWWLoadTask;
-        SubAppReleaseInfo wgoreqre = new SubAppReleaseInfo();
-        wgoreqre.path = Path.Combine(bean.Url, Config.packetidToConfig(bean.Packetid) + "/releaseinfo.txt");
-        wgoreqre.dataid = bean.Packetid;
-        wgoreqre.Tag += "@release@" + bean.Packetid;
-        wgoreqre.type = InfoType.TextInfo;
-        wgoreqre.taskType = TaskType.WWWLoadTask;
-        ResloadInfo wg2oreq = new ResloadInfo();
-        wg2oreq.path = Path.Combine(bean.Url, Config.packetidToConfig(bean.Packetid) + "/readme.txt");
-        wg2oreq.dataid = bean.Packetid;
-        wg2oreq.Tag += "@readme@" + bean.Packetid;
-        wg2oreq.type = InfoType.TextInfo;
-        wg2oreq.taskType = TaskType.WWWLoadTask;
+        ResLoadOrder order = new ResLoadOrder();
+        order.CreatorID = bean.Packetid + "@info";
+        order.autoStartTask = true;
+        order.needsave = false;
+        SubAppConfigInfo appinfoRes = new SubAppConfigInfo();
+        appinfoRes.path = Path.Combine(bean.Url, Config.packetidToConfig(bean.Packetid) + "/appinfo.txt");
+        Debug.Log(appinfoRes.path);
+        appinfoRes.dataid = bean.Packetid;
+        appinfoRes.Tag += "@config@" + bean.Packetid;
+        appinfoRes.type = InfoType.TextInfo;
+        appinfoRes.taskType = TaskType.WWWLoadTask;
+        SubAppConfigInfo iconRes = new SubAppConfigInfo();
+        iconRes.path = Path.Combine(bean.Url, Config.packetidToConfig(bean.Packetid) + "/appicon.png");
+        iconRes.dataid = bean.Packetid;
+        iconRes.Tag += "@texture@" + bean.Packetid;
+        iconRes.type = InfoType.TextureInfo;
+        iconRes.taskType = TaskType.WWWLoadTask;
+        SubAppReleaseInfo releaseRes = new SubAppReleaseInfo();
+        releaseRes.path = Path.Combine(bean.Url, Config.packetidToConfig(bean.Packetid) + "/releaseinfo.txt");
+        releaseRes.dataid = bean.Packetid;
+        releaseRes.Tag += "@release@" + bean.Packetid;
+        releaseRes.type = InfoType.TextInfo;
+        releaseRes.taskType = TaskType.WWWLoadTask;
+        ResloadInfo readmeRes = new ResloadInfo();
+        readmeRes.path = Path.Combine(bean.Url, Config.packetidToConfig(bean.Packetid) + "/readme.txt");
+        readmeRes.dataid = bean.Packetid;
+        readmeRes.Tag += "@readme@" + bean.Packetid;
+        readmeRes.type = InfoType.TextInfo;
+        readmeRes.taskType = TaskType.WWWLoadTask;
 
-        subsdo.needhandleRes.Add(wg2oreq);
-        subsdo.needhandleRes.Add(wgoreqre);
-        subsdo.needhandleRes.Add(wgoreq);
-        subsdo.needhandleRes.Add(wtreq);
-        subsdo.updateOrderTargetMsgID.Add(18086);
-        subsdo.autoAssignTask = true;
-        subsdo.autoStartTask = true;
-        ObjectMessage msg = new ObjectMessage(18024, subsdo);
+        order.needhandleRes.Add(readmeRes);
+        order.needhandleRes.Add(releaseRes);
+        order.needhandleRes.Add(appinfoRes);
+        order.needhandleRes.Add(iconRes);
+        order.updateOrderTargetMsgID.Add(18086);
+        order.autoAssignTask = true;
+        order.autoStartTask = true;
+        ObjectMessage msg = new ObjectMessage(18024, order);
         SendMsg(msg);
-        return subsdo;
+        return order;
     }
 
     #endregion

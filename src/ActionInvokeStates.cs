@@ -126,7 +126,7 @@ public class SubAppPanelOpenState : FSMStateBase
     /// SubAppPanelAppdetailPreview. For example, 2 children and 4 URLs reuse 2 and create 2. A null
     /// or empty URL array returns before anything changes, without the notification.
     /// </summary>
-    private void CreateSubAppConfigdataOrder(SubAppBean bean)
+    private void FillPreviewImages(SubAppBean bean)
     {
         Debug.Log("CreateSubAppPreviewdataOrder");
         if (bean.previewImageUrls == null || bean.previewImageUrls.Length == 0)
@@ -152,13 +152,13 @@ public class SubAppPanelOpenState : FSMStateBase
             {
 
                 // Loaded inside the loop, once for every missing image.
-                GameObject res = Resources.Load("Prefabs/controllers/UI/SteamDataImage") as GameObject;
+                GameObject prefab = Resources.Load("Prefabs/controllers/UI/SteamDataImage") as GameObject;
 
 
-                GameObject Image = GameObject.Instantiate(res, ImageRootTr) as GameObject;
+                GameObject imageObject = GameObject.Instantiate(prefab, ImageRootTr) as GameObject;
 
 
-                Image.GetComponent<SteamDataImage>().uri = bean.previewImageUrls[i];
+                imageObject.GetComponent<SteamDataImage>().uri = bean.previewImageUrls[i];
 
             }
         }

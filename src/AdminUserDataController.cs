@@ -47,10 +47,10 @@ public class AdminUserDataController : DataControllerBase
                 eventMsg.callback(eventMsg.datas);
                 break;
             case msgIDDefine.UserInfoSettingMsg:
-                string xstr = (msg as StringMessage).value;
+                string onlyWifi = (msg as StringMessage).value;
                 if (curUserBean != null)
                 {
-                    curUserBean.isonlywifi = Convert.ToInt32(xstr);
+                    curUserBean.isonlywifi = Convert.ToInt32(onlyWifi);
                     PlayerPrefs.SetInt(curUserBean.unionid + "ONLYWIFI", curUserBean.isonlywifi);
                 }
                 break;

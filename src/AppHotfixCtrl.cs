@@ -64,7 +64,7 @@ public class AppHotfixCtrl : HotfixControllerBase
 				newtask.onCheck += delegate
 				{
 					newtask.allow = false;
-					TipsBean msg2 = new TipsBean
+					TipsBean tips = new TipsBean
 					{
 						buttonNames = new string[2] { "现在更新", "以后再说" },
 						title = "版本更新",
@@ -74,7 +74,7 @@ public class AppHotfixCtrl : HotfixControllerBase
 							new MessageBase(30024)
 						}
 					};
-					SendMsg(new ObjectMessage(15004, msg2));
+					SendMsg(new ObjectMessage(15004, tips));
 				};
 				newtask.Start();
 			}

@@ -171,9 +171,9 @@ public class DownloadDataController : DataControllerBase {
         }
         if (taskroot.next != null)
         {
-            TaskBase root = taskroot.next;
+            TaskBase removedTask = taskroot.next;
             taskroot.next = taskroot.next.next;
-            root.next = null;
+            removedTask.next = null;
         }
         else
         {

@@ -8,7 +8,7 @@ public class GuestUserDataController : DataControllerBase {
 
     UserInfoBean curUserBean;
 
-    string url = null;
+    string savedWebViewUrl = null;
 
     void Awake()
     {
@@ -38,7 +38,7 @@ public class GuestUserDataController : DataControllerBase {
             case ToolMessageHelper.AFTER_GUEST_LOGIN:
                 
                 saveUserInfo();
-                if (url == null) url = ExtConfig.WEBVIEWURL;
+                if (savedWebViewUrl == null) savedWebViewUrl = ExtConfig.WEBVIEWURL;
                 ExtConfig.WEBVIEWURL = ExtConfig.BUCKETROOTURL + "free/shop/index.html";
                 RegisterSelf(this, new ushort[] { ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH });
                 SendMsg(
@@ -47,10 +47,10 @@ public class GuestUserDataController : DataControllerBase {
                 break;
             case ToolMessageHelper.USER_DATA_CLEAR_DEL:
                 clearCurUserInfo();
-                if (url != null)
+                if (savedWebViewUrl != null)
                 {
-                    ExtConfig.WEBVIEWURL = url;
-                    url = null;
+                    ExtConfig.WEBVIEWURL = savedWebViewUrl;
+                    savedWebViewUrl = null;
                 }
                 Debug.Log("ExtConfig.WEBVIEWURL = "+ ExtConfig.WEBVIEWURL);
                 UnRegisterSelf(this, new ushort[] { ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH });
@@ -62,11 +62,11 @@ public class GuestUserDataController : DataControllerBase {
                 em.callback(em.datas);
                 break;
             case ToolMessageHelper.SET_NEEDONLYWIFI:
-                string on = (msg as StringMessage).value;
+                string onlyWifi = (msg as StringMessage).value;
                 if (curUserBean != null)
                 {
-                    curUserBean.isonlywifi = System.Convert.ToInt32(on);
-                    Debug.LogWarning("isonleywifi  setting = " + on );
+                    curUserBean.isonlywifi = System.Convert.ToInt32(onlyWifi);
+                    Debug.LogWarning("isonleywifi  setting = " + onlyWifi );
                    
                     PlayerPrefs.SetInt(curUserBean.unionid + "ONLYWIFI", curUserBean.isonlywifi);
                 }

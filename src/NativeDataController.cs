@@ -13,8 +13,8 @@ public class NativeDataController : DataControllerBase {
 
     public void receiveNativeNetWorkState(string state)
     {
-        int n = int.Parse(state);
-        switch (n)
+        int networkState = int.Parse(state);
+        switch (networkState)
         {
             case 0:
                 SendMsg(new MessageBase(ToolMessageHelper.NET_UNREACHABLE));

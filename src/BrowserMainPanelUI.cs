@@ -40,8 +40,8 @@ public class BrowserMainPanelUI : UIControllerBase
         {
             SendMsg(new StringMessage(15009, ExtConfig.WEBVIEWURL));
         };
-        DataBase usertype = new DataBase("userbean");
-        if((usertype.Value as UserInfoBean).type!=1)
+        DataBase userData = new DataBase("userbean");
+        if((userData.Value as UserInfoBean).type!=1)
         {
             var bottompanel = GetUI("bottomPanel");
             bottompanel.transform.Find("ShopButton").gameObject.SetActive(true);
@@ -96,14 +96,14 @@ public class BrowserMainPanelUI : UIControllerBase
                 }
             case 15013:
                 {
-                    IntegerMessage i = msg as IntegerMessage;
-                    if (i.value == 1)
+                    IntegerMessage backMsg = msg as IntegerMessage;
+                    if (backMsg.value == 1)
                     {
                         GetUI("titlePanel/Back").show();
                         GetUI("titlePanel/text").hide();
                         Debug.Log("Back 显示++++++++++++");
                     }
-                    else if (i.value == 0)
+                    else if (backMsg.value == 0)
                     {
                         GetUI("titlePanel/Back").hide();
                         GetUI("titlePanel/text").show();

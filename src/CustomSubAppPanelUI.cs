@@ -28,12 +28,12 @@ public class CustomSubAppPanelUI : PanelUIBehaviour
 
     private void Submit()
     {
-       var arr = appidinput.text.Split(',');
+       var appids = appidinput.text.Split(',');
         List<AppInfoBean> list = new List<AppInfoBean>();
-        for (int i = 0; i < arr.Length; i++)
+        for (int i = 0; i < appids.Length; i++)
         {
             AppInfoBean bean = new AppInfoBean();
-            bean.Cid = arr[i];
+            bean.Cid = appids[i];
             bean.Url = bucketinput.text;
             list.Add(bean);
 

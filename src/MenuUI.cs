@@ -20,13 +20,13 @@ public class MenuUI : ObdaZa.UIControllerBase
 
     private void init()
     {
-        var bean = new ObdaZa.DataBase("userbean");
-        if (bean.Value == null)
+        var userData = new ObdaZa.DataBase("userbean");
+        if (userData.Value == null)
         {
             return;
         }
 
-        UserInfoBean userBean = bean.Value as UserInfoBean;
+        UserInfoBean userBean = userData.Value as UserInfoBean;
         GetUI("content/userdomain/LogoutButton").GetComponent<Button>().onClick.AddListener(logout);
         if (userBean.tokenexpired == 0)
         {
@@ -101,12 +101,12 @@ public class MenuUI : ObdaZa.UIControllerBase
             case (ushort)ObdaZa.UIMsgID.Res_UpdateOrder_Finish_MenuIcon:
                 var tex = (((msg as ObdaZa.ObjectMessage).value as ObdaZa.ResloadInfo).data as Texture2D);
                 GetUI("title/username").GetComponent<Button>().onClick.RemoveAllListeners();
-                var temp = new ObdaZa.DataBase("userbean");
-                if (temp.Value == null)
+                var userData = new ObdaZa.DataBase("userbean");
+                if (userData.Value == null)
                 {
                     return true;
                 }
-                UserInfoBean bean = temp.Value as UserInfoBean;
+                UserInfoBean bean = userData.Value as UserInfoBean;
                 if (bean.tokenexpired == 0)
                 {
                     GetUI("title/username").GetComponent<Text>().text = bean.username;

@@ -12,13 +12,13 @@ public class AdaptiveScreen : MonoBehaviour
     public float SCREEN_WIDTH = 1920;
     public float SCREEN_HEIGHT = 1080;
 
-    private Vector3 v;
+    private Vector3 startPosition;
 
     // Use this for initialization
     void Start()
     {
-        v = transform.position;
-        Debug.Log("vvvvvvvvvvvvvvvvvvvvvvvvvvvv.y = " + v.y + v.x);
+        startPosition = transform.position;
+        Debug.Log("vvvvvvvvvvvvvvvvvvvvvvvvvvvv.y = " + startPosition.y + startPosition.x);
 
     }
     void Update()
@@ -28,7 +28,7 @@ public class AdaptiveScreen : MonoBehaviour
 
         float currenthieght = Screen.currentResolution.height;
 
-        transform.position = new Vector3(0, v.y * currenthieght / SCREEN_HEIGHT, v.z);
+        transform.position = new Vector3(0, startPosition.y * currenthieght / SCREEN_HEIGHT, startPosition.z);
 
 
     }

@@ -76,8 +76,8 @@ public class AnimationTransfer : MonoBehaviour
                     if (type != null) return type;
                 }
             }
-            var arr = Assembly.GetExecutingAssembly().GetReferencedAssemblies();
-            foreach (var item in arr)
+            var referencedAssemblies = Assembly.GetExecutingAssembly().GetReferencedAssemblies();
+            foreach (var item in referencedAssemblies)
             {
                 var assembly = Assembly.Load(item);
                 if (assembly != null)

@@ -30,9 +30,9 @@ public class DragRotate : MonoBehaviour
     {
         bool isOverGUI = false;
 
-        foreach (var tmpfinger in LeanTouch.Fingers)
+        foreach (var anyFinger in LeanTouch.Fingers)
         {
-            if (tmpfinger.IsOverGui)
+            if (anyFinger.IsOverGui)
             {
                 isOverGUI = true;
                 break;

@@ -55,15 +55,15 @@ public class DragZoomVR : MonoBehaviour
 
         // For example, drag.y 100 with speed 0.01 moves the object 1 unit along the camera's down
         // direction.
-        var tmpDrag = -camera.transform.up.normalized;
+        var offset = -camera.transform.up.normalized;
 
-        tmpDrag *= drag.y * speed;
-        transform.position += tmpDrag;
+        offset *= drag.y * speed;
+        transform.position += offset;
 
-        tmpDrag = -camera.transform.right.normalized;
+        offset = -camera.transform.right.normalized;
 
-        tmpDrag *= drag.x * speed;
-        transform.position += tmpDrag;
+        offset *= drag.x * speed;
+        transform.position += offset;
 
         // Keeps x and z within -11..11 and y within -6..30 after each drag.
         if (transform.position.x > 11f)

@@ -133,10 +133,10 @@ public class ExtendSceneActiveState : FSMStateBase
         if (GameObject.Find("Main Storyboard"))
         {
 			MonoBehaviour playercontroller = GameObject.Find("Main Storyboard").GetComponent("EzStoryboard.Player.EzStoryboardPlayer") as MonoBehaviour;
-			System.Reflection.PropertyInfo fieldInfo = System.Type.GetType("EzStoryboard.Player.EzStoryboardPlayer").GetProperty("Path");
+			System.Reflection.PropertyInfo pathProperty = System.Type.GetType("EzStoryboard.Player.EzStoryboardPlayer").GetProperty("Path");
 			string openappid = scenebean.fid.Split('@')[0];
 			Debug.Log("Config.appidToPath(openappid) = " + Config.packetidToCachePath(openappid));
-			fieldInfo.SetValue(playercontroller, Config.packetidToCachePath(openappid), null);
+			pathProperty.SetValue(playercontroller, Config.packetidToCachePath(openappid), null);
 		}
 		
 		//若子应用MainController在场景的根节点,激活之

@@ -44,7 +44,7 @@ public class SubAppPanelOpenState : FSMStateBase
     /// </summary>
     public override void DoEnter()
     {
-        target.SendMsg(new EventMessage(MsgID.AppAppGetResConfig, (Action<object[]>)((configdata) =>
+        target.SendMsg(new EventMessage(MsgID.AppAppGetResConfig, (configdata) =>
         {
             // The as cast yields null when the first argument is not a PacketResConfig; only the
             // update check reads the config, and it tests for null first.
@@ -106,7 +106,7 @@ public class SubAppPanelOpenState : FSMStateBase
                 return;
 
             }
-        })
+        }
 
 
 
@@ -155,7 +155,7 @@ public class SubAppPanelOpenState : FSMStateBase
                 GameObject prefab = Resources.Load("Prefabs/controllers/UI/SteamDataImage") as GameObject;
 
 
-                GameObject imageObject = GameObject.Instantiate(prefab, ImageRootTr) as GameObject;
+                GameObject imageObject = GameObject.Instantiate(prefab, ImageRootTr);
 
 
                 imageObject.GetComponent<SteamDataImage>().uri = bean.previewImageUrls[i];
@@ -225,11 +225,11 @@ public class SubAppPanelUpdateState : FSMStateBase
     /// </summary>
     public override void DoEnter()
     {
-        target.SendMsg(new EventMessage(MsgID.AppAppGetResConfig, (Action<object[]>)((configdata) =>
+        target.SendMsg(new EventMessage(MsgID.AppAppGetResConfig, (configdata) =>
         {
             target.resconfig = configdata[0] as PacketResConfig;
 
-        })
+        }
       , new object[] { target.curAppbean.appid }
 
       ));
@@ -397,11 +397,11 @@ public class SubAppPendingDownState : FSMStateBase
         progressText.text = "等待下载";
 
 
-        target.SendMsg(new EventMessage(MsgID.AppAppGetResConfig, (Action<object[]>)((configdata) =>
+        target.SendMsg(new EventMessage(MsgID.AppAppGetResConfig, (configdata) =>
            {
                target.resconfig = configdata[0] as PacketResConfig;
 
-           })
+           }
          , new object[] { target.curAppbean.appid }
 
          ));
@@ -556,7 +556,7 @@ public class SubAppUIDelState : FSMStateBase
     {
         target.delmodel.show(true);
         target.button.onClick.RemoveAllListeners();
-        target.RegisterSelf(target, new ushort[] { (ushort)MsgID.AppMsgDelCancel });
+        target.RegisterSelf(target, new ushort[] { MsgID.AppMsgDelCancel });
     }
 
     /// <summary>
@@ -567,7 +567,7 @@ public class SubAppUIDelState : FSMStateBase
     public override void DoBeforeLeaving()
     {
 
-        target.UnRegisterSelf(target, new ushort[] { (ushort)MsgID.AppMsgDelCancel });
+        target.UnRegisterSelf(target, new ushort[] { MsgID.AppMsgDelCancel });
         target.delmodel.hide(true);
         target.button.onClick.AddListener(() =>
         {
@@ -686,12 +686,12 @@ public class SubAppUIDownState : FSMStateBase
             return;
         }
 
-        target.SendMsg(new EventMessage(MsgID.AppMsgProgressChanged, (Action<object[]>)((objs) =>
+        target.SendMsg(new EventMessage(MsgID.AppMsgProgressChanged, (objs) =>
         {
             target.progressBar.fillAmount = (float)objs[1];
         }
 
-        ), new object[] { target.data.appid }
+        , new object[] { target.data.appid }
         ));
     }
 }
@@ -721,10 +721,10 @@ public class SubAppUIErrorState : FSMStateBase
         target.errormodel.show(false);
         //判断错误类型
         
-        target.SendMsg(new EventMessage(MsgID.AppAppGetResConfig, (Action<object[]>)((configdata) =>
+        target.SendMsg(new EventMessage(MsgID.AppAppGetResConfig, (configdata) =>
         {
             target.resconfig = configdata[0] as PacketResConfig;
-        })
+        }
       , new object[] { target.data.appid }
 
       ));
@@ -917,7 +917,7 @@ public class SubAppUILocalState : FSMStateBase
     {
 
 
-        target.RegisterSelf(target, new ushort[] { (ushort)MsgID.AppMsgDel });
+        target.RegisterSelf(target, new ushort[] { MsgID.AppMsgDel });
 
         //change icom to active
         if (normalMat == null)
@@ -926,10 +926,10 @@ public class SubAppUILocalState : FSMStateBase
         }
         target.icon.GetComponent<RawImage>().material = normalMat;
 
-        target.SendMsg(new EventMessage(MsgID.AppAppGetResConfig, (Action<object[]>)((configdata) =>
+        target.SendMsg(new EventMessage(MsgID.AppAppGetResConfig, (configdata) =>
         {
             target.resconfig = configdata[0] as PacketResConfig;
-        })
+        }
       , new object[] { target.data.appid }
 
       ));
@@ -937,7 +937,7 @@ public class SubAppUILocalState : FSMStateBase
 
     public override void DoBeforeLeaving()
     {
-        target.UnRegisterSelf(target, new ushort[] { (ushort)MsgID.AppMsgDel });
+        target.UnRegisterSelf(target, new ushort[] { MsgID.AppMsgDel });
 
 
     }
@@ -1062,7 +1062,7 @@ public class SubAppUIUpdateState : FSMStateBase
     /// </summary>
     public override void DoEnter()
     {
-        target.RegisterSelf(target, new ushort[] { (ushort)MsgID.AppMsgDel });
+        target.RegisterSelf(target, new ushort[] { MsgID.AppMsgDel });
 
 
 
@@ -1070,7 +1070,7 @@ public class SubAppUIUpdateState : FSMStateBase
 
     public override void DoBeforeLeaving()
     {
-        target.UnRegisterSelf(target, new ushort[] { (ushort)MsgID.AppMsgDel });
+        target.UnRegisterSelf(target, new ushort[] { MsgID.AppMsgDel });
     }
 
 

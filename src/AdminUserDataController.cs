@@ -24,8 +24,7 @@ public class AdminUserDataController : DataControllerBase
 
     override public bool HandleMessage(MessageBase msg)
     {
-        var msgID = msg.msgID;
-        switch (msgID)
+        switch (msg.msgID)
         {
             case msgIDDefine.UserDataInitMsg:
                 initUserInfo();

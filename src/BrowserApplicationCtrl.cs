@@ -40,8 +40,7 @@ public class BrowserApplicationCtrl : ApplicationController
 
     public override bool HandleMessage(MessageBase msg)
     {
-        var msgID = msg.msgID;
-        switch (msgID)
+        switch (msg.msgID)
         {
             case msgIDDefine.ApplicationInitMsg:
                 ChangeState(ApplicationTranID.init);

@@ -90,8 +90,7 @@ public class BrowserDataController : DataControllerBase
 
     public override bool HandleMessage(MessageBase msg)
     {
-        ushort id = msg.msgID;
-        switch (id)
+        switch (msg.msgID)
         {
             case ToolMessageHelper.TOOL_MANAGER_INIT:
                 init();

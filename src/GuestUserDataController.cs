@@ -29,8 +29,7 @@ public class GuestUserDataController : DataControllerBase {
 
     public override bool HandleMessage(MessageBase msg)
     {
-        ushort id = msg.msgID;
-        switch (id)
+        switch (msg.msgID)
         {
             case 18107:
                 initUserInfo();

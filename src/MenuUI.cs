@@ -95,8 +95,7 @@ public class MenuUI : ObdaZa.UIControllerBase
 
     public override bool HandleMessage(ObdaZa.MessageBase msg)
     {
-        var msgid = msg.msgID;
-        switch (msgid)
+        switch (msg.msgID)
         {
             case (ushort)ObdaZa.UIMsgID.Res_UpdateOrder_Finish_MenuIcon:
                 var tex = (((msg as ObdaZa.ObjectMessage).value as ObdaZa.ResloadInfo).data as Texture2D);

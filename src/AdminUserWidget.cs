@@ -61,8 +61,7 @@ public class AdminUserWidget : UserWidgetBase
 
     public override void getUserData(Action<object[]> onfinish, object userdata)
     {
-        var msg = new EventMessage(UserEvent.EVENT_GET_USERDATA_ADMIN, onfinish, userdata);
-        SendMsg(msg);
+        SendMsg(new EventMessage(UserEvent.EVENT_GET_USERDATA_ADMIN, onfinish, userdata));
     }
 
 }

@@ -142,8 +142,7 @@ public class AppHotfixCtrl : HotfixControllerBase
 		streamDataOrder.needhandleRes.Add(appConfigInfo);
 		streamDataOrder.CreatorID = base.name + "@appconfig";
 		streamDataOrder.updateOrderTargetMsgID.Add(30023);
-		ObjectMessage msg = new ObjectMessage(18024, streamDataOrder);
-		SendMsg(msg);
+		SendMsg(new ObjectMessage(18024, streamDataOrder));
 		return streamDataOrder;
 	}
 }

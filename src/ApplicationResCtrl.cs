@@ -157,8 +157,7 @@ public class ApplicationResCtrl : ResourceController
         resorder.autoAssignTask = true;
         resorder.updateOrderTargetMsgID.Add(6020);
         Debug.Log("addPreprocessOrder = " + verinfo.url);
-        ObjectMessage msg = new ObjectMessage(18024, resorder);
-        SendMsg(msg);
+        SendMsg(new ObjectMessage(18024, resorder));
         return resorder;
     }
     #endregion
@@ -210,8 +209,7 @@ public class ApplicationResCtrl : ResourceController
         order.autoStartTask = true;
         order.autoAssignTask = true;
         order.updateOrderTargetMsgID.Add(18086);
-        ObjectMessage msg = new ObjectMessage(18024, order);
-        SendMsg(msg);
+        SendMsg(new ObjectMessage(18024, order));
         return order;
     }
     #endregion
@@ -257,8 +255,7 @@ public class ApplicationResCtrl : ResourceController
         order.updateOrderTargetMsgID.Add(18086);
         order.autoAssignTask = true;
         order.autoStartTask = true;
-        ObjectMessage msg = new ObjectMessage(18024, order);
-        SendMsg(msg);
+        SendMsg(new ObjectMessage(18024, order));
         return order;
     }
 

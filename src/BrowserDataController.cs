@@ -83,8 +83,7 @@ public class BrowserDataController : DataControllerBase
         order.autoAssignTask = true;
         order.needsave = false;
         order.OrderFinishTargetMsgID.Add(ToolMessageHelper.LOCAL_CONFIG_LOAD_OVER);
-        ObjectMessage ob_msg = new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, order);
-        SendMsg(ob_msg);
+        SendMsg(new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, order));
 
     }
 

@@ -172,8 +172,7 @@ public class GuestUserDataController : DataControllerBase {
         order.autoStartTask = true;
         order.updateOrderTargetMsgID.Add(ToolMessageHelper.GET_OUTSIDE_USER_HEADIMG);
         order.updateOrderTargetMsgID.Add(UICommonMessage.UPDATE_USER_INFO);
-        ObjectMessage objectMessage = new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, order);
-        SendMsg(objectMessage);
+        SendMsg(new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, order));
         return order;
     }
 

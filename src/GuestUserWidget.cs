@@ -60,8 +60,7 @@ public class GuestUserWidget : UserWidgetBase
 
     public override void getUserData(Action<object[]> onfinish, object userdata)
     {
-        var msg = new EventMessage(UserEvent.EVENT_GET_USERDATA_GUEST, onfinish, userdata);
-        SendMsg(msg);
+        SendMsg(new EventMessage(UserEvent.EVENT_GET_USERDATA_GUEST, onfinish, userdata));
     }
 
 }

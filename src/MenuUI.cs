@@ -183,8 +183,7 @@ public class MenuUI : ObdaZa.UIControllerBase
 
         order.updateOrderTargetMsgID.Add((ushort)ObdaZa.UIMsgID.Res_UpdateOrder_Finish_MenuIcon);
 
-        ObdaZa.ObjectMessage msg = new ObdaZa.ObjectMessage((ushort)ObdaZa.ResMsgID.Res_Fifo_Order, order);
-        SendMsg(msg);
+        SendMsg(new ObdaZa.ObjectMessage((ushort)ObdaZa.ResMsgID.Res_Fifo_Order, order));
         return order;
     }
 

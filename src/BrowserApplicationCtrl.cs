@@ -155,12 +155,10 @@ public class BrowserApplicationCtrl : ApplicationController
         {
             case SceneType.inbulid:
                 //load inbuild scene
-                AsyncOperation asyncOperation = SceneManager.LoadSceneAsync(nextScene.name, LoadSceneMode.Additive);
-                yield return asyncOperation;
+                yield return SceneManager.LoadSceneAsync(nextScene.name, LoadSceneMode.Additive);
                 break;
             case SceneType.extend:
-                AsyncOperation asyncOperation2 = SceneManager.LoadSceneAsync("ExtendScene", LoadSceneMode.Additive);
-                yield return asyncOperation2;
+                yield return SceneManager.LoadSceneAsync("ExtendScene", LoadSceneMode.Additive);
                 break;
         }
 
@@ -177,8 +175,7 @@ public class BrowserApplicationCtrl : ApplicationController
 
         if (SceneManager.GetSceneByName(curScene.name).IsValid())
         {
-            AsyncOperation asyncOperationUnLoad = SceneManager.UnloadSceneAsync(curScene.name);
-            yield return asyncOperationUnLoad;
+            yield return SceneManager.UnloadSceneAsync(curScene.name);
         }
 
         Resources.UnloadUnusedAssets();

@@ -125,8 +125,7 @@ public class MenuUI : ObdaZa.UIControllerBase
                 break;
 
             case (ushort)ObdaZa.UIMsgID.Check_isNewVersion:
-                var temp1 = msg as ObdaZa.ObjectMessage;
-                var appinfo = temp1.value as ObdaZa.AppConfigInfo;
+                var appinfo = (msg as ObdaZa.ObjectMessage).value as ObdaZa.AppConfigInfo;
                 var go = GetUI("buttom/versionButton");
                 go.transform.Find("tip").gameObject.SetActive(true);
                 go.GetComponent<Button>().onClick

@@ -9,7 +9,7 @@ public class BrowserMainPanelUI : UIControllerBase
     private Toggle settingbutton; 
     private void Awake()
     {
-        msgids = new ushort[] { 15038, 15039, 15013 };
+        msgids = new ushort[] { (ushort)UIMsgID.SubAppMsg_Changeto_DeletingState_Order, (ushort)UIMsgID.SubAppMsg_Changeto_LocalState_Order, UIEvent.EVENT_WEBVIEW_BACKFINISH };
         RegisterSelf(this, msgids);
     }
     private void Start()
@@ -38,7 +38,7 @@ public class BrowserMainPanelUI : UIControllerBase
         }
         OnShopToggleOn = () =>
         {
-            SendMsg(new StringMessage(15009, ExtConfig.WEBVIEWURL));
+            SendMsg(new StringMessage(UIEvent.EVENT_WEBVIEW_OPEN, ExtConfig.WEBVIEWURL));
         };
         DataBase userData = new DataBase("userbean");
         if((userData.Value as UserInfoBean).type!=1)
@@ -51,12 +51,12 @@ public class BrowserMainPanelUI : UIControllerBase
                 if(ison)
                 {
                     OnShopToggleOn();
-                    SendMsg(new MessageBase(15039));
+                    SendMsg(new MessageBase((ushort)UIMsgID.SubAppMsg_Changeto_LocalState_Order));
                     GetUI("titlePanel").transform.Find("text").GetComponent<Text>().text = "发现";
                 }
                 else
                 {
-                    SendMsg(new MessageBase(15011));
+                    SendMsg(new MessageBase(UIEvent.EVENT_WEBVIEW_CLOSE));
                 }
             });
         }
@@ -64,17 +64,17 @@ public class BrowserMainPanelUI : UIControllerBase
         {
             if (ison)
             {
-                SendMsg(new MessageBase(15039));
+                SendMsg(new MessageBase((ushort)UIMsgID.SubAppMsg_Changeto_LocalState_Order));
                 GetUI("titlePanel").transform.Find("text").GetComponent<Text>().text = "我的账号";
             }
         });
         GetUI("titlePanel").transform.Find("cancle").GetComponent<Button>().onClick.AddListener(() =>
         {
-            SendMsg(new MessageBase(15039));
+            SendMsg(new MessageBase((ushort)UIMsgID.SubAppMsg_Changeto_LocalState_Order));
         });
         GetUI("titlePanel/Back").GetComponent<Button>().onClick.AddListener(() =>
         {
-            SendMsg(new MessageBase(15012));
+            SendMsg(new MessageBase(UIEvent.EVENT_WEBVIEW_BACK));
         });
     }
 
@@ -82,19 +82,19 @@ public class BrowserMainPanelUI : UIControllerBase
     {
         switch (msg.msgID)
         {
-            case 15038:
+            case (ushort)UIMsgID.SubAppMsg_Changeto_DeletingState_Order:
                 {
                     GetUI("titlePanel").transform.Find("cancle").GetComponent<CustomUIBehaviour>().show();
                     GetUI("titlePanel").transform.Find("text").GetComponent<Text>().text = "删除";
                     break;
                 }
-            case 15039:
+            case (ushort)UIMsgID.SubAppMsg_Changeto_LocalState_Order:
                 {
                     GetUI("titlePanel").transform.Find("cancle").GetComponent<CustomUIBehaviour>().hide();
                     GetUI("titlePanel").transform.Find("text").GetComponent<Text>().text = "我的书架";
                     break;
                 }
-            case 15013:
+            case UIEvent.EVENT_WEBVIEW_BACKFINISH:
                 {
                     IntegerMessage backMsg = msg as IntegerMessage;
                     if (backMsg.value == 1)

@@ -15,7 +15,7 @@ public class CustomTipsUI : PanelUIBehaviour
     public GameObject animctrl;
     private void Awake()
     {
-        msgids = new ushort[] { 15005, 15006 };
+        msgids = new ushort[] { SSID.SHOW_HIT, 15006 };
         RegisterSelf(this, msgids);
     }
     private void Start()
@@ -31,7 +31,7 @@ public class CustomTipsUI : PanelUIBehaviour
             return true;
         switch (msg.msgID)
         {
-            case 15005:
+            case SSID.SHOW_HIT:
                 {
                     close();
                     if (message)

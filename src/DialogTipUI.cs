@@ -16,7 +16,7 @@ public class DialogTipUI : PanelUIBehaviour
     DG.Tweening.Tween closeTween = null;
     private void Awake()
     {
-        msgids = new ushort[] { 15004, 15001 };
+        msgids = new ushort[] { SSID.SHOWTIPS, 15001 };
         RegisterSelf(this, msgids);
     }
     private void Start()
@@ -29,7 +29,7 @@ public class DialogTipUI : PanelUIBehaviour
     {
         switch (msg.msgID)
         {
-            case 15004:
+            case SSID.SHOWTIPS:
                 {
                     if (isopen)
                         close();

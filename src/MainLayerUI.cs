@@ -9,9 +9,9 @@ public class MainLayerUI : UIControllerBase
     private void Awake()
     {
         msgids = new ushort[] { 15050
-            ,15051
-            ,15052
-            ,15053
+            ,UIEvent.EVENT_UPDATE_PANEL_SET_ACTIVE
+            ,UIEvent.RECALL_OUTLOGIN_PANEL
+            ,UserEvent.EVENT_WX_AUTH_DENIED
             };
         RegisterSelf(this, msgids);
     }
@@ -37,7 +37,7 @@ public class MainLayerUI : UIControllerBase
         {
             case 15050:
                 {
-                    SendMsg(new EventMessage(24009, (objs) =>
+                    SendMsg(new EventMessage(UserEvent.EVENT_GETUSERDATA, (objs) =>
                     {
                         if((int)objs[0]==-999)
                         {
@@ -46,7 +46,7 @@ public class MainLayerUI : UIControllerBase
                     }));
                 }
                 break;
-            case 15051:
+            case UIEvent.EVENT_UPDATE_PANEL_SET_ACTIVE:
                 switch ((msg as IntegerMessage).value)
                 {
                     case 0:
@@ -59,7 +59,7 @@ public class MainLayerUI : UIControllerBase
                         break;
                 }
                 break;
-            case 15052:
+            case UIEvent.RECALL_OUTLOGIN_PANEL:
                 {
                     Debug.Log("mainmenuLoggedin");
                     GetUI("Panel/WXLoginButton").hide();
@@ -68,7 +68,7 @@ public class MainLayerUI : UIControllerBase
                     GetUI("Panel/GuestLoginButton").GetComponent<Button>().onClick.RemoveListener(GuestLogin);
                 }
                 break;
-            case 15053:
+            case UserEvent.EVENT_WX_AUTH_DENIED:
                 show();
                 break;
         }
@@ -100,15 +100,15 @@ public class MainLayerUI : UIControllerBase
     }
     public void WXLogin()
     {
-        SendMsg(new IntegerMessage(24004, (int)UserType.ThirdPartyUser));
+        SendMsg(new IntegerMessage(UserEvent.EVENT_LOGIN_IN, (int)UserType.ThirdPartyUser));
     }
     public void GuestLogin()
     {
-        SendMsg(new IntegerMessage(24004, (int)UserType.GuestUser));
+        SendMsg(new IntegerMessage(UserEvent.EVENT_LOGIN_IN, (int)UserType.GuestUser));
     }
     public void AdminLogin()
     {
-        SendMsg(new IntegerMessage(24004, (int)UserType.AdminUser));
+        SendMsg(new IntegerMessage(UserEvent.EVENT_LOGIN_IN, (int)UserType.AdminUser));
     }
     protected override void OnDestroy()
     {

@@ -9,7 +9,7 @@ public class MenuUI : ObdaZa.UIControllerBase
     void Awake()
     {
         setting = "";
-        msgids = new ushort[] { 15056, 15058, 15057 };
+        msgids = new ushort[] { (ushort)ObdaZa.UIMsgID.Res_UpdateOrder_Finish_MenuIcon, (ushort)ObdaZa.UIMsgID.Check_isNewVersion, (ushort)ObdaZa.UIMsgID.Res_UpdateOrder_Finish_UserNull };
         RegisterSelf(this, msgids);
     }
     // Use this for initialization
@@ -47,7 +47,7 @@ public class MenuUI : ObdaZa.UIControllerBase
                 .AddListener(() =>
                 {
                     SendMsg(new ObdaZa.MessageBase(18033));
-                    SendMsg(new ObdaZa.MessageBase(24006));
+                    SendMsg(new ObdaZa.MessageBase(ObdaZa.UserEvent.EVENT_LOGOUT));
                 });
         }
 
@@ -78,7 +78,7 @@ public class MenuUI : ObdaZa.UIControllerBase
     void logout()
     {
         var trans = new ObdaZa.MsgTransction();
-        trans.AddMessage(new ObdaZa.MessageBase(24006));
+        trans.AddMessage(new ObdaZa.MessageBase(ObdaZa.UserEvent.EVENT_LOGOUT));
         trans.onCheck += delegate
         {
             trans.allow = false;
@@ -118,7 +118,7 @@ public class MenuUI : ObdaZa.UIControllerBase
                         .AddListener(() =>
                         {
                             SendMsg(new ObdaZa.MessageBase(18033));
-                            SendMsg(new ObdaZa.MessageBase(24006));
+                            SendMsg(new ObdaZa.MessageBase(ObdaZa.UserEvent.EVENT_LOGOUT));
 
                         });
                 }
@@ -132,7 +132,7 @@ public class MenuUI : ObdaZa.UIControllerBase
                     .AddListener(() =>
                     {
                         var trans = new ObdaZa.MsgTransction();
-                        trans.AddMessage(new ObdaZa.MessageBase(24006));
+                        trans.AddMessage(new ObdaZa.MessageBase(ObdaZa.UserEvent.EVENT_LOGOUT));
                         trans.onCheck += delegate
                         {
                             trans.allow = false;
@@ -157,7 +157,7 @@ public class MenuUI : ObdaZa.UIControllerBase
                     .AddListener(() =>
                     {
                         SendMsg(new ObdaZa.MessageBase(18033));
-                        SendMsg(new ObdaZa.MessageBase(24006));
+                        SendMsg(new ObdaZa.MessageBase(ObdaZa.UserEvent.EVENT_LOGOUT));
 
                     });
                 break;

@@ -18,7 +18,7 @@ public class AppHotfixCtrl : HotfixControllerBase
 
 	private void Awake()
 	{
-		msgids = new ushort[8] { 30025, 30020, 30023, 30024, 30005, 30006, 15025, 15023 };
+		msgids = new ushort[8] { 30025, 30020, 30023, (ushort)SystemMsgID.Update_APK, 30005, 30006, 15025, 15023 };
 		RegisterSelf(this, msgids);
 		ConvertInstance();
 	}
@@ -58,9 +58,9 @@ public class AppHotfixCtrl : HotfixControllerBase
 			Debug.Log("info.Build" + info.Build);
 			if (updateinfo.Build > info.Build)
 			{
-				SendMsg(new ObjectMessage(15058, updateinfo));
+				SendMsg(new ObjectMessage((ushort)UIMsgID.Check_isNewVersion, updateinfo));
 				MsgTransction newtask = new MsgTransction();
-				newtask.AddMessage(new MessageBase(24006));
+				newtask.AddMessage(new MessageBase(UserEvent.EVENT_LOGOUT));
 				newtask.onCheck += delegate
 				{
 					newtask.allow = false;
@@ -71,16 +71,16 @@ public class AppHotfixCtrl : HotfixControllerBase
 						message = updateinfo.instruction,
 						yesmsgs = new MessageBase[1]
 						{
-							new MessageBase(30024)
+							new MessageBase((ushort)SystemMsgID.Update_APK)
 						}
 					};
-					SendMsg(new ObjectMessage(15004, tips));
+					SendMsg(new ObjectMessage(SSID.SHOWTIPS, tips));
 				};
 				newtask.Start();
 			}
 			break;
 		}
-		case 30024:
+		case (ushort)SystemMsgID.Update_APK:
 		{
 			string url = "http://downloads.example/pup6/d2.html";
 			Application.OpenURL(url);
@@ -142,7 +142,7 @@ public class AppHotfixCtrl : HotfixControllerBase
 		streamDataOrder.needhandleRes.Add(appConfigInfo);
 		streamDataOrder.CreatorID = base.name + "@appconfig";
 		streamDataOrder.updateOrderTargetMsgID.Add(30023);
-		SendMsg(new ObjectMessage(18024, streamDataOrder));
+		SendMsg(new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, streamDataOrder));
 		return streamDataOrder;
 	}
 }

@@ -9,7 +9,7 @@ public class ApplicationResCtrl : ResourceController
 
     private void Awake()
     {
-        msgids = new ushort[] {  6028, 6029, 6030, 6031 };
+        msgids = new ushort[] {  6028, 6029, msgIDDefine.LoadResPacket, 6031 };
         RegisterSelf(this, msgids);
         ConvertInstance();
     }
@@ -23,10 +23,10 @@ public class ApplicationResCtrl : ResourceController
                     OrderMessage message = msg as OrderMessage;
                     ResLoadOrder configOrder = CreateAppConfigLoadOrder(message.creatorID);
                     configOrder.OrderFinishTargetMsgID.AddRange(message.orderfinishMsgID);
-                    SendMsg(new ObjectMessage(18024, configOrder));
+                    SendMsg(new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, configOrder));
                     break;
                 }
-            case 6030:
+            case msgIDDefine.LoadResPacket:
                 {
                     OrderMessage message = msg as OrderMessage;
                     ResLoadOrder sceneOrder = CreateAppSceneLoadOrder(message.creatorID);
@@ -37,7 +37,7 @@ public class ApplicationResCtrl : ResourceController
                         sceneOrder.next = xluaOrder;
                     }
                     sceneOrder.OrderFinishTargetMsgID.AddRange(message.orderfinishMsgID);
-                    SendMsg(new ObjectMessage(18024, sceneOrder));
+                    SendMsg(new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, sceneOrder));
                     break;
                 }
             case 6028:
@@ -48,7 +48,7 @@ public class ApplicationResCtrl : ResourceController
               
                     ResLoadOrder lua = CreateAppXluaBundleLoadOrder(message.creatorID);
                     lua.OrderFinishTargetMsgID.AddRange(message.orderfinishMsgID);
-                    SendMsg(new ObjectMessage(18024, lua));
+                    SendMsg(new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, lua));
                     break
                     ;
                 }
@@ -80,7 +80,7 @@ public class ApplicationResCtrl : ResourceController
         order.autoAssignTask = true;
         order.tag += "@appresconfig";
         order.needsave = false;
-        order.OrderFinishTargetMsgID.Add(18020);
+        order.OrderFinishTargetMsgID.Add(ToolMessageHelper.PACKET_CONTENT_RECEIVE);
         return order;
     }
     /// <summary>
@@ -157,7 +157,7 @@ public class ApplicationResCtrl : ResourceController
         resorder.autoAssignTask = true;
         resorder.updateOrderTargetMsgID.Add(6020);
         Debug.Log("addPreprocessOrder = " + verinfo.url);
-        SendMsg(new ObjectMessage(18024, resorder));
+        SendMsg(new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, resorder));
         return resorder;
     }
     #endregion
@@ -209,7 +209,7 @@ public class ApplicationResCtrl : ResourceController
         order.autoStartTask = true;
         order.autoAssignTask = true;
         order.updateOrderTargetMsgID.Add(18086);
-        SendMsg(new ObjectMessage(18024, order));
+        SendMsg(new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, order));
         return order;
     }
     #endregion
@@ -255,7 +255,7 @@ public class ApplicationResCtrl : ResourceController
         order.updateOrderTargetMsgID.Add(18086);
         order.autoAssignTask = true;
         order.autoStartTask = true;
-        SendMsg(new ObjectMessage(18024, order));
+        SendMsg(new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, order));
         return order;
     }
 

@@ -135,7 +135,7 @@ public class BrowserDataController : DataControllerBase
                 }
 
 
-                SendMsg(new MessageBase(24001));
+                SendMsg(new MessageBase(UserEvent.EVENT_INIT));
                 SendMsg(new MessageBase(ToolMessageHelper.GET_ALL_LOCAL_PACKET));
 
                 break;
@@ -150,7 +150,7 @@ public class BrowserDataController : DataControllerBase
                 {
                     Debug.Log("local");
                     PlayerPrefs.SetInt(Application.version + "INITFINISH", 1);
-                    SendMsg(new MessageBase(24001));
+                    SendMsg(new MessageBase(UserEvent.EVENT_INIT));
                     SendMsg(new MessageBase(ToolMessageHelper.GET_ALL_LOCAL_PACKET));
                 }
 

@@ -13,7 +13,7 @@ public class GuestUserDataController : DataControllerBase {
     void Awake()
     {
         msgids = new ushort[] {
-            18107,
+            UserEvent.EVENT_LISTEN_GUEST,
             ToolMessageHelper.AFTER_GUEST_LOGIN,
             ToolMessageHelper.USER_DATA_CLEAR_DEL,
             ToolMessageHelper.USER_LOGIN_INFO_REQUEST,
@@ -31,7 +31,7 @@ public class GuestUserDataController : DataControllerBase {
     {
         switch (msg.msgID)
         {
-            case 18107:
+            case UserEvent.EVENT_LISTEN_GUEST:
                 initUserInfo();
                 break;
             case ToolMessageHelper.AFTER_GUEST_LOGIN:

@@ -145,7 +145,7 @@ namespace ObdaZa
 		public const ushort NET_REACHABLE_WWAN = 18078;
 		// The PlayerPrefsBean setting, as msgIDDefine.SystemConfigMsg.
 		public const ushort SYSTEM_CONFIG_DATA_SWITCH = 18075;
-		// Guest user data (GuestUserDataController; 18107-18114 are its raw ids). The guest
+		// Guest user data (GuestUserDataController; 18108-18114 are its raw ids). The guest
 		// widget's messages are these ids (UserEvent.*_GUEST).
 		public const ushort AFTER_GUEST_LOGIN = 18211;
 		public const ushort USER_DATA_CLEAR_DEL = 18212;
@@ -167,20 +167,20 @@ namespace ObdaZa
 	/// </summary>
 	public class UserEvent
 	{
-		// BrowserDataController sends raw 24001 once the local config is loaded.
+		// BrowserDataController sends 24001 once the local config is loaded.
 		public const ushort EVENT_INIT = 24001;
 		public const ushort EVENT_GETTOKEN = 24002;
 		// WXUserDataController sends raw 24003 on a network change.
 		public const ushort EVENT_REQUEST_USERINFO = 24003;
-		// MainLayerUI's login buttons send raw 24004 with the user type.
+		// MainLayerUI's login buttons send 24004 with the user type.
 		public const ushort EVENT_LOGIN_IN = 24004;
 		// WXUserDataController sends raw 24005 with the restored UserInfoBean.
 		public const ushort EVENT_LOGIN_LAST = 24005;
-		// MenuUI and AppHotfixCtrl send raw 24006.
+		// MenuUI and AppHotfixCtrl send 24006.
 		public const ushort EVENT_LOGOUT = 24006;
 		public const ushort EVENT_EXECUTE_LOGIN = 24007;
 		public const ushort EVENT_LOGUP = 24008;
-		// MainLayerUI asks raw 24009 for the current user type.
+		// MainLayerUI asks 24009 for the current user type.
 		public const ushort EVENT_GETUSERDATA = 24009;
 
 		// WeChat user: WXUserDataController's raw ids (init, logout, user data, only-Wi-Fi).
@@ -191,7 +191,7 @@ namespace ObdaZa
 		// A refused WeChat sign-in shows the login buttons again (MainLayerUI's 15053).
 		public const ushort EVENT_WX_AUTH_DENIED = 15053;
 
-		// Guest user: GuestUserDataController (18107 is its raw init id).
+		// Guest user: GuestUserDataController (18107 is its init id).
 		public const ushort EVENT_LISTEN_GUEST = 18107;
 		public const ushort EVENT_LOGININ_GUEST = ToolMessageHelper.AFTER_GUEST_LOGIN;
 		public const ushort EVENT_LOGIN_OUT_GUEST = ToolMessageHelper.USER_DATA_CLEAR_DEL;

@@ -72,7 +72,7 @@ public class PacketDataController : DataControllerBase {
                 configs[verInfo.packetid] = newConfig;
                 newConfig.url = verInfo.Rooturl;
 
-                newConfig.Tags.AddType(new TypeBase(306));
+                newConfig.Tags.AddType(new TypeBase(Config.Tag.PENDINGDOWN));
                 DBHelper.InsertOrReplacePacketConfigInfo(newConfig);
 
                 break;
@@ -80,7 +80,7 @@ public class PacketDataController : DataControllerBase {
                 OrderBase order = (msg as ObjectMessage).value as OrderBase;
                 if (configs.ContainsKey(order.CreatorID))
                 {
-                    configs[order.CreatorID].Tags.AddType(new TypeBase(301));
+                    configs[order.CreatorID].Tags.AddType(new TypeBase(Config.Tag.DECOMPRESSING));
                     DBHelper.InsertOrReplacePacketConfigInfo(configs[order.CreatorID]);
                 }
                 break;
@@ -96,7 +96,7 @@ public class PacketDataController : DataControllerBase {
                 OrderBase delorder = (msg as ObjectMessage).value as OrderBase;
                 if (configs.ContainsKey(delorder.CreatorID))
                 {
-                    configs[delorder.CreatorID].Tags.AddType(new TypeBase(302));
+                    configs[delorder.CreatorID].Tags.AddType(new TypeBase(Config.Tag.UPDATE));
                     DBHelper.InsertOrReplacePacketConfigInfo(configs[delorder.CreatorID]);
                 }
                 break;

@@ -12,7 +12,7 @@ public class PacketResCtrl : ResourceController
     }
     private void Awake()
     {
-        msgids = new ushort[] { 6019, 6021, 6023, 6022, 6020};
+        msgids = new ushort[] { ToolMessageHelper.GET_PACKET_CONTENT_CONFIG, 6021, 6023, (ushort)ResMsgID.Res_Delect_App_Order, MessageDef.UPDATE_SUBAPP};
         RegisterSelf(this, msgids);
         ConvertInstance();
         verLocal = new LocalVersion();
@@ -22,7 +22,7 @@ public class PacketResCtrl : ResourceController
     {
         switch (msg.msgID)
         {
-            case 6019:
+            case ToolMessageHelper.GET_PACKET_CONTENT_CONFIG:
                 {
                     PacketResConfig config = ((msg as ObjectMessage).value) as PacketResConfig;
                     verLocal.BeginInitVerCache(PacketResInitFinish, config.packetid, config.url);
@@ -34,7 +34,7 @@ public class PacketResCtrl : ResourceController
                     PacketResCheckUpdate(verinfo);
                     break;
                 }
-            case 6020:
+            case MessageDef.UPDATE_SUBAPP:
                 {
                     ObjectMessage message = msg as ObjectMessage;
                     InitInstallPacketRes(message.value as PacketVerInfo);
@@ -71,7 +71,7 @@ public class PacketResCtrl : ResourceController
                     }
                     break;
                 }
-            case 6022:
+            case (ushort)ResMsgID.Res_Delect_App_Order:
                 {
                     StringMessage message = msg as StringMessage;
                     string packetid = Config.PlatformPacketid(message.value);
@@ -98,7 +98,7 @@ public class PacketResCtrl : ResourceController
     private void InitInstallPacketRes(PacketVerInfo info)
     {
         RemoteVersion remoteVer = new RemoteVersion();
-        SendMsg(new ObjectMessage(18016, info));
+        SendMsg(new ObjectMessage(ToolMessageHelper.PKG_INSTALL_BEGIN, info));
         remoteVer.InitInstallInfo(info, verLocal, InitInstallPacketResFinish);
     }
     private void PacketResCheckUpdate(PacketVerInfo info)
@@ -128,12 +128,12 @@ public class PacketResCtrl : ResourceController
             if (decorder != null)
             {
                 downorder.next = decorder;
-                downorder.OrderFinishTargetMsgID.Add(18017);
+                downorder.OrderFinishTargetMsgID.Add(ToolMessageHelper.PKG_INSTALL_SUCCESS);
             }
             else
             {
                 ResLoadOrder reslod = CreatePacketConfigLoadOrder(downorder.CreatorID);
-                reslod.OrderFinishTargetMsgID.Add(18018);
+                reslod.OrderFinishTargetMsgID.Add(ToolMessageHelper.PKG_UPDATE_SUCCESS);
                 downorder.next = reslod;
             }
             orderBase = downorder;
@@ -149,7 +149,7 @@ public class PacketResCtrl : ResourceController
         }
         if (orderBase != null)
         {
-            ObjectMessage msg = new ObjectMessage(18024, orderBase);
+            ObjectMessage msg = new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, orderBase);
             SendMsg(msg);
         }
     }
@@ -166,17 +166,17 @@ public class PacketResCtrl : ResourceController
         var decorder = CreateDecompressOrder(downorder.CreatorID, resinfos);
         if (decorder != null)
         {
-            downorder.OrderFinishTargetMsgID.Add(18017);
+            downorder.OrderFinishTargetMsgID.Add(ToolMessageHelper.PKG_INSTALL_SUCCESS);
             downorder.next = decorder;
         }
         else
         {
             ResLoadOrder reslod = CreatePacketConfigLoadOrder(downorder.CreatorID);
-            reslod.OrderFinishTargetMsgID.Add(18018);
+            reslod.OrderFinishTargetMsgID.Add(ToolMessageHelper.PKG_UPDATE_SUCCESS);
             downorder.next = reslod;
         }
-        ObjectMessage msg = new ObjectMessage(18024, downorder);
-        SendMsg(new ObjectMessage(18019,downorder));
+        ObjectMessage msg = new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, downorder);
+        SendMsg(new ObjectMessage(ToolMessageHelper.PKG_DEL_SUCCESS,downorder));
         SendMsg(msg);
     }
     private void InitInstallPacketResFinish(List<PacketResInfo> resinfos)
@@ -191,16 +191,16 @@ public class PacketResCtrl : ResourceController
         var decorder = CreateDecompressOrder(downorder.CreatorID, resinfos);
         if (decorder != null)
         {
-            downorder.OrderFinishTargetMsgID.Add(18017);
+            downorder.OrderFinishTargetMsgID.Add(ToolMessageHelper.PKG_INSTALL_SUCCESS);
             downorder.next = decorder;
         }
         else
         {
             ResLoadOrder reslod = CreatePacketConfigLoadOrder(downorder.CreatorID);
-            reslod.OrderFinishTargetMsgID.Add(18018);
+            reslod.OrderFinishTargetMsgID.Add(ToolMessageHelper.PKG_UPDATE_SUCCESS);
             downorder.next = reslod;
         }
-        ObjectMessage msg = new ObjectMessage(18024, downorder);
+        ObjectMessage msg = new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, downorder);
         SendMsg(msg);
     }
 
@@ -251,7 +251,7 @@ public class PacketResCtrl : ResourceController
         if (order.needhandleRes.Count > 0)
         {
             ResLoadOrder reslod = CreatePacketConfigLoadOrder(order.CreatorID);
-            reslod.OrderFinishTargetMsgID.Add(18018);
+            reslod.OrderFinishTargetMsgID.Add(ToolMessageHelper.PKG_UPDATE_SUCCESS);
             order.next = reslod;
             return order;
         }
@@ -272,7 +272,7 @@ public class PacketResCtrl : ResourceController
         reslod.autoAssignTask = true;
         reslod.tag += "@packetconfig";
         reslod.needsave = false;
-        reslod.OrderFinishTargetMsgID.Add(18020);
+        reslod.OrderFinishTargetMsgID.Add(ToolMessageHelper.PACKET_CONTENT_RECEIVE);
         return reslod;
     }
     #endregion

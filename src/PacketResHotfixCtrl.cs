@@ -15,7 +15,7 @@ public class PacketResHotfixCtrl : HotfixControllerBase
 	private void Awake()
 	{
 		updatelist = new List<PacketResConfig>();
-		msgids = new ushort[4] { 30017, 30015, 30016, 30018 };
+		msgids = new ushort[4] { 30017, ToolMessageHelper.PACKAGE_LOADED, ToolMessageHelper.CALLBACK_RECEIVE_CONTENT, 30018 };
 		RegisterSelf(this, msgids);
 		ConvertInstance();
 	}
@@ -36,7 +36,7 @@ public class PacketResHotfixCtrl : HotfixControllerBase
 			CreateUpdateSubAppResDownOrder(msg2.value as PacketResConfig);
 			break;
 		}
-		case 30015:
+		case ToolMessageHelper.PACKAGE_LOADED:
 		{
 			Debug.Log("add subapp CheckUpdate");
 			ObjectMessage msg2 = msg as ObjectMessage;
@@ -46,7 +46,7 @@ public class PacketResHotfixCtrl : HotfixControllerBase
 			}
 			break;
 		}
-		case 30016:
+		case ToolMessageHelper.CALLBACK_RECEIVE_CONTENT:
 		{
 			Debug.Log("Dequeue subapp CheckUpdate");
 			ObjectMessage msg2 = msg as ObjectMessage;
@@ -78,7 +78,7 @@ public class PacketResHotfixCtrl : HotfixControllerBase
 			appver = int.Parse(ExtConfig.VERSION);
 			if (packetResConfig.minver < appver)
 			{
-				packetResConfig.Tags.AddType(new TypeBase(302));
+				packetResConfig.Tags.AddType(new TypeBase(Config.Tag.UPDATE));
 				updatelist.RemoveAt(num);
 			}
 			else
@@ -102,7 +102,7 @@ public class PacketResHotfixCtrl : HotfixControllerBase
 		streamDataOrder.CreatorID = bean.packetid;
 		streamDataOrder.tag += "@checkupdate";
 		streamDataOrder.updateOrderTargetMsgID.Add(6021);
-		ObjectMessage msg = new ObjectMessage(18024, streamDataOrder);
+		ObjectMessage msg = new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, streamDataOrder);
 		SendMsg(msg);
 		return streamDataOrder;
 	}

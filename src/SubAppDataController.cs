@@ -12,26 +12,26 @@ public class SubAppDataController : ObdaZa.DataControllerBase
         datas = new Dictionary<string, SubAppBean>();
         this.msgids = new ushort[]{
             
-            18082,//insert all
-            18091,
-            18090,
+            ToolMessageHelper.GET_ALL_LOCAL_PACKET,//insert all
+            (ushort)MessageTypeID.ADDSUBAPPPENDING,
+            ToolMessageHelper.PKG_TO_DEL,
             18088,//sync send all SubAppBean to  "scrollview"
             18089,//sync send SubAppBean byid 
-            18085,//subapp prepare data load
+            (ushort)MessageTypeID.REQUESTSUBAPPS,//subapp prepare data load
             18083,
-            18086,//async updatainfo from remote
+            MessageDef.UPDATE_CONFIGDATA,//async updatainfo from remote
 
             18093,
-            18017,
-            18018,
+            ToolMessageHelper.PKG_INSTALL_SUCCESS,
+            ToolMessageHelper.PKG_UPDATE_SUCCESS,
             18019,
 
 
-            18087,// seton pause all; type = 4, nofity all buttom stop edit
+            ToolMessageHelper.NET_UNREACHABLE,// seton pause all; type = 4, nofity all buttom stop edit
             18094,// seton pause all and deletettextures;type = 4, nofity all buttom stop edit
 
-            18075,
-            18078,// mobile data: pause the installs when only Wi-Fi is allowed
+            ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH,
+            ToolMessageHelper.NET_REACHABLE_WWAN,// mobile data: pause the installs when only Wi-Fi is allowed
             9003,
         };
         RegisterSelf(this, this.msgids);
@@ -47,12 +47,12 @@ public class SubAppDataController : ObdaZa.DataControllerBase
 
         switch (msgid)
         {
-            case (ushort)18082:
+            case ToolMessageHelper.GET_ALL_LOCAL_PACKET:
                 datas = DBHelper.GetAppsDic();
                 List<SubAppBean> needRemove = new List<SubAppBean>();
                 foreach (SubAppBean item in datas.Values)
                 {
-                    SendMsg(new EventMessage((ushort)18015, (object[] configdata) =>
+                    SendMsg(new EventMessage(ToolMessageHelper.GET_CONTENT_BY_CONFIG, (object[] configdata) =>
                     {
                         PacketResConfig newinfo = configdata[0] as PacketResConfig;
                         if (newinfo != null)
@@ -60,19 +60,19 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                             switch (newinfo.Tags.GetOneType(TypeID.ResStateType))
                             {
                                 case 303:
-                                    item.type = 2;
+                                    item.type = SubAppBean.LOCAL;
                                     break;
-                                case 301:
-                                    item.type = 6;
+                                case Config.Tag.DECOMPRESSING:
+                                    item.type = SubAppBean.DECOMPRESSING;
                                     break;
-                                case 306:
-                                    item.type = 4;
+                                case Config.Tag.PENDINGDOWN:
+                                    item.type = SubAppBean.PENDING;
                                     break;
                                 case 304:
                                     item.type = 1;
                                     break;
                             }
-                            SendMsg(new ObjectMessage((ushort)15042, item)); //send to all buttom
+                            SendMsg(new ObjectMessage((ushort)MessageTypeID.ADDSUBAPP, item)); //send to all buttom
                         }
                         else
                         {
@@ -90,7 +90,7 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                 needRemove.Clear();
                 needRemove = null;
                 break;
-            case (ushort)18085:
+            case (ushort)MessageTypeID.REQUESTSUBAPPS:
                 DataBase data = new DataBase("userbean");
                 UserInfoBean user = data.Value as UserInfoBean;
                 Debug.Log(user.type);
@@ -158,7 +158,7 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                 break;
 
 
-            case (ushort)18090: // 触发式，删除app
+            case ToolMessageHelper.PKG_TO_DEL: // 触发式，删除app
                 string czmobiappid = (msg as StringMessage).value;
                 if (datas != null && datas.ContainsKey(czmobiappid))
                 {
@@ -176,7 +176,7 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                     if (flag)
                     {
                         //两个被动函数是 1、 装载中禁用还原   2、从装载中暂停时的恢复
-                        SendMsg(new MessageBase((ushort)15039));
+                        SendMsg(new MessageBase(MsgID.AppMsgDelCancel));
                         
                     }
                 }
@@ -186,7 +186,7 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                 }
                 break;
             case (ushort)18088:// resfresh,主动式，同步信息到食物
-                ObjectMessage appinfosmsg = new ObjectMessage((ushort)15042, datas);
+                ObjectMessage appinfosmsg = new ObjectMessage((ushort)MessageTypeID.ADDSUBAPP, datas);
                 SendMsg(appinfosmsg);
                 break;
             case (ushort)18089://主动式，同步信息App
@@ -202,11 +202,11 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                 }
                 eventmsg.callback(eventmsg.datas);
                 break;
-            case 18092://本地数据请求接口
+            case (ushort)MessageTypeID.RLOCALSUBAPPBYID://本地数据请求接口
                 string subappid = (msg as StringMessage).value;
                 if (datas != null && datas.ContainsKey(subappid))
                 {
-                    ObjectMessage msg2 = new ObjectMessage(15042, datas[subappid]);
+                    ObjectMessage msg2 = new ObjectMessage((ushort)MessageTypeID.ADDSUBAPP, datas[subappid]);
                     SendMsg(msg2);
                 }
                 else
@@ -214,25 +214,25 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                     Debug.LogError("The requestData [" + subappid + "] has not in SubAppDataController!");
                 }
                 break;
-            case 18017://执行中
+            case ToolMessageHelper.PKG_INSTALL_SUCCESS://执行中
                 OrderBase prepareorder = (msg as ObjectMessage).value as OrderBase;
                 if (!datas.ContainsKey(prepareorder.CreatorID))
                 {
                     break;
                 }
-                datas[prepareorder.CreatorID].type = 6;
+                datas[prepareorder.CreatorID].type = SubAppBean.DECOMPRESSING;
                 DBHelper.CreateApp(datas[prepareorder.CreatorID]);
                 break;
-            case 18018://订单索引检索存储
+            case ToolMessageHelper.PKG_UPDATE_SUCCESS://订单索引检索存储
                 OrderBase createfileorder = (msg as ObjectMessage).value as OrderBase;
                 if (!datas.ContainsKey(createfileorder.CreatorID))
                 {
                     break;
                 }
-                datas[createfileorder.CreatorID].type = 2;
+                datas[createfileorder.CreatorID].type = SubAppBean.LOCAL;
                 DBHelper.CreateApp(datas[createfileorder.CreatorID]);
                 break;
-            case 18091://解压完成
+            case (ushort)MessageTypeID.ADDSUBAPPPENDING://解压完成
                 string crcid = (msg as StringMessage).value;
                 if (!datas.ContainsKey(crcid))
                 {
@@ -251,10 +251,10 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                     break;
                 }
                 SubAppBean subapp = datas[unzipfailedid];
-                subapp.type = 2;
+                subapp.type = SubAppBean.LOCAL;
                 DBHelper.CreateApp(subapp);
                 break;
-            case 18086:
+            case MessageDef.UPDATE_CONFIGDATA:
                 ResloadInfo updateinfo = (msg as ObjectMessage).value as ResloadInfo;
                 if (updateinfo == null || !datas.ContainsKey(updateinfo.dataid))
                 {
@@ -265,7 +265,7 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                 if (updateinfo.Tag.Contains("texture"))
                 {
                     updatebean.iconTexture = updateinfo.data as Texture2D;
-                    ObjectMessage textureMsg = new ObjectMessage((ushort)15040, updatebean);
+                    ObjectMessage textureMsg = new ObjectMessage((ushort)MessageTypeID.ICONSUBITEM, updatebean);
                     SendMsg(textureMsg);
                 }
                 else if (updateinfo.Tag.Contains("release"))
@@ -289,32 +289,32 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                 {
                     updatebean.intruduction = updateinfo.data as string;
                 }
-                ObjectMessage objmsg2 = new ObjectMessage((ushort)15036, updatebean);
+                ObjectMessage objmsg2 = new ObjectMessage((ushort)MessageTypeID.REFRESHSUBAPP, updatebean);
                 SendMsg(objmsg2);
                 break;
-            case 18075:
+            case ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH:
                 PlayerPrefsBean playerresevervalue = (msg as ObjectMessage).value as PlayerPrefsBean;
-                if (playerresevervalue.Key.Equals("OnlyWiFiDown") && playerresevervalue.IntValue == 1 && Config.getNetState() == 1)
+                if (playerresevervalue.Key.Equals("OnlyWiFiDown") && playerresevervalue.IntValue == 1 && Config.getNetState() == NetState.ReachableViaCarrierDataNetwork)
                 {
                     //            2       {默认：2&资源处于下载中或下载暂停}
                     foreach (SubAppBean subAppBean in datas.Values)
                     {
                         if (subAppBean.tags.hasType(3))
                         {
-                            subAppBean.type = 4;
-                            SendMsg(new StringMessage(18032, subAppBean.appid));
+                            subAppBean.type = SubAppBean.PENDING;
+                            SendMsg(new StringMessage((ushort)MessageTypeID.PAUSEDOWN, subAppBean.appid));
                         }
                     }
                 }
                 break;
-            case 18078:
+            case ToolMessageHelper.NET_REACHABLE_WWAN:
                 DataBase userdata = new DataBase("userbean");
                 if ((userdata.Value as UserInfoBean).isonlywifi == 1)
                 {
                     PauseInstallOrder();
                 }
                 break;
-            case 18087:
+            case ToolMessageHelper.NET_UNREACHABLE:
                 PauseInstallOrder();
                 break;
             case 18094:
@@ -377,20 +377,20 @@ public class SubAppDataController : ObdaZa.DataControllerBase
         }
         if (datas.Count == 0)
         {
-            SendMsg(new MessageBase((ushort)15035));
+            SendMsg(new MessageBase((ushort)MessageTypeID.NETWORKERROR));
         }
         else
         {
             foreach (SubAppBean item in datas.Values)
             {
-                SendMsg(new ObjectMessage((ushort)15042, item));
+                SendMsg(new ObjectMessage((ushort)MessageTypeID.ADDSUBAPP, item));
                 loadSubAppConfig(item);
             }
         }
     }
     public void loadSubAppConfig(SubAppBean data)
     {
-        SendMsg(new ObjectMessage((ushort)6037, data));
+        SendMsg(new ObjectMessage(MessageDef.SUBAPP_CTRL_UPDATEAB, data));
     }
     private void PauseInstallOrder()
     {
@@ -398,8 +398,8 @@ public class SubAppDataController : ObdaZa.DataControllerBase
         {
             if (subAppBean.tags.hasType(3))
             {
-                subAppBean.type = 4;
-                SendMsg(new StringMessage(18032, subAppBean.appid));
+                subAppBean.type = SubAppBean.PENDING;
+                SendMsg(new StringMessage((ushort)MessageTypeID.PAUSEDOWN, subAppBean.appid));
             }
         }
     }

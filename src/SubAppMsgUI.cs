@@ -104,40 +104,40 @@ public class SubAppMsgUI : UIControllerBase, IPointerDownHandler, IPointerUpHand
         SubAppUIDelState delete = new SubAppUIDelState(this);
 
 
-        init.AddTransition(114, 114);
-        init.AddTransition(115, 115);
-        init.AddTransition(116, 116);
-        init.AddTransition(117, 117);
-        init.AddTransition(118, 118);
-        init.AddTransition(119, 119);
+        init.AddTransition((ushort)SubAppUITranID.cloud, (ushort)SubAppUIState.cloud);
+        init.AddTransition((ushort)SubAppUITranID.local, (ushort)SubAppUIState.loacl);
+        init.AddTransition((ushort)SubAppUITranID.download, (ushort)SubAppUIState.downloading);
+        init.AddTransition((ushort)SubAppUITranID.update, (ushort)SubAppUIState.update);
+        init.AddTransition((ushort)SubAppUITranID.decompress, (ushort)SubAppUIState.zip);
+        init.AddTransition((ushort)SubAppUITranID.error, (ushort)SubAppUIState.error);
 
-        local.AddTransition(117, 117);
-        local.AddTransition(114, 114);
-        local.AddTransition(120, 120);
+        local.AddTransition((ushort)SubAppUITranID.update, (ushort)SubAppUIState.update);
+        local.AddTransition((ushort)SubAppUITranID.cloud, (ushort)SubAppUIState.cloud);
+        local.AddTransition((ushort)SubAppUITranID.delete, (ushort)SubAppUIState.del);
 
-        delete.AddTransition(114, 114);
-        delete.AddTransition(115, 115);
+        delete.AddTransition((ushort)SubAppUITranID.cloud, (ushort)SubAppUIState.cloud);
+        delete.AddTransition((ushort)SubAppUITranID.local, (ushort)SubAppUIState.loacl);
 
-        cloud.AddTransition(116, 116);
+        cloud.AddTransition((ushort)SubAppUITranID.download, (ushort)SubAppUIState.downloading);
 
-        down.AddTransition(115, 115);
-        down.AddTransition(114, 114);
-        down.AddTransition(118, 118);
-        down.AddTransition(119, 119);
+        down.AddTransition((ushort)SubAppUITranID.local, (ushort)SubAppUIState.loacl);
+        down.AddTransition((ushort)SubAppUITranID.cloud, (ushort)SubAppUIState.cloud);
+        down.AddTransition((ushort)SubAppUITranID.decompress, (ushort)SubAppUIState.zip);
+        down.AddTransition((ushort)SubAppUITranID.error, (ushort)SubAppUIState.error);
 
-        update.AddTransition(115, 115);
-        update.AddTransition(116, 116);
-        update.AddTransition(114, 114);
-        update.AddTransition(120, 120);
+        update.AddTransition((ushort)SubAppUITranID.local, (ushort)SubAppUIState.loacl);
+        update.AddTransition((ushort)SubAppUITranID.download, (ushort)SubAppUIState.downloading);
+        update.AddTransition((ushort)SubAppUITranID.cloud, (ushort)SubAppUIState.cloud);
+        update.AddTransition((ushort)SubAppUITranID.delete, (ushort)SubAppUIState.del);
 
-        zip.AddTransition(115, 115);
-        zip.AddTransition(114, 114);
-        zip.AddTransition(119, 119);
+        zip.AddTransition((ushort)SubAppUITranID.local, (ushort)SubAppUIState.loacl);
+        zip.AddTransition((ushort)SubAppUITranID.cloud, (ushort)SubAppUIState.cloud);
+        zip.AddTransition((ushort)SubAppUITranID.error, (ushort)SubAppUIState.error);
 
-        error.AddTransition(117, 117);
-        error.AddTransition(114, 114);
-        error.AddTransition(118, 118);
-        error.AddTransition(116, 116);
+        error.AddTransition((ushort)SubAppUITranID.update, (ushort)SubAppUIState.update);
+        error.AddTransition((ushort)SubAppUITranID.cloud, (ushort)SubAppUIState.cloud);
+        error.AddTransition((ushort)SubAppUITranID.decompress, (ushort)SubAppUIState.zip);
+        error.AddTransition((ushort)SubAppUITranID.download, (ushort)SubAppUIState.downloading);
 
         // Add the states to the FSM
         RegisterState(init, local, zip, cloud, update, down, error, delete);
@@ -151,7 +151,7 @@ public class SubAppMsgUI : UIControllerBase, IPointerDownHandler, IPointerUpHand
             return;
         }
         var trans = new MsgTransction();
-        trans.AddMessage(new StringMessage(18090, data.appid));
+        trans.AddMessage(new StringMessage(ToolMessageHelper.PKG_TO_DEL, data.appid));
         trans.AddMessage(new StringMessage((ushort)ResMsgID.Res_Stop_Task_Order, data.appid));
         trans.AddMessage(new StringMessage((ushort)ResMsgID.Res_Delect_App_Order, data.appid));
         trans.onCheck += delegate

@@ -233,7 +233,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
             .text = ("作者:" + curAppbean.authorname);
         
         //安装
-        if (curAppbean.tags.hasType(403))
+        if (curAppbean.tags.hasType((ushort)SubAppOriginType.custom))
         {
             GetUI("bottom/DownButton").GetComponentInChildren<Text>().text = "安装";
         }
@@ -281,7 +281,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
             return;
         }
 
-        curAppbean.type = 4;
+        curAppbean.type = SubAppBean.PENDING;
 
         SendMsg(new StringMessage((ushort) MessageTypeID.PAUSEDOWN, curAppbean.appid));
     }
@@ -382,7 +382,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
             DataBase database = new DataBase("userbean");
             UserInfoBean user = database.Value as UserInfoBean;
 
-            if (Config.getNetState() == 0)
+            if (Config.getNetState() == NetState.NotReachable)
             {
                 trans.allow = false;
                 TipsBean tips = new TipsBean();
@@ -395,7 +395,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
                 return;
             }
 
-            if (user.isonlywifi == 1 && Config.getNetState() != 2)
+            if (user.isonlywifi == 1 && Config.getNetState() != NetState.ReachableViaLocalAreaNetwork)
             {
                 trans.allow = false;
                 TipsBean tips = new TipsBean();
@@ -430,7 +430,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
             DataBase database = new DataBase("userbean");
             UserInfoBean user = database.Value as UserInfoBean;
 
-            if (Config.getNetState() == 0)
+            if (Config.getNetState() == NetState.NotReachable)
             {
                 trans.allow = false;
                 TipsBean tips = new TipsBean();
@@ -444,7 +444,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
                 return;
             }
 
-            if (user.isonlywifi == 1 && Config.getNetState() != 2)
+            if (user.isonlywifi == 1 && Config.getNetState() != NetState.ReachableViaLocalAreaNetwork)
             {
                 trans.allow = false;
                 TipsBean tips = new TipsBean();
@@ -480,7 +480,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
             DataBase database = new DataBase("userbean");
             UserInfoBean user = database.Value as UserInfoBean;
 
-            if (Config.getNetState() == 0)
+            if (Config.getNetState() == NetState.NotReachable)
             {
                 trans.allow = false;
                 TipsBean tips = new TipsBean();
@@ -493,7 +493,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
                 return;
             }
 
-            if (user.isonlywifi == 1 && Config.getNetState() != 2)
+            if (user.isonlywifi == 1 && Config.getNetState() != NetState.ReachableViaLocalAreaNetwork)
             {
                 trans.allow = false;
                 TipsBean tips = new TipsBean();

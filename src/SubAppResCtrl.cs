@@ -80,15 +80,15 @@ public class SubAppResCtrl : ResourceController
                 {
                     SubAppBean bean = (msg as ObjectMessage).value as SubAppBean;
 
-                    if (bean.tags.hasType(401))
+                    if (bean.tags.hasType((ushort)SubAppOriginType.cloud))
                     {
                         CreateSubAppConfigdataOrder(bean);
                     }
-                    else if (bean.tags.hasType(402))
+                    else if (bean.tags.hasType((ushort)SubAppOriginType.import))
                     {
                         CreateSubAppConfigdataOrder(bean);
                     }
-                    else if (bean.tags.hasType(403))
+                    else if (bean.tags.hasType((ushort)SubAppOriginType.custom))
                     {
                         CreateSubAppConfigLoadOrder(bean);
                     }

@@ -112,7 +112,7 @@ public class SubAppUI : UIControllerBase, IEndDragHandler, IPointerClickHandler
             case (ushort) MessageTypeID.NETWORKERROR:
             {
                 GetUI("Viewport/error").open();
-                if (Config.getNetState() == 0)
+                if (Config.getNetState() == NetState.NotReachable)
                 {
                     GetUI("Viewport/error/errormsg").GetComponent<Text>().text =
                         TipString.errors.WIFI_OPEN_DATASTREAM;

@@ -96,14 +96,14 @@ public class UpdatePanelUI : PanelUIBehaviour
 
         var trans = new MsgTransction();
         trans.AddMessage(
-            new StringMessage(18091, bean.appid),
-            new StringMessage(18030, bean.appid),
+            new StringMessage((ushort)MessageTypeID.ADDSUBAPPPENDING, bean.appid),
+            new StringMessage((ushort)MessageTypeID.ADDSUBAPPRESUME, bean.appid),
             new ObjectMessage(LogicEvent.EVENT_SUBAPPENTER, SubAppPanelTranID.download)
         );
         trans.onCheck += () =>
         {
             var userinfobean = new DataBase("userbean");
-            if ((userinfobean.Value as UserInfoBean).isonlywifi == 1 && Config.getNetState() != 2)
+            if ((userinfobean.Value as UserInfoBean).isonlywifi == 1 && Config.getNetState() != NetState.ReachableViaLocalAreaNetwork)
             {
                 trans.allow = false;
                 var tip = new TipsBean();
@@ -128,15 +128,15 @@ public class UpdatePanelUI : PanelUIBehaviour
         trans.AddMessage(
             new StringMessage(DownLoadEvent.EVENT_RECOVER_DOWNTASK, bean.appid),
             new StringMessage(DownLoadEvent.EVENT_START_TASK, bean.appid),
-            new StringMessage(18021, bean.appid),
+            new StringMessage((ushort)MessageTypeID.REMOVESUBDOWN, bean.appid),
             new StringMessage(DownLoadEvent.EVENT_ASSIGNMENT_DOWNTASK, bean.appid),
-            new ObjectMessage(6038, bean),
+            new ObjectMessage(MessageDef.SUBAPP_CTRL_CREATEINSTALL, bean),
             new ObjectMessage(LogicEvent.EVENT_SUBAPPENTER, SubAppPanelTranID.download)
         );
         trans.onCheck += () =>
         {
             var userinfobean = new DataBase("userbean");
-            if ((userinfobean.Value as UserInfoBean).isonlywifi == 1 && Config.getNetState() != 2)
+            if ((userinfobean.Value as UserInfoBean).isonlywifi == 1 && Config.getNetState() != NetState.ReachableViaLocalAreaNetwork)
             {
                 trans.allow = false;
                 var tip = new TipsBean();

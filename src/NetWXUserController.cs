@@ -8,7 +8,7 @@ public class NetWXUserController : NetControllerBase
 {
     private void Awake()
     {
-        msgids = new ushort[] {  9007,  9008, 9010,9009
+        msgids = new ushort[] {  9007,  NetEventType.EVENT_DOWNLOAD_WXTOKEN, NetEventType.EVENT_DOWNLOAD_UserInfo,NetEventType.EVENT_DOWNLOAD_WXReftoken
         };
         RegisterSelf(this, msgids);
         ConvertInstance();
@@ -18,19 +18,19 @@ public class NetWXUserController : NetControllerBase
     {
         switch (msg.msgID)
         {
-            case 9008:
+            case NetEventType.EVENT_DOWNLOAD_WXTOKEN:
                 {
                     NetMessage message = msg as NetMessage;
                     reqAccessToken(msg, message.param as string, message.callback);
                     break;
                 }
-            case 9009:
+            case NetEventType.EVENT_DOWNLOAD_WXReftoken:
                 {
                     NetMessage message = msg as NetMessage;
                     refreshToken(msg, message.param as string, message.callback);
                     break;
                 }
-            case 9010:
+            case NetEventType.EVENT_DOWNLOAD_UserInfo:
                 {
                     NetMessage message = msg as NetMessage;
                     reqUserInfo(msg,message.param as RequestBean.wxreqUserInfo, message.callback);

@@ -7,12 +7,12 @@ public class WXUserDataController : DataControllerBase
     private void Awake()
     {
         this.msgids = new ushort[]{
-            18096,  // 初始化
-            18100,  // 清空内存数据UnRegisterSelf 
+            UserEvent.EVENT_LISTEN_WEIXIN,  // 初始化
+            UserEvent.EVENT_LOGIN_OUT_WXUSER,  // 清空内存数据UnRegisterSelf 
             18101,  //15063 获取缓存失败
             18098,  // SaveUserinfoBean 保存当前登录状态
-            18102,// 发送当前登录的UserInfo（跳出保护策略） 
-            18105,
+            UserEvent.EVENT_GET_WXUSERINFO,// 发送当前登录的UserInfo（跳出保护策略） 
+            UserEvent.EVENT_UPDATE_CONFIGINFO_WXUSER,
             18104
         };
 
@@ -30,7 +30,7 @@ public class WXUserDataController : DataControllerBase
         ushort msgid = msg.msgID;
         switch (msgid)
         {
-            case (ushort)18075: //将系统数据的设置存到用户信息里
+            case ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH: //将系统数据的设置存到用户信息里
                 PlayerPrefsBean playerprefsbean = (msg as ObjectMessage).value as PlayerPrefsBean;
                 Debug.LogWarning("SystemConfigDataSwitch");
                 if (playerprefsbean.Key.Equals("OnlyWiFiDown"))
@@ -40,7 +40,7 @@ public class WXUserDataController : DataControllerBase
                     PlayerPrefs.SetInt(curUserBean.unionid + "ONLYWIFI", curUserBean.isonlywifi);
                 }
                 break;
-            case (ushort)18096: // 第三方库会调用该方法来初始化第三方库
+            case UserEvent.EVENT_LISTEN_WEIXIN: // 第三方库会调用该方法来初始化第三方库
                 this.initUserInfo();
                 break;
 
@@ -50,12 +50,12 @@ public class WXUserDataController : DataControllerBase
                 this.saveUserInfo(userbean);
                 break;
 
-            case (ushort)18100: // 第三方库会调用该方法来退出账号
+            case UserEvent.EVENT_LOGIN_OUT_WXUSER: // 第三方库会调用该方法来退出账号
                 this.clearCurUserInfo();
-                this.UnRegisterSelf(this, new ushort[]{18075,18078,18077});
+                this.UnRegisterSelf(this, new ushort[]{ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH,ToolMessageHelper.NET_REACHABLE_WWAN,ToolMessageHelper.NET_REACHABLE_WIFI});
                 break;
 
-            case 18102:
+            case UserEvent.EVENT_GET_WXUSERINFO:
                 EventMessage eventmsg = msg as EventMessage;
                 eventmsg.datas[0] = data != null ? data.Value : null;
                 eventmsg.callback(eventmsg.datas);
@@ -67,7 +67,7 @@ public class WXUserDataController : DataControllerBase
                     curUserBean.headImgTexture = resInfo.data as Texture2D;
                 }
                 break;
-            case 18105:
+            case UserEvent.EVENT_UPDATE_CONFIGINFO_WXUSER:
                 string stat = (msg as StringMessage).value;
                 if (curUserBean != null)
                 {
@@ -79,9 +79,9 @@ public class WXUserDataController : DataControllerBase
             default:
                 break;
         }
-        if (msgid == 18078 || msgid == 18077 )
+        if (msgid == ToolMessageHelper.NET_REACHABLE_WWAN || msgid == ToolMessageHelper.NET_REACHABLE_WIFI )
         {
-            SendMsg(new MessageBase((ushort)24003));
+            SendMsg(new MessageBase(UserEvent.EVENT_REQUEST_USERINFO));
         }
         return true;
     }
@@ -120,9 +120,9 @@ public class WXUserDataController : DataControllerBase
             }
             data = new ObdaZa.DataBase("userbean", curUserBean);
             RegisterSelf(this, new ushort[]{
-                18075,18078,18077
+                ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH,ToolMessageHelper.NET_REACHABLE_WWAN,ToolMessageHelper.NET_REACHABLE_WIFI
             });
-            SendMsg(new ObjectMessage((ushort)24005, curUserBean));
+            SendMsg(new ObjectMessage(UserEvent.EVENT_LOGIN_LAST, curUserBean));
         }
     }
 
@@ -159,7 +159,7 @@ public class WXUserDataController : DataControllerBase
         {
             data = new ObdaZa.DataBase("userbean", curUserBean);
             // A new login hears the settings and network changes as a restored one does (initUserInfo).
-            RegisterSelf(this, new ushort[]{ 18075,18078,18077 });
+            RegisterSelf(this, new ushort[]{ ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH,ToolMessageHelper.NET_REACHABLE_WWAN,ToolMessageHelper.NET_REACHABLE_WIFI });
         }
         //只是存储 授权和Info数据库，下载的微信头像相当于缓存，不存储（Url存储即可）
         DBHelper.CreateUserinfo(curUserBean);
@@ -193,9 +193,9 @@ public class WXUserDataController : DataControllerBase
         temprwo.autoAssignTask = true;
         temprwo.autoStartTask = true;
         temprwo.updateOrderTargetMsgID.Add((ushort)18104);
-        temprwo.updateOrderTargetMsgID.Add(15056);
+        temprwo.updateOrderTargetMsgID.Add(UICommonMessage.UPDATE_USER_INFO);
 
-        ObjectMessage msg = new ObjectMessage((ushort)18024, temprwo);
+        ObjectMessage msg = new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, temprwo);
         SendMsg(msg);
         return temprwo;
     }

@@ -206,11 +206,11 @@ public class XLuaLoader : MonoBehaviour
 		catch (System.Exception ex)
 		{
 			Debug.LogWarning(ex);
-			Singleton<ApplicationManager>.Instance.SendMsg(new ObjectMessage(27014, scene));
+			Singleton<ApplicationManager>.Instance.SendMsg(new ObjectMessage(SceneEvent.EVENT_LOAD, scene));
 			yield break;
 		}
 		yield return new WaitForSeconds(0.5f);
-		Singleton<ApplicationManager>.Instance.SendMsg(new ObjectMessage(27014, scene));
+		Singleton<ApplicationManager>.Instance.SendMsg(new ObjectMessage(SceneEvent.EVENT_LOAD, scene));
 	}
 
 	private void Update()

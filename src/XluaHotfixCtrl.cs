@@ -17,7 +17,7 @@ public class XluaHotfixCtrl : HotfixControllerBase
 	{
 		luaEnv = new LuaEnv();
 		luaEnv.DoString("print(package.path)");
-		msgids = new ushort[6] { 30001, 30004, 30002, 30003, 30009, 30010 };
+		msgids = new ushort[6] { 30001, 30004, 30002, MessageDef.SUBAPP_CTRL_FINISHXLUAB, 30009, 30010 };
 		RegisterSelf(this, msgids);
 		ConvertInstance();
 	}
@@ -37,7 +37,7 @@ public class XluaHotfixCtrl : HotfixControllerBase
 			Require(scripts);
 			break;
 		}
-		case 30003:
+		case MessageDef.SUBAPP_CTRL_FINISHXLUAB:
 		{
 			List<InfoBase> needhandleRes = ((msg as ObjectMessage).value as OrderBase).needhandleRes;
 			TextAsset[] array = null;
@@ -145,7 +145,7 @@ public class XluaHotfixCtrl : HotfixControllerBase
 
 	private void Update()
 	{
-		if (Time.time - lastGCTime > 1f)
+		if (Time.time - lastGCTime > GCInterval)
 		{
 			luaEnv.Tick();
 			lastGCTime = Time.time;

@@ -6,9 +6,9 @@ public class ResDownloadCtrl : DownloadCtrlBase
     private void Awake()
     {
         RegisterSelf(this, new ushort[]{3001,3002,3003,3004,3005
-                                        ,3008,3006
+                                        ,(ushort)DownloadMSG.Msg_Down_Single_Finish,3006
                                         ,3010
-                                        ,3009,3007
+                                        ,(ushort)DownloadMSG.Msg_Down_Single_Error,(ushort)DownloadMSG.Msg_Down_Single_Try
                                         });
         ConvertInstance();
     }
@@ -42,7 +42,7 @@ public class ResDownloadCtrl : DownloadCtrlBase
                 this.CreateTask(task);
                 break;
 
-            case (ushort)3008: // 完成,给对应的OrderController发送完成消息
+            case (ushort)DownloadMSG.Msg_Down_Single_Finish: // 完成,给对应的OrderController发送完成消息
                 ObjectMessage resdonemsg = msg as ObjectMessage;
                 ushort retuchortask = 18041;
                 switch ((ushort)(resdonemsg.value as TaskBase).type)
@@ -60,7 +60,7 @@ public class ResDownloadCtrl : DownloadCtrlBase
                 ObjectMessage sendmsg = new ObjectMessage(retuchortask, resdonemsg.value);
                 SendMsg(sendmsg);
                 break;
-            case (ushort)3007://进度消息，给对应的controller发送进度
+            case (ushort)DownloadMSG.Msg_Down_Single_Try://进度消息，给对应的controller发送进度
                 ObjectMessage progressmsg = msg as ObjectMessage;
 
                 ObjectMessage resprogressmsg = new ObjectMessage((ushort)18053, progressmsg.value);
@@ -69,7 +69,7 @@ public class ResDownloadCtrl : DownloadCtrlBase
             case (ushort)3005: //全部停止下载
                 StopAll();
                 break;
-            case (ushort)3009: //出错，抛出给外部处理
+            case (ushort)DownloadMSG.Msg_Down_Single_Error: //出错，抛出给外部处理
                 ObjectMessage errormsg = msg as ObjectMessage;
                 MessageException exception2 = new MessageException();
                 exception2.errorentry = new ErrorHandleEntry();

@@ -8,16 +8,16 @@ public class ResDownloadOrderCtrl : OrderController
     {
         this.msgids = new ushort[]{
             18029, //下载所有文件的消息
-            18030,//下载某一个老师的文件
+            (ushort)MessageTypeID.ADDSUBAPPRESUME,//下载某一个老师的文件
             18033,//销毁所有订单
-            18031,//停止
-            18032,//暂停
+            (ushort)MessageTypeID.STOPDOWN,//停止
+            (ushort)MessageTypeID.PAUSEDOWN,//暂停
             18041, //任务下载成功完成
             18038, //任务下载异常
             18039,//添加订单工单【主动订单】
             18034,//完成订单
             18040,//添加订单工单并立即执行
-            18042,  //请求下载进度
+            MsgID.AppMsgProgressChanged,  //请求下载进度
             18037//删除所有的assetbundle缓存数据（用于外部删除时使用）
         };
         RegisterSelf(this, this.msgids);
@@ -31,7 +31,7 @@ public class ResDownloadOrderCtrl : OrderController
         ushort msgid = msg.msgID;
         switch (msgid)
         {
-            case (ushort)18030:
+            case (ushort)MessageTypeID.ADDSUBAPPRESUME:
 
                 //有确定子学科信息，则能够获取；
                 StringMessage selstringmsg = msg as StringMessage;
@@ -43,7 +43,7 @@ public class ResDownloadOrderCtrl : OrderController
                     SendMsg(addmsg1);
                 }
                 break;
-            case (ushort)18032:
+            case (ushort)MessageTypeID.PAUSEDOWN:
                 StringMessage selstringmsg2 = msg as StringMessage;
 
                 if (orderTree.ContainsKey(selstringmsg2.value))
@@ -52,7 +52,7 @@ public class ResDownloadOrderCtrl : OrderController
                     SendMsg(addmsg2);
                 }
                 break;
-            case (ushort)18031:
+            case (ushort)MessageTypeID.STOPDOWN:
 
                 StringMessage selstringmsg3 = msg as StringMessage;
 
@@ -83,7 +83,7 @@ public class ResDownloadOrderCtrl : OrderController
                 OrderBase prepareorder = (msg as ObjectMessage).value as OrderBase;
                 handleOrder(prepareorder);
                 break;
-            case (ushort)18042:
+            case MsgID.AppMsgProgressChanged:
                 EventMessage eventmsg = msg as EventMessage;
                 float v = 0;
                 string value = eventmsg.datas[0] as string;

@@ -176,12 +176,12 @@ public class ResLoadOrderCtrl : OrderController
             ResLoadOrder order = orderTree[reskey] as ResLoadOrder;
             ResloadInfo handleinfo = order.getInfo(donetask.resid) as ResloadInfo;
 
-            (handleinfo as IHandleInfoData).handleData((donetask as ResLoadTask).data);
+            handleinfo.handleData((donetask as ResLoadTask).data);
             List<ushort> targetmsgids = order.updateOrderTargetMsgID;
 
             for (int i = 0; i < targetmsgids.Count; i++)
             {
-                SendMsg(new ObjectMessage(targetmsgids[i], handleinfo as System.Object));
+                SendMsg(new ObjectMessage(targetmsgids[i], handleinfo));
                 order.deleteHandleRes(handleinfo);
             }
            
@@ -194,7 +194,7 @@ public class ResLoadOrderCtrl : OrderController
                 List<ushort> targetmsgids1 = order.OrderFinishTargetMsgID;
                 for (int i = 0; i < targetmsgids1.Count; i++)
                 {
-                    SendMsg(new ObjectMessage(targetmsgids1[i], order as System.Object));
+                    SendMsg(new ObjectMessage(targetmsgids1[i], order));
                 }
 
 

@@ -177,7 +177,7 @@ public class ResModifyOrderCtrl : OrderController
             List<ushort> targetmsgids = order.updateOrderTargetMsgID;
             for (int i = 0; i < targetmsgids.Count; i++)
             {
-                SendMsg(new ObjectMessage(targetmsgids[i], order_handlerestask as System.Object));
+                SendMsg(new ObjectMessage(targetmsgids[i], order_handlerestask));
             }
             order.deleteHandleRes(order_handlerestask);       
 
@@ -191,7 +191,7 @@ public class ResModifyOrderCtrl : OrderController
                 List<ushort> targetmsgids1 = order.OrderFinishTargetMsgID;
                 for (int i = 0; i < targetmsgids1.Count; i++)
                 {
-                    SendMsg(new ObjectMessage(targetmsgids1[i], order as System.Object));
+                    SendMsg(new ObjectMessage(targetmsgids1[i], order));
                 }
 
 

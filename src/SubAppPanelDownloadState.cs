@@ -73,19 +73,19 @@ public class SubAppPanelDownloadState : FSMStateBase
 
     public override void Reason()
     {
-        if (target.curAppbean.type == (ushort)SubAppBean.LOCAL)
+        if (target.curAppbean.type == SubAppBean.LOCAL)
         {
             target.ChangeState(SubAppPanelTranID.local);
         }
-        else if (target.curAppbean.type == (ushort)SubAppBean.ERROR)
+        else if (target.curAppbean.type == SubAppBean.ERROR)
         {
             target.ChangeState(SubAppPanelTranID.error);
         }
-        else if (target.curAppbean.type == (ushort)SubAppBean.PENDING)
+        else if (target.curAppbean.type == SubAppBean.PENDING)
         {
             target.ChangeState(SubAppPanelTranID.pendingdown);
         }
-        else if (target.curAppbean.type == (ushort)SubAppBean.DECOMPRESSING)
+        else if (target.curAppbean.type == SubAppBean.DECOMPRESSING)
         {
             target.ChangeState(SubAppPanelTranID.decompress);
         }

@@ -15,8 +15,8 @@ public class UniWebViewUI : UIControllerBase
     private float _height = 0;
     void Awake()
     {
-        msgids = new ushort[] {(ushort) UIEvent.EVENT_WEBVIEW_OPEN,(ushort)UIEvent.EVENT_WEBVIEW_CLOSE,
-        (ushort)UIEvent.EVENT_WEBVIEW_BACK};
+        msgids = new ushort[] {UIEvent.EVENT_WEBVIEW_OPEN,UIEvent.EVENT_WEBVIEW_CLOSE,
+        UIEvent.EVENT_WEBVIEW_BACK};
         RegisterSelf(this, msgids);
     }
 

@@ -93,7 +93,7 @@ public class PacketResHotfixCtrl : HotfixControllerBase
 		Debug.Log("check update bean appid = " + bean.packetid);
 		PacketVerInfo packetVerInfo = new PacketVerInfo(bean.packetid);
 		Config.PlatformPacketid(bean.packetid);
-		string text = (packetVerInfo.Rooturl = Config.baseURLToUpdateURL(bean.url));
+		packetVerInfo.Rooturl = Config.baseURLToUpdateURL(bean.url);
 		packetVerInfo.taskType = TaskType.StreamDataTask;
 		StreamDataOrder streamDataOrder = new StreamDataOrder();
 		streamDataOrder.autoStartTask = true;

@@ -44,10 +44,8 @@ public class RemoteVersion
                 if (str.IndexOf("Ver:") == 0)
                 {
                     var vers = str.Split(new string[2] { "Ver:", "|FileCount:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                    var vstr = vers[0];
-                    var fstr = int.Parse(vers[1]);
-                    this.filecount = fstr;
-                    this.ver = int.Parse(vstr);
+                    this.filecount = int.Parse(vers[1]);
+                    this.ver = int.Parse(vers[0]);
                 }
                 else
                 {

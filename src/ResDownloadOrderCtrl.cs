@@ -206,8 +206,7 @@ public class ResDownloadOrderCtrl : OrderController
                 DownloadOrderBase dorder = order as DownloadOrderBase;
                 while (temptask != null && count < 1) // temp 计算每一个需要下载的任务
                 {
-                    float templogp = temptask.progress;
-                    tempsize += templogp * temptask.size;
+                    tempsize += temptask.progress * temptask.size;
                     temptask = temptask.next as DownResTask;
                 }
                 v = dorder.CalcProgress(tempsize);

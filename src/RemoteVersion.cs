@@ -43,29 +43,29 @@ public class RemoteVersion
             {
                 if (str.IndexOf("Ver:") == 0)
                 {
-                    var vers = str.Split(new string[2] { "Ver:", "|FileCount:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                    this.filecount = int.Parse(vers[1]);
-                    this.ver = int.Parse(vers[0]);
+                    var headerParts = str.Split(new string[2] { "Ver:", "|FileCount:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                    this.filecount = int.Parse(headerParts[1]);
+                    this.ver = int.Parse(headerParts[0]);
                 }
                 else
                 {
-                    var ls = str.Split('|');
-                    if (!IsRelativeFileName(ls[0]))
+                    var fields = str.Split('|');
+                    if (!IsRelativeFileName(fields[0]))
                     {
-                        UnityEngine.Debug.LogWarning("(ver)skip file name:" + ls[0]);
+                        UnityEngine.Debug.LogWarning("(ver)skip file name:" + fields[0]);
                         continue;
                     }
-                    var aa = ls[1].Split('@');
+                    var sizeParts = fields[1].Split('@');
                     int len = 0;
-                    if (aa.Length > 1)
+                    if (sizeParts.Length > 1)
                     {
 
-                        len =int.Parse( aa[1]);
+                        len =int.Parse( sizeParts[1]);
                     }else
                     {
-                        len = int.Parse(ls[1]);
+                        len = int.Parse(fields[1]);
                     }
-                    files[ls[0]] = new FileInfo(ls[0], len);
+                    files[fields[0]] = new FileInfo(fields[0], len);
                 }
             }
         }

@@ -17,29 +17,29 @@ public class SubAppConfigInfo : ConfigInfo
         {
             if (str.IndexOf("appname:") == 0)
             {
-                var aa = str.Split(new string[1] { "appname:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                appname = aa.Length > 0 ? aa[0] : string.Empty;
+                var parts = str.Split(new string[1] { "appname:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                appname = parts.Length > 0 ? parts[0] : string.Empty;
             }
             if (str.IndexOf("appver:") == 0)
             {
-                var aa = str.Split(new string[1] { "appver:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                Version = aa.Length > 0 ? aa[0] : string.Empty;
+                var parts = str.Split(new string[1] { "appver:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                Version = parts.Length > 0 ? parts[0] : string.Empty;
             }
             if (str.IndexOf("appsize:") == 0)
             {
-                var aa = str.Split(new string[1] { "appsize:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                sizeinfo = aa.Length > 0 ? aa[0] : string.Empty;
+                var parts = str.Split(new string[1] { "appsize:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                sizeinfo = parts.Length > 0 ? parts[0] : string.Empty;
             }
             if (str.IndexOf("android_size:") == 0)
             {
-                var aa = str.Split(new string[1] { "android_size:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                sizeinfo = aa.Length > 0 ? aa[0] : string.Empty;
+                var parts = str.Split(new string[1] { "android_size:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                sizeinfo = parts.Length > 0 ? parts[0] : string.Empty;
             }
             if (str.IndexOf("preview_imageurls:") == 0)
             {
-                var aa = str.Split(new string[1] { "preview_imageurls:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                var tags=aa.Length > 0 ? aa[0] : string.Empty;
-                previewImageUrls = tags.Split(';');
+                var parts = str.Split(new string[1] { "preview_imageurls:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                var urls=parts.Length > 0 ? parts[0] : string.Empty;
+                previewImageUrls = urls.Split(';');
             
             }
         }

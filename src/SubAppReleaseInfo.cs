@@ -20,18 +20,18 @@ public class SubAppReleaseInfo : ConfigInfo
         {
             if (str.IndexOf("authorname:") == 0)
             {
-                var aa = str.Split(new string[1] { "authorname:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                authorname = aa.Length > 0 ? aa[0] : string.Empty;
+                var parts = str.Split(new string[1] { "authorname:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                authorname = parts.Length > 0 ? parts[0] : string.Empty;
             }
             if (str.IndexOf("releasedata:") == 0)
             {
-                var aa = str.Split(new string[1] { "releasedata:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                releasedate = aa.Length > 0 ? aa[0] : string.Empty;
+                var parts = str.Split(new string[1] { "releasedata:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                releasedate = parts.Length > 0 ? parts[0] : string.Empty;
             }
             if (str.IndexOf("releaseid:") == 0)
             {
-                var aa = str.Split(new string[1] { "releaseid:" }, System.StringSplitOptions.RemoveEmptyEntries);
-                releaseid = aa.Length > 0 ? aa[0] : string.Empty;
+                var parts = str.Split(new string[1] { "releaseid:" }, System.StringSplitOptions.RemoveEmptyEntries);
+                releaseid = parts.Length > 0 ? parts[0] : string.Empty;
             }
         }
     }

@@ -26,8 +26,8 @@ public class NotifyTipsUI : ObdaZa.PanelUIBehaviour
         switch (msgid)
         {
             case 15003:
-                ObdaZa.ObjectMessage temp = msg as ObdaZa.ObjectMessage;
-                var bean = temp.value as ObdaZa.TipsBean;
+                ObdaZa.ObjectMessage tipsMsg = msg as ObdaZa.ObjectMessage;
+                var bean = tipsMsg.value as ObdaZa.TipsBean;
 
                 var yesbutton = transform.Find("Button");
 
@@ -76,8 +76,8 @@ public class NotifyTipsUI : ObdaZa.PanelUIBehaviour
     {
         yield return new WaitWhile(() => { return isopen; });
         base.open();
-        var temp = transform.DOLocalMove(new Vector3(0, -240f, 0f), 0.5f);
-        yield return new WaitUntil(()=> { return !temp.IsPlaying(); });
+        var moveTween = transform.DOLocalMove(new Vector3(0, -240f, 0f), 0.5f);
+        yield return new WaitUntil(()=> { return !moveTween.IsPlaying(); });
         isopen = true;
         StopCoroutine(_open());
         coroutine = null;

@@ -26,8 +26,8 @@ public class ScreenOrientationPanelUI : PanelUIBehaviour
         {
             case (ushort)UIMsgID.ScreenOrientation_Change_Order:
                 text.text = tipstr;
-                var temp = msg as ObjectMessage;
-                curOrientation = (temp.value as SceneBean).screenOrientation;
+                var sceneMsg = msg as ObjectMessage;
+                curOrientation = (sceneMsg.value as SceneBean).screenOrientation;
                 if (curOrientation == Screen.orientation)
                 {
                     return true;

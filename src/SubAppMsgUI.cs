@@ -66,8 +66,8 @@ public class SubAppMsgUI : UIControllerBase, IPointerDownHandler, IPointerUpHand
                 ChangeState(SubAppUITranID.local);
                 break;
             case (ushort)UIMsgID.SubAppMsg_UpdateInfo_Order:
-                var temp = msg as ObjectMessage;
-                var bean = temp.value as SubAppBean;
+                var infoMsg = msg as ObjectMessage;
+                var bean = infoMsg.value as SubAppBean;
                 if (bean.appid != data.appid)
                 {
                     return true;
@@ -76,14 +76,14 @@ public class SubAppMsgUI : UIControllerBase, IPointerDownHandler, IPointerUpHand
                 data = bean;
                 break;
             case (ushort)UIMsgID.SubAppMsg_Change_Icon_Order:
-                var temp1 = msg as ObjectMessage;
-                var bean1 = temp1.value as SubAppBean;
-                if (data.appid != bean1.appid)
+                var iconMsg = msg as ObjectMessage;
+                var iconBean = iconMsg.value as SubAppBean;
+                if (data.appid != iconBean.appid)
                 {
                     return true;
                 }
-                data = bean1;
-                Texture2D tex = bean1.iconTexture;
+                data = iconBean;
+                Texture2D tex = iconBean.iconTexture;
                 RefreshRawImageTexture(icon.GetComponent<RawImage>(), tex);
                 break;
         }

@@ -19,9 +19,9 @@ public class ResDownloadCtrl : DownloadCtrlBase
         {
 
             case (ushort)3002: //开始下载单独一个任务,创建任务下载
-                ObjectMessage temobjmsg = msg as ObjectMessage;
-                DownResTask docietask = temobjmsg.value as DownResTask;
-                this.StartTask(docietask);
+                ObjectMessage startmsg = msg as ObjectMessage;
+                DownResTask starttask = startmsg.value as DownResTask;
+                this.StartTask(starttask);
                 break;
 
             case (ushort)3003: //暂停单独一个
@@ -44,20 +44,20 @@ public class ResDownloadCtrl : DownloadCtrlBase
 
             case (ushort)DownloadMSG.Msg_Down_Single_Finish: // 完成,给对应的OrderController发送完成消息
                 ObjectMessage resdonemsg = msg as ObjectMessage;
-                ushort retuchortask = 18041;
+                ushort doneMsgId = 18041;
                 switch ((ushort)(resdonemsg.value as TaskBase).type)
                 {
                     case (ushort)TaskType.WWWDownTask:
-                        retuchortask = 18041;
+                        doneMsgId = 18041;
                         break;
                     case (ushort)TaskType.HttpDownTask:
-                        retuchortask = 18041;
+                        doneMsgId = 18041;
                         break;
                     case (ushort)TaskType.StreamDataTask:
-                        retuchortask = 18052;
+                        doneMsgId = 18052;
                         break;
                 }
-                ObjectMessage sendmsg = new ObjectMessage(retuchortask, resdonemsg.value);
+                ObjectMessage sendmsg = new ObjectMessage(doneMsgId, resdonemsg.value);
                 SendMsg(sendmsg);
                 break;
             case (ushort)DownloadMSG.Msg_Down_Single_Try://进度消息，给对应的controller发送进度

@@ -69,8 +69,8 @@ public class ResDownloadOrderCtrl : OrderController
 
                 break;
             case (ushort)18034://处理完成工单的请求
-                StringMessage postsubject = msg as StringMessage;
-                DisposeOrder(postsubject.value);
+                StringMessage creatorIdMsg = msg as StringMessage;
+                DisposeOrder(creatorIdMsg.value);
                 break;
             case (ushort)18033://处理销毁所有工单的请求
                 SendMsg(new MessageBase((ushort)3005));
@@ -85,14 +85,14 @@ public class ResDownloadOrderCtrl : OrderController
                 break;
             case MsgID.AppMsgProgressChanged:
                 EventMessage eventmsg = msg as EventMessage;
-                float v = 0;
-                string value = eventmsg.datas[0] as string;
-                if (orderTree.ContainsKey(value))
+                float progress = 0;
+                string creatorid = eventmsg.datas[0] as string;
+                if (orderTree.ContainsKey(creatorid))
                 {
-                    OrderBase progresstask = orderTree[value];
-                    v = getOrderProgress(progresstask);
+                    OrderBase progresstask = orderTree[creatorid];
+                    progress = getOrderProgress(progresstask);
                 }
-                eventmsg.datas = new object[] { value, v };
+                eventmsg.datas = new object[] { creatorid, progress };
                 eventmsg.callback(eventmsg.datas);
                 break;
             default:

@@ -77,8 +77,8 @@ public class ResLoadOrderCtrl : OrderController
                 }break;
             case MessageDef.RESLOAD_ORDER_UPDATE:
                 {
-                    ObjectMessage dmodifyorder = msg as ObjectMessage ;
-                    ResTask donetask = dmodifyorder.value as ResTask;
+                    ObjectMessage updatemsg = msg as ObjectMessage ;
+                    ResTask donetask = updatemsg.value as ResTask;
 
                     UpdateOrder(donetask);
                 }

@@ -172,14 +172,14 @@ public class ResModifyOrderCtrl : OrderController
         if (orderTree.ContainsKey(reskey))
         {
             OrderBase order = orderTree[reskey];
-            InfoBase order_handlerestask = order.getInfo(donetask.resid);
+            InfoBase doneinfo = order.getInfo(donetask.resid);
             
             List<ushort> targetmsgids = order.updateOrderTargetMsgID;
             for (int i = 0; i < targetmsgids.Count; i++)
             {
-                SendMsg(new ObjectMessage(targetmsgids[i], order_handlerestask));
+                SendMsg(new ObjectMessage(targetmsgids[i], doneinfo));
             }
-            order.deleteHandleRes(order_handlerestask);       
+            order.deleteHandleRes(doneinfo);       
 
             //如果没有子处理任务，说明处理完毕,发送结束消息
             TaskBase nexttask = donetask.next;

@@ -98,11 +98,11 @@ public class  ResourceTaskCtrl : ResourceController
              //捕获资源文件报错
             case MessageDef.RESOURCETASK_ERROR:
                 {
-                    ObjectMessage MessageExc = msg as ObjectMessage;
+                    ObjectMessage errormsg = msg as ObjectMessage;
                    MessageException resourceExc = new MessageException();
                    resourceExc.errorentry = new ErrorHandleEntry();
                    resourceExc.errorentry.errormsg = msg;
-                   resourceExc.errorentry.info = MessageExc.value;
+                   resourceExc.errorentry.info = errormsg.value;
                     
 
                     throw resourceExc;

@@ -159,21 +159,21 @@ public class SubAppDataController : ObdaZa.DataControllerBase
 
 
             case ToolMessageHelper.PKG_TO_DEL: // 触发式，删除app
-                string czmobiappid = (msg as StringMessage).value;
-                if (datas != null && datas.ContainsKey(czmobiappid))
+                string delappid = (msg as StringMessage).value;
+                if (datas != null && datas.ContainsKey(delappid))
                 {
-                    datas[czmobiappid].type = 1;
+                    datas[delappid].type = 1;
 
-                    DBHelper.DelApp(czmobiappid);
-                    bool flag = true;
+                    DBHelper.DelApp(delappid);
+                    bool noneInstalled = true;
                     foreach (SubAppBean item in datas.Values)
                     {
                         if (item.type == 2)
                         {
-                            flag = false;
+                            noneInstalled = false;
                         }
                     }
-                    if (flag)
+                    if (noneInstalled)
                     {
                         //两个被动函数是 1、 装载中禁用还原   2、从装载中暂停时的恢复
                         SendMsg(new MessageBase(MsgID.AppMsgDelCancel));
@@ -233,14 +233,14 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                 DBHelper.CreateApp(datas[createfileorder.CreatorID]);
                 break;
             case (ushort)MessageTypeID.ADDSUBAPPPENDING://解压完成
-                string crcid = (msg as StringMessage).value;
-                if (!datas.ContainsKey(crcid))
+                string pendingappid = (msg as StringMessage).value;
+                if (!datas.ContainsKey(pendingappid))
                 {
                     break;
                 }
-                SubAppBean preopenorder = datas[crcid];
-                preopenorder.type = 3;
-                DBHelper.CreateApp(preopenorder);
+                SubAppBean pendingbean = datas[pendingappid];
+                pendingbean.type = 3;
+                DBHelper.CreateApp(pendingbean);
                 break;
 
             case 18093://解压失败
@@ -293,8 +293,8 @@ public class SubAppDataController : ObdaZa.DataControllerBase
                 SendMsg(objmsg2);
                 break;
             case ToolMessageHelper.SYSTEM_CONFIG_DATA_SWITCH:
-                PlayerPrefsBean playerresevervalue = (msg as ObjectMessage).value as PlayerPrefsBean;
-                if (playerresevervalue.Key.Equals("OnlyWiFiDown") && playerresevervalue.IntValue == 1 && Config.getNetState() == NetState.ReachableViaCarrierDataNetwork)
+                PlayerPrefsBean prefsbean = (msg as ObjectMessage).value as PlayerPrefsBean;
+                if (prefsbean.Key.Equals("OnlyWiFiDown") && prefsbean.IntValue == 1 && Config.getNetState() == NetState.ReachableViaCarrierDataNetwork)
                 {
                     //            2       {默认：2&资源处于下载中或下载暂停}
                     foreach (SubAppBean subAppBean in datas.Values)

@@ -39,9 +39,9 @@ public class SubAppResCtrl : ResourceController
         {
             case MessageDef.SUBAPP_CTRL_LOADAB:
                 {
-                    OrderMessage loadxluamsg = msg as OrderMessage;
-                    ResLoadOrder orderconfigload = CreateSubAppConfigLoadOrder(loadxluamsg.creatorID);
-                    orderconfigload.OrderFinishTargetMsgID.AddRange(loadxluamsg.orderfinishMsgID);
+                    OrderMessage ordermsg = msg as OrderMessage;
+                    ResLoadOrder orderconfigload = CreateSubAppConfigLoadOrder(ordermsg.creatorID);
+                    orderconfigload.OrderFinishTargetMsgID.AddRange(ordermsg.orderfinishMsgID);
                     SendMsg(new ObjectMessage(ORDER_PREPROCESS, orderconfigload));
 
                 } break;
@@ -49,18 +49,18 @@ public class SubAppResCtrl : ResourceController
 
             case MessageDef.SUBAPP_CTRL_LOADSCENE:
                 {
-                    OrderMessage loadxluamsg = msg as OrderMessage;
-                    ResLoadOrder orderconfigload = CreateSubAppSceneLoadOrder(loadxluamsg.creatorID);
+                    OrderMessage ordermsg = msg as OrderMessage;
+                    ResLoadOrder sceneorder = CreateSubAppSceneLoadOrder(ordermsg.creatorID);
                     ResLoadOrder ordersubappxluaab = null;
-                    if (File.Exists(Config.appidToHotfixFile(loadxluamsg.creatorID)))
+                    if (File.Exists(Config.appidToHotfixFile(ordermsg.creatorID)))
                     {
-                        ordersubappxluaab = CreateSubAppXluaBundleLoadOrder(loadxluamsg.creatorID);
-                        orderconfigload.next = ordersubappxluaab;
+                        ordersubappxluaab = CreateSubAppXluaBundleLoadOrder(ordermsg.creatorID);
+                        sceneorder.next = ordersubappxluaab;
                     }
 
 
-                    orderconfigload.OrderFinishTargetMsgID.AddRange(loadxluamsg.orderfinishMsgID);
-                    SendMsg(new ObjectMessage(ORDER_PREPROCESS, orderconfigload));
+                    sceneorder.OrderFinishTargetMsgID.AddRange(ordermsg.orderfinishMsgID);
+                    SendMsg(new ObjectMessage(ORDER_PREPROCESS, sceneorder));
 
                 } break;
             
@@ -227,14 +227,14 @@ public class SubAppResCtrl : ResourceController
         packetdata.taskType = TaskType.StreamDataTask;
         packetdata.isCookiesEnable = true;
 
-        ResloadInfo common = new ResloadInfo();
-        common.url = bean.dlurl + "/" + Config.packetidToConfig(bean.appid) + "/appicon.png";
-        common.resname = "appicon.png";
-        common.dataid = bean.appid;
-        common.Tag += "@texture@" + bean.appid;
-        common.type = InfoType.TextureInfo;
-        common.taskType = TaskType.StreamDataTask;
-        common.isCookiesEnable = true;
+        ResloadInfo iconinfo = new ResloadInfo();
+        iconinfo.url = bean.dlurl + "/" + Config.packetidToConfig(bean.appid) + "/appicon.png";
+        iconinfo.resname = "appicon.png";
+        iconinfo.dataid = bean.appid;
+        iconinfo.Tag += "@texture@" + bean.appid;
+        iconinfo.type = InfoType.TextureInfo;
+        iconinfo.taskType = TaskType.StreamDataTask;
+        iconinfo.isCookiesEnable = true;
 
 
         SubAppReleaseInfo relesedata = new SubAppReleaseInfo();
@@ -258,7 +258,7 @@ public class SubAppResCtrl : ResourceController
       
         order.needhandleRes.Add(readmeinfo);
         order.needhandleRes.Add(packetdata);
-        order.needhandleRes.Add(common);
+        order.needhandleRes.Add(iconinfo);
         order.needhandleRes.Add(relesedata);
 
         order.autoStartTask = true;
@@ -287,12 +287,12 @@ public class SubAppResCtrl : ResourceController
         packetdata.type = InfoType.TextInfo;
         packetdata.taskType = TaskType.WWWLoadTask;
 
-        SubAppConfigInfo common = new SubAppConfigInfo();
-        common.path = Path.Combine(bean.dlurl, Config.packetidToConfig(bean.appid) + "/appicon.png");
-        common.dataid = bean.appid;
-        common.Tag += "@texture@" + bean.appid;
-        common.type = InfoType.TextureInfo;
-        common.taskType = TaskType.WWWLoadTask;
+        SubAppConfigInfo iconinfo = new SubAppConfigInfo();
+        iconinfo.path = Path.Combine(bean.dlurl, Config.packetidToConfig(bean.appid) + "/appicon.png");
+        iconinfo.dataid = bean.appid;
+        iconinfo.Tag += "@texture@" + bean.appid;
+        iconinfo.type = InfoType.TextureInfo;
+        iconinfo.taskType = TaskType.WWWLoadTask;
 
 
         SubAppReleaseInfo relesedata = new SubAppReleaseInfo();
@@ -312,7 +312,7 @@ public class SubAppResCtrl : ResourceController
         order.needhandleRes.Add(readmeinfo);
         order.needhandleRes.Add(relesedata);
         order.needhandleRes.Add(packetdata);
-        order.needhandleRes.Add(common);
+        order.needhandleRes.Add(iconinfo);
 
         order.updateOrderTargetMsgID.Add(MessageDef.UPDATE_CONFIGDATA);
 

@@ -160,15 +160,15 @@ public class SubAppUI : UIControllerBase, IEndDragHandler, IPointerClickHandler
         {
             if (!refreshanim.GetCurrentAnimatorStateInfo(0).IsName("refresh"))
             {
-                RectTransform view = this.view.content;
+                RectTransform content = this.view.content;
 
-                var vec = view.GetComponent<RectTransform>().localPosition;
+                var vec = content.GetComponent<RectTransform>().localPosition;
 
                 Debug.Log("refresh");
 
                 GetUI("refreshport").show();
                 refreshanim.Play("refresh");
-                view.GetComponent<RectTransform>().localPosition = new Vector3(vec.x, -200, vec.z);
+                content.GetComponent<RectTransform>().localPosition = new Vector3(vec.x, -200, vec.z);
                 this.view.StopMovement();
 
                 SenseBehaviourHandler.Instance.delaySec(0.01f, () =>
@@ -190,10 +190,10 @@ public class SubAppUI : UIControllerBase, IEndDragHandler, IPointerClickHandler
         {
             GetUI("refreshport").hide();
             refreshanim.Play("idle");
-            RectTransform view = this.view.content;
+            RectTransform content = this.view.content;
 
-            var vec = view.GetComponent<RectTransform>().localPosition;
-            view.GetComponent<RectTransform>().localPosition = new Vector3(vec.x, 0, vec.z);
+            var vec = content.GetComponent<RectTransform>().localPosition;
+            content.GetComponent<RectTransform>().localPosition = new Vector3(vec.x, 0, vec.z);
             this.view.movementType = ScrollRect.MovementType.Elastic;
         }
     }
@@ -201,14 +201,14 @@ public class SubAppUI : UIControllerBase, IEndDragHandler, IPointerClickHandler
     
     private void createSubApp(SubAppBean bean)
     {
-        RectTransform view = this.view.content;
+        RectTransform content = this.view.content;
         GameObject sub = null;
 
-        Debug.Log("cloudgrid.type = " + view.name);
+        Debug.Log("cloudgrid.type = " + content.name);
 
         if (!cloudsubapps.ContainsKey(bean.appid) || cloudsubapps[bean.appid] == null)
         {
-            sub = GameObject.Instantiate(Resources.Load("Prefabs/controllers/UI/subappui") as GameObject, view.transform);
+            sub = GameObject.Instantiate(Resources.Load("Prefabs/controllers/UI/subappui") as GameObject, content.transform);
             cloudsubapps[bean.appid] = sub;
             Debug.Log("Create SubAppUI" + bean.appid);
         }

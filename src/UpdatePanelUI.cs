@@ -7,7 +7,7 @@ public class UpdatePanelUI : PanelUIBehaviour
 {
     private SubAppBean bean;
     private Text updatetext;
-    private Transform anim;
+    private Transform content;
 
     private void Awake()
     {
@@ -24,7 +24,7 @@ public class UpdatePanelUI : PanelUIBehaviour
     private void Start()
     {
         updatetext = GetUI("content/insScrollView/Viewport/intruduction").GetComponent<Text>();
-        anim = transform.Find("content");
+        content = transform.Find("content");
     }
 
     public override bool HandleMessage(MessageBase msg)
@@ -102,8 +102,8 @@ public class UpdatePanelUI : PanelUIBehaviour
         );
         trans.onCheck += () =>
         {
-            var userinfobean = new DataBase("userbean");
-            if ((userinfobean.Value as UserInfoBean).isonlywifi == 1 && Config.getNetState() != NetState.ReachableViaLocalAreaNetwork)
+            var userdata = new DataBase("userbean");
+            if ((userdata.Value as UserInfoBean).isonlywifi == 1 && Config.getNetState() != NetState.ReachableViaLocalAreaNetwork)
             {
                 trans.allow = false;
                 var tip = new TipsBean();
@@ -135,8 +135,8 @@ public class UpdatePanelUI : PanelUIBehaviour
         );
         trans.onCheck += () =>
         {
-            var userinfobean = new DataBase("userbean");
-            if ((userinfobean.Value as UserInfoBean).isonlywifi == 1 && Config.getNetState() != NetState.ReachableViaLocalAreaNetwork)
+            var userdata = new DataBase("userbean");
+            if ((userdata.Value as UserInfoBean).isonlywifi == 1 && Config.getNetState() != NetState.ReachableViaLocalAreaNetwork)
             {
                 trans.allow = false;
                 var tip = new TipsBean();
@@ -153,19 +153,19 @@ public class UpdatePanelUI : PanelUIBehaviour
     public override void open(bool turnblockedRaycast = true)
     {
         base.open();
-        DOTween.To(() => anim.localPosition - new Vector3(0, 1400, 0),
-            x => anim.localPosition = x, anim.localPosition, 0.3f);
+        DOTween.To(() => content.localPosition - new Vector3(0, 1400, 0),
+            x => content.localPosition = x, content.localPosition, 0.3f);
         DOTween.To(() => 0f, x => GetComponent<CanvasGroup>().alpha = x, 1, 0.3f);
     }
 
     public override void close(bool turnblockedRaycast = true)
     {
-        Vector3 pos = anim.localPosition;
-        DOTween.To(() => anim.localPosition, x => anim.localPosition = x,
-                anim.localPosition - new Vector3(0, 1400, 0), 0.3f)
+        Vector3 pos = content.localPosition;
+        DOTween.To(() => content.localPosition, x => content.localPosition = x,
+                content.localPosition - new Vector3(0, 1400, 0), 0.3f)
             .OnComplete(() =>
             {
-                anim.localPosition = pos;
+                content.localPosition = pos;
                 base.close();
                 Debug.Log("close");
             });

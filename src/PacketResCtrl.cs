@@ -48,24 +48,24 @@ public class PacketResCtrl : ResourceController
                     {
                         case InfoType.ZipInfo:
                             {
-                                PacketResInfo verinfo = (msgo.value as Zipinfo).decompressinfo as PacketResInfo;
-                                verinfo.state = ResState.ResState_UseDownloaded;
-                                verLocal.SaveGroup(verinfo.dataid);
+                                PacketResInfo resinfo = (msgo.value as Zipinfo).decompressinfo as PacketResInfo;
+                                resinfo.state = ResState.ResState_UseDownloaded;
+                                verLocal.SaveGroup(resinfo.dataid);
                                 break;
                             }
                         case InfoType.PacketInfo:
                             {
-                                PacketResInfo verinfo = msgo.value as PacketResInfo;
-                                if (verinfo.compressType == CompressType.Original)
+                                PacketResInfo resinfo = msgo.value as PacketResInfo;
+                                if (resinfo.compressType == CompressType.Original)
                                 {
-                                    verinfo.state = ResState.ResState_UseDownloaded;//如果未加压则直接改状态 
+                                    resinfo.state = ResState.ResState_UseDownloaded;//如果未加压则直接改状态 
                                    
                                 }
                                 else
                                 {
-                                    verinfo.state = ResState.ResState_NeedDecompress;
+                                    resinfo.state = ResState.ResState_NeedDecompress;
                                 }
-                                verLocal.SaveGroup(verinfo.dataid);
+                                verLocal.SaveGroup(resinfo.dataid);
                                 break;
                             }
                     }
@@ -216,12 +216,12 @@ public class PacketResCtrl : ResourceController
         reorder.autoStartTask = true;
         for (ushort i = 0; i < resinfos.Count; i++)
         {
-            PacketResInfo reshin = resinfos[i];
-            if (!reshin.url.Contains("http://") && !reshin.url.Contains("https://"))
+            PacketResInfo resinfo = resinfos[i];
+            if (!resinfo.url.Contains("http://") && !resinfo.url.Contains("https://"))
             {
-                reshin.taskType = TaskType.WWWDownTask;
+                resinfo.taskType = TaskType.WWWDownTask;
             }
-            reorder.needhandleRes.Add(reshin);
+            reorder.needhandleRes.Add(resinfo);
         }
         string dataid = resinfos[0].dataid;
         Debug.Log("res install" + dataid);
@@ -241,10 +241,10 @@ public class PacketResCtrl : ResourceController
             InfoType infotype = resinfo.type;
             if (resinfo.compressType != CompressType.Original)
             {
-                Zipinfo Zi = new Zipinfo(resinfo.compressType, resinfo.tmppath,Config.CACHE_PATH);//先写缓存。然后拷贝覆盖
-                Zi.Tag += resinfo.Tag;
-                Zi.decompressinfo = resinfo;
-                order.needhandleRes.Add(Zi);
+                Zipinfo zipinfo = new Zipinfo(resinfo.compressType, resinfo.tmppath,Config.CACHE_PATH);//先写缓存。然后拷贝覆盖
+                zipinfo.Tag += resinfo.Tag;
+                zipinfo.decompressinfo = resinfo;
+                order.needhandleRes.Add(zipinfo);
             }
         }
         order.updateOrderTargetMsgID.Add(6023);
@@ -261,12 +261,12 @@ public class PacketResCtrl : ResourceController
     private ResLoadOrder CreatePacketConfigLoadOrder(string packetid)
     {
         ResLoadOrder reslod = new ResLoadOrder();
-        ResloadInfo verinfo = new ResloadInfo();
-        verinfo.path = Config.packetidToConfigPath(packetid);
-        verinfo.resname = packetid;
-        verinfo.type = InfoType.TextInfo;
-        verinfo.Tag += "@packetconfig";
-        reslod.needhandleRes.Add(verinfo);
+        ResloadInfo configinfo = new ResloadInfo();
+        configinfo.path = Config.packetidToConfigPath(packetid);
+        configinfo.resname = packetid;
+        configinfo.type = InfoType.TextInfo;
+        configinfo.Tag += "@packetconfig";
+        reslod.needhandleRes.Add(configinfo);
         reslod.CreatorID = packetid;
         reslod.autoStartTask = true;
         reslod.autoAssignTask = true;

@@ -180,23 +180,23 @@ public class WXUserDataController : DataControllerBase
         Debug.Log("CreateUserConfigdataOrder");
         Debug.Log("CreateUserConfigdataOrder\n bean.Headimgurl="+ bean.headimgurl);
 
-        ResLoadOrder temprwo = new ResLoadOrder();
+        ResLoadOrder headorder = new ResLoadOrder();
 
-        temprwo.CreatorID = gameObject.name + "@icon";
+        headorder.CreatorID = gameObject.name + "@icon";
 
         ResloadInfo head = new ResloadInfo();
         head.path = bean.headimgurl;
         head.Tag += "@userhead";
         head.type = InfoType.TextureInfo;
-        temprwo.needhandleRes.Add(head);
+        headorder.needhandleRes.Add(head);
 
-        temprwo.autoAssignTask = true;
-        temprwo.autoStartTask = true;
-        temprwo.updateOrderTargetMsgID.Add((ushort)18104);
-        temprwo.updateOrderTargetMsgID.Add(UICommonMessage.UPDATE_USER_INFO);
+        headorder.autoAssignTask = true;
+        headorder.autoStartTask = true;
+        headorder.updateOrderTargetMsgID.Add((ushort)18104);
+        headorder.updateOrderTargetMsgID.Add(UICommonMessage.UPDATE_USER_INFO);
 
-        ObjectMessage msg = new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, temprwo);
+        ObjectMessage msg = new ObjectMessage(ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER, headorder);
         SendMsg(msg);
-        return temprwo;
+        return headorder;
     }
 }

@@ -162,12 +162,12 @@ public class WXUserWidget : UserWidgetBase
         else if (code.Equals(WXStateCode.INSTALL))
         {
             isinstalled = true;
-            var _userbean=new DataBase("usertypelist");
-            var _tl = new List<UserType>();
-            _tl.AddRange(_userbean.Value as UserType[]);
-            _tl.Add(UserType.ThirdPartyUser);
+            var userTypeList=new DataBase("usertypelist");
+            var userTypes = new List<UserType>();
+            userTypes.AddRange(userTypeList.Value as UserType[]);
+            userTypes.Add(UserType.ThirdPartyUser);
                 
-            _userbean.Value=_tl.ToArray();
+            userTypeList.Value=userTypes.ToArray();
             SendMsg(new IntegerMessage(UIEvent.EVENT_UPDATE_PANEL_SET_ACTIVE,(int)PopContentType.Wx));
         }
         else if (code.Equals(WXStateCode.ERR_AUTH_DENIED))

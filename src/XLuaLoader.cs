@@ -197,10 +197,10 @@ public class XLuaLoader : MonoBehaviour
 		scene.forceScreenOrientation = true;
 		try
 		{
-			Transform transform = GameObject.Find("free").transform.Find("ARCamera");
-			if (transform != null)
+			Transform arCamera = GameObject.Find("free").transform.Find("ARCamera");
+			if (arCamera != null)
 			{
-				transform.parent = GameObject.Find("free").transform.parent;
+				arCamera.parent = GameObject.Find("free").transform.parent;
 			}
 		}
 		catch (System.Exception ex)

@@ -40,17 +40,17 @@ public class XluaHotfixCtrl : HotfixControllerBase
 		case MessageDef.SUBAPP_CTRL_FINISHXLUAB:
 		{
 			List<InfoBase> needhandleRes = ((msg as ObjectMessage).value as OrderBase).needhandleRes;
-			TextAsset[] array = null;
+			TextAsset[] scripts = null;
 			for (int i = 0; i < needhandleRes.Count; i++)
 			{
 				XluaLoadInfo xluaLoadInfo = needhandleRes[i] as XluaLoadInfo;
 				if (xluaLoadInfo.resname == "xlua.bundle" && xluaLoadInfo.type == InfoType.ABInfo)
 				{
-					array = xluaLoadInfo.load();
+					scripts = xluaLoadInfo.load();
 					break;
 				}
 			}
-			Require(array);
+			Require(scripts);
 			break;
 		}
 		case 30009:
@@ -94,14 +94,14 @@ public class XluaHotfixCtrl : HotfixControllerBase
 			Debug.LogError("luaScript is null ,invaild xluaBehaviour");
 			return;
 		}
-		LuaTable luaTable = luaEnv.NewTable();
-		LuaTable luaTable2 = luaEnv.NewTable();
-		luaTable2.Set("__index", luaEnv.Global);
-		luaTable.SetMetaTable(luaTable2);
-		luaTable2.Dispose();
-		luaTable.Set("self", behaviour);
-		luaTable.Set("_Global", this);
-		behaviour.scriptEnv = luaTable;
+		LuaTable scriptEnv = luaEnv.NewTable();
+		LuaTable metaTable = luaEnv.NewTable();
+		metaTable.Set("__index", luaEnv.Global);
+		scriptEnv.SetMetaTable(metaTable);
+		metaTable.Dispose();
+		scriptEnv.Set("self", behaviour);
+		scriptEnv.Set("_Global", this);
+		behaviour.scriptEnv = scriptEnv;
 		string key = behaviour.luaScript.name.Substring(0, behaviour.luaScript.name.LastIndexOf('.'));
 		if (luaScripts.ContainsKey(key))
 		{
@@ -111,7 +111,7 @@ public class XluaHotfixCtrl : HotfixControllerBase
 		{
 			luaScripts[key] = behaviour.luaScript;
 		}
-		luaEnv.DoString(behaviour.luaScript.text, "LuaBehaviour", luaTable);
+		luaEnv.DoString(behaviour.luaScript.text, "LuaBehaviour", scriptEnv);
 	}
 
 	public void Dispose()

@@ -7,12 +7,12 @@ namespace ObdaZa
         Dictionary<ushort,ushort> typelist =new Dictionary<ushort, ushort>();
         public TagBase(string tags)
         {
-            string[] stryuans = tags.Split(new string[] { "&" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] pairs = tags.Split(new string[] { "&" }, StringSplitOptions.RemoveEmptyEntries);
 
-            for (ushort i = 0; i < stryuans.Length; i++)
+            for (ushort i = 0; i < pairs.Length; i++)
             {
-                string[] value = stryuans[i].Split('|');
-                typelist[Convert.ToUInt16(value[0])] = Convert.ToUInt16(value[1]);
+                string[] parts = pairs[i].Split('|');
+                typelist[Convert.ToUInt16(parts[0])] = Convert.ToUInt16(parts[1]);
             }
         }
 

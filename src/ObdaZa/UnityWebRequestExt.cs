@@ -57,16 +57,16 @@ namespace ObdaZa
             }
 
             //找出开头和结尾的位置
-            string[] tmp = contentRange.Split(new char[] { ' ', '-', '/' }, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] parts = contentRange.Split(new char[] { ' ', '-', '/' }, System.StringSplitOptions.RemoveEmptyEntries);
 
-            if (tmp[1] == "*")
+            if (parts[1] == "*")
             {
-                return new Range(int.Parse(tmp[2])); //这种情况比较特殊
+                return new Range(int.Parse(parts[2])); //这种情况比较特殊
             }
             else
             {
                 // A total written as * is stored as -1.
-                return new Range(int.Parse(tmp[1]), int.Parse(tmp[2]), tmp[3] != "*" ? int.Parse(tmp[3]) : -1);
+                return new Range(int.Parse(parts[1]), int.Parse(parts[2]), parts[3] != "*" ? int.Parse(parts[3]) : -1);
             }
         }
 
@@ -78,9 +78,9 @@ namespace ObdaZa
 
             if (!string.IsNullOrEmpty(contentLength))
             {
-                int l = 0;
-                if (int.TryParse(contentLength, out l))
-                    return l;
+                int length = 0;
+                if (int.TryParse(contentLength, out length))
+                    return length;
                 else
                     return GetRange(request)?.ContentLength ?? -1;
             }

@@ -151,17 +151,17 @@ namespace ObdaZa
 			try{
 			if (data == null)
 				data = LoadAsBytes ();
-			string file = Encoding.UTF8.GetString (data, 0, data.Length);
+			string text = Encoding.UTF8.GetString (data, 0, data.Length);
 
 			//截取掉utf的标记   
-			if ((file[0]) == 0xFEFF)   
+			if ((text[0]) == 0xFEFF)   
 			{   
-				file = file.Substring(1);   
+				text = text.Substring(1);   
 			}
 
-			UnityEngine.Debug.Log("LoadAsString"+file);
-			    verText = file;
-			return file;
+			UnityEngine.Debug.Log("LoadAsString"+text);
+			    verText = text;
+			return text;
 			}catch(Exception e) {
 				UnityEngine.Debug.Log("LoadAsString"+e.Message);
 				return null;
@@ -197,16 +197,16 @@ namespace ObdaZa
 		public virtual bool ReadLocal (string filename)
 		{
 			try {
-				string trackingtext = null;
+				string text = null;
 				using (FileStream fs = File.OpenRead (filename)) {
 					byte[] data = new byte[fs.Length];
 					fs.Read (data, 0, data.Length);
-					trackingtext = Encoding.UTF8.GetString (data, 0, data.Length);
+					text = Encoding.UTF8.GetString (data, 0, data.Length);
 					fs.Close ();
 					fs.Dispose ();
 				}
 
-				string[] lines = trackingtext.Split (new string[]{ "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries);
+				string[] lines = text.Split (new string[]{ "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries);
 				if (lines.Length == 0)
 					return false;
 				foreach (string line in lines) {

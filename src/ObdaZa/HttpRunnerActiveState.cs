@@ -110,11 +110,11 @@ namespace ObdaZa
             target.request.timeout = 20;
             target.request.SetRangeHeader(nextrange.FirstBytePos, nextrange.LastBytePos);
 
-            var downloadHandlerFile = new RunnerDownloadHandler();
-            downloadHandlerFile.OnDownloadCallBack = DownloadCallback;
-            downloadHandlerFile.OnProgress = onProgress;
+            var handler = new RunnerDownloadHandler();
+            handler.OnDownloadCallBack = DownloadCallback;
+            handler.OnProgress = onProgress;
 
-            target.request.downloadHandler = downloadHandlerFile;
+            target.request.downloadHandler = handler;
             target.request.SendWebRequest();
             
         }

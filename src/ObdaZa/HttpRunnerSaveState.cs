@@ -76,7 +76,7 @@ namespace ObdaZa
             }
             else
             {
-                Action<Exception> saveFinish =delegate(Exception e)
+                Action<Exception> onSaved =delegate(Exception e)
                 {
                     if (e != null)
                     {
@@ -85,7 +85,7 @@ namespace ObdaZa
                     target.task.successful = e == null;
                     target.ChangeState(DownloaderTranID.downfinish);
                 };
-                target.saveFile(target.request.downloadHandler.data, target.request.downloadHandler.data.Length, target.task.savepath, saveFinish);
+                target.saveFile(target.request.downloadHandler.data, target.request.downloadHandler.data.Length, target.task.savepath, onSaved);
             }
         }
 

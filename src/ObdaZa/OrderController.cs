@@ -17,11 +17,11 @@ namespace ObdaZa
 			if (!orderTree.ContainsKey(order.CreatorID)) {			
 				orderTree.Add(order.CreatorID, order);
 			} else {
-				var temp = orderTree[order.CreatorID];
-				while (temp.next != null) {
-					temp = temp.next;
+				var last = orderTree[order.CreatorID];
+				while (last.next != null) {
+					last = last.next;
 				}
-				temp.next = order;
+				last.next = order;
 
 			}
 		}

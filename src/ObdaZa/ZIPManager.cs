@@ -35,7 +35,7 @@ namespace ObdaZa
         /// <summary>
         /// Lock object guarding the first creation of instance.
         /// </summary>
-        private static readonly object obj = new object();
+        private static readonly object instanceLock = new object();
         /// <summary>
         /// 获取ZIP管理工具
         /// </summary>
@@ -46,7 +46,7 @@ namespace ObdaZa
                 // so two threads racing on the first call create only one manager.
                 if (instance == null)
                 {
-                    lock (obj)
+                    lock (instanceLock)
                     {
                         if (instance == null)
                         {
@@ -537,14 +537,14 @@ namespace ObdaZa
             int next = Math.Max(maxtask, 1) - 1;
             if (ziparams.Count > next)
             {
-                ZIPParam temp = ziparams[next];
-                if (temp.isAsync)
+                ZIPParam waiting = ziparams[next];
+                if (waiting.isAsync)
                 {
-                    ThreadsHelper.StartThread(temp.id, AsyncDecompressFile, temp);
+                    ThreadsHelper.StartThread(waiting.id, AsyncDecompressFile, waiting);
                 }
                 else
                 {
-                    DecompressFile(temp);
+                    DecompressFile(waiting);
                 }
             }
         }

@@ -173,46 +173,46 @@ namespace ObdaZa
 
 		public override bool HandleError (MessageException me)
 		{
-			ushort msid = 0x0;
+			ushort errorMsgId = 0x0;
 			switch (me.errorentry.errormsg.getMessageID ()) {
 			case MessageID.DownMsg:
-				msid = 12009;
+				errorMsgId = 12009;
 				break;
 			case MessageID.CenterMsg:
 				
 				break;
 			case MessageID.ResourceMsg:
-				msid = 12012;
+				errorMsgId = 12012;
 				break;
 			case MessageID.NetMsg:
-				msid = 12013;
+				errorMsgId = 12013;
 				break;
 			case MessageID.DataMsg:
-				msid = 12007;
+				errorMsgId = 12007;
 				break;
 			case MessageID.ApplicationMsg:
-				msid = 12006;
+				errorMsgId = 12006;
 				break;
 			case MessageID.SceneMsg:
-				msid = 12010;
+				errorMsgId = 12010;
 				break;
 			case MessageID.UserMsg:
-				msid = 12008;
+				errorMsgId = 12008;
 				break;
 			case MessageID.UIMsg:
-				msid = 12011;
+				errorMsgId = 12011;
 				break;
 			case MessageID.HotfixMsg:
-				msid = 12014;
+				errorMsgId = 12014;
 				break;
 			case MessageID.IAPMsg:
-				msid = 12015;
+				errorMsgId = 12015;
 				break;
 			case MessageID.ViewModelMsg:
-				msid = 12016;
+				errorMsgId = 12016;
 				break;
 			}
-			SendMsg(new ObjectMessage( msid,me));
+			SendMsg(new ObjectMessage( errorMsgId,me));
 			return base.HandleError (me);
 		}
 		
@@ -421,10 +421,10 @@ namespace ObdaZa
 			while (node.next != null && node.next.listener != listener) {
 				node = node.next;
 			}
-			MessageNodeBase tmpNode = node.next;
-			if (tmpNode != null) {
+			MessageNodeBase removed = node.next;
+			if (removed != null) {
 				node.next = node.next.next;
-				tmpNode = null;
+				removed = null;
 			} else {
 				Debug.LogError ("UnRegisterMessage Error: nodes is not exits this listener msgid= " + msgid);
 			}
@@ -438,16 +438,16 @@ namespace ObdaZa
 				return false;
 			}
 
-			MessageNodeBase tmp = nodeTrees [msg.msgID];
+			MessageNodeBase current = nodeTrees [msg.msgID];
 
 			do {
 				MessageException me = null;
 				try {
 					if (msg.isAsync) {
-						MessageDelegate<MessageBase> messagedelegate = new MessageDelegate<MessageBase> (tmp.listener.HandleMessage);
+						MessageDelegate<MessageBase> messagedelegate = new MessageDelegate<MessageBase> (current.listener.HandleMessage);
 						messagedelegate.BeginInvoke (msg, new AsyncCallback (AsyncHandleMsgCallBack), msg);
 					} else {
-						if (!tmp.listener.HandleMessage (msg)) {
+						if (!current.listener.HandleMessage (msg)) {
 							Debug.Log ("message false!");
 							throw new MessageException ();
 						}
@@ -466,21 +466,21 @@ namespace ObdaZa
 					case ErrorPriority.ignore:
 						break;
 					case ErrorPriority.warning:
-						me.errorentry.errornode = tmp;
+						me.errorentry.errornode = current;
 						HandleError (me);
 						break;
 					case ErrorPriority.exception:
-						me.errorentry.errornode = tmp;
+						me.errorentry.errornode = current;
 						return HandleError (me);
 					case ErrorPriority.system:
-						me.errorentry.errornode = tmp;
+						me.errorentry.errornode = current;
 						return HandleError (me);
 					}
 				}
 					     
-				tmp = tmp.next;
+				current = current.next;
 			}
-			while (tmp != null);
+			while (current != null);
 			return true;
 		}
 		#endregion
@@ -538,11 +538,11 @@ namespace ObdaZa
 		public virtual void init()
 		{
 			nodeTrees = new Dictionary<ushort, MessageNodeBase>();
-			GameObject ms=GameObject.Find("MessageSystem");
-			if (ms == null) {
-				ms = Instantiate (Resources.Load ("Prefabs/MessageSystem")) as GameObject;
+			GameObject messageSystem=GameObject.Find("MessageSystem");
+			if (messageSystem == null) {
+				messageSystem = Instantiate (Resources.Load ("Prefabs/MessageSystem")) as GameObject;
 			}
-			this.transform.parent=ms.transform;
+			this.transform.parent=messageSystem.transform;
 		}
 
 		public void RegisterMessage(IMessageListener listener, params ushort[] msgids)
@@ -615,10 +615,10 @@ namespace ObdaZa
 			while (node.next != null && node.next.listener != listener) {
 				node = node.next;
 			}
-			MessageNodeBase tmpNode = node.next;
-			if (tmpNode != null) {
+			MessageNodeBase removed = node.next;
+			if (removed != null) {
 				node.next = node.next.next;
-				tmpNode = null;
+				removed = null;
 			} else {
 				Debug.LogError("UnRegisterMessage Error: nodes is not exits this listener msgid= " + msgid);
 			}
@@ -631,7 +631,7 @@ namespace ObdaZa
 				return false;
 			}
 
-			MessageNodeBase tmp = nodeTrees[msg.msgID];
+			MessageNodeBase current = nodeTrees[msg.msgID];
 
 			do
 			{
@@ -639,7 +639,7 @@ namespace ObdaZa
 				MessageException me = null;
 				try{
 					if(msg.isAsync){
-						MessageNodeBase node = tmp;
+						MessageNodeBase node = current;
 						ThreadsHelper.StartThread(new IdWorker().nextId().ToString(),()=>{
 							bool result = node.listener.HandleMessage(msg);
 							if(!result && msg.errorPriority!=ErrorPriority.ignore)
@@ -660,7 +660,7 @@ namespace ObdaZa
 							}
 						},true);
 					}else{
-						if(!tmp.listener.HandleMessage(msg))
+						if(!current.listener.HandleMessage(msg))
 						{
 							Debug.Log("message false!");
 							throw new MessageException();
@@ -682,20 +682,20 @@ namespace ObdaZa
 					case ErrorPriority.ignore:
 						break;
 					case ErrorPriority.warning:
-						me.errorentry.errornode = tmp;
+						me.errorentry.errornode = current;
 						HandleError(me);
 						break;
 					case ErrorPriority.exception:
-						me.errorentry.errornode = tmp;
+						me.errorentry.errornode = current;
 						return HandleError(me);
 					case ErrorPriority.system:
-						me.errorentry.errornode = tmp;
+						me.errorentry.errornode = current;
 						return HandleError(me);
 					}
 				}
 
-				tmp = tmp.next;
-			}while(tmp!=null);
+				current = current.next;
+			}while(current!=null);
 
 			return true;
 		}

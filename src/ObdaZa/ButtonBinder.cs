@@ -72,7 +72,7 @@ namespace ObdaZa
         {
             if (target.interactable)
             {
-                SetValue(isPressedBinding.MemberName, (object)true);
+                SetValue(isPressedBinding.MemberName, true);
             }
         }
 
@@ -80,7 +80,7 @@ namespace ObdaZa
         {
             if (target.interactable)
             {
-                SetValue(isPressedBinding.MemberName, (object)false);
+                SetValue(isPressedBinding.MemberName, false);
             }
         }
 

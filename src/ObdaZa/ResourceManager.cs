@@ -69,7 +69,7 @@ namespace ObdaZa
             for (ushort i = 0; i < keys.Count; i++)
             {
                 long key = keys[i];
-                ((TaskRunner) runnners[key]).ChangeState((byte)ResHandlerTranID.destory);
+                runnners[key].ChangeState((byte)ResHandlerTranID.destory);
                 
             }
 

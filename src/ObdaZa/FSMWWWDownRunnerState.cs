@@ -210,8 +210,7 @@ namespace ObdaZa
             }
             else
             {
-                StringMessage msg2 = new StringMessage(18034, task.CreatorID);
-                Singleton<DownloadManager>.Instance.SendMsg(msg2);
+                Singleton<DownloadManager>.Instance.SendMsg(new StringMessage(18034, task.CreatorID));
                 Singleton<DownloadManager>.Instance.UnRegisterDownloader(target.id);
 
             }

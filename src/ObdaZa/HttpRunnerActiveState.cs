@@ -22,8 +22,7 @@ namespace ObdaZa
 
         public override void CopyStateData(FSMStateBase state)
         {
-            ushort stid = state.ID;
-            switch (stid)
+            switch (state.ID)
             {
                 case (ushort)DownloaderStateID.save:
                     resumebroken = true;

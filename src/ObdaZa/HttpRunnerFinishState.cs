@@ -58,8 +58,7 @@ namespace ObdaZa
             }
             else
             {
-                StringMessage msg1 = new StringMessage((ushort) DownloadMSG.Msg_Down_Error_Self,task.CreatorID);
-                DownloadManager.Instance.SendMsg(msg1);
+                DownloadManager.Instance.SendMsg(new StringMessage((ushort) DownloadMSG.Msg_Down_Error_Self,task.CreatorID));
                 DownloadManager.Instance.UnRegisterDownloader(target.id);
             }
         }

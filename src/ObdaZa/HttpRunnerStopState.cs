@@ -21,9 +21,7 @@ namespace ObdaZa
 
         public override void CopyStateData(FSMStateBase state)
         {
-            ushort stid = state.ID;
-
-            switch (stid)
+            switch (state.ID)
             {
                 case (ushort)DownloaderStateID.active:
                     target.request.Abort();

@@ -43,9 +43,7 @@ namespace ObdaZa
                         }
                         else
                         {
-                            ObjectMessage msg = new ObjectMessage((ushort)DownloadMSG.Msg_Down_Single_Try, target.task);
-
-                            target.SendMsg(msg);
+                            target.SendMsg(new ObjectMessage((ushort)DownloadMSG.Msg_Down_Single_Try, target.task));
                             target.quickGetHttpRes(target.task.url, onProgress, onDownloadFinish);
                         }
                     }
@@ -77,7 +75,7 @@ namespace ObdaZa
                     target.ChangeState(DownloaderTranID.downfinish);
                 };
 
-                target.saveFile(target.task.data, (int)target.task.data.Length, Config.RESCACHE_PATH + "streamdata/" + target.task.CreatorID+"/"+target.task.resinfoname, callback);
+                target.saveFile(target.task.data, target.task.data.Length, Config.RESCACHE_PATH + "streamdata/" + target.task.CreatorID+"/"+target.task.resinfoname, callback);
 
             }
             else

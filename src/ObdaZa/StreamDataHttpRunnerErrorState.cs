@@ -20,14 +20,11 @@ namespace ObdaZa
 
         public override void CopyStateData(FSMStateBase state)
         {
-            ushort stid = state.ID;
-
-            switch (stid)
+            switch (state.ID)
             {
 
                 case ((int)DownloaderStateID.active):
-                    var se = (state as StreamDataHttpRunnerActiveState);
-                    target = se.target;
+                    target = (state as StreamDataHttpRunnerActiveState).target;
                     break;
 
                 default:

@@ -83,8 +83,7 @@ namespace ObdaZa
 			StartCoroutine(_LoadSceneAsync());
 		}
 		IEnumerator _LoadSceneAsync(){
-			AsyncOperation asyop=	UnityEngine.SceneManagement.SceneManager.LoadSceneAsync (curScene.name,UnityEngine.SceneManagement.LoadSceneMode.Additive);
-			yield return asyop;
+			yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync (curScene.name,UnityEngine.SceneManagement.LoadSceneMode.Additive);
 		}
 
 		public void ChangeScreenOrientation(){

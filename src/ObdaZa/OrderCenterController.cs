@@ -56,8 +56,7 @@ namespace ObdaZa
                 case 18024:
                     {
                         OrderBase order = (msg as ObjectMessage).value as OrderBase;
-                        OrderBase first = order;
-                        RegisterOrder(first);
+                        RegisterOrder(order);
                         // 分配任务
                         if (order.autoAssignTask)
                         {

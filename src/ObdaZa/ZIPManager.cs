@@ -275,8 +275,7 @@ namespace ObdaZa
             if (!Directory.Exists(p.outpath))
                 Directory.CreateDirectory(p.outpath);
 
-            ZipType type = p.type;
-            switch (type)
+            switch (p.type)
             {
                 case ZipType.lzma:
 
@@ -319,8 +318,7 @@ namespace ObdaZa
             // thread afterwards.
             try
             {
-                ZipType type = p.type;
-                switch (type)
+                switch (p.type)
                 {
                     case ZipType.lzma:
                         lzma.doDecompress7zip(p.inpath, p.outpath, p.progess, true, true, null, null);

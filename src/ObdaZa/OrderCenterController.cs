@@ -9,10 +9,10 @@ namespace ObdaZa
             msgids = new ushort[]
             {
                 18023,
-                18024,
+                ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER,
                 18025,
-                18026,
-                18027,
+                MessageDef.ORDER_ALL_RELEASE,
+                MessageDef.RESMODIFY_ORDER_FINISH,
             };
             RegisterSelf(this, msgids);
             ConvertInstance();
@@ -22,7 +22,7 @@ namespace ObdaZa
         {
             switch (msg.msgID)
             {
-                case 18026:
+                case MessageDef.ORDER_ALL_RELEASE:
                     {
                         OrderBase order = (msg as ObjectMessage).value as OrderBase;
                         OrderBase next = order.next;
@@ -37,7 +37,7 @@ namespace ObdaZa
                         }
                     }
                     break;
-                case 18027:
+                case MessageDef.RESMODIFY_ORDER_FINISH:
                     {
                         StringMessage smsg = msg as StringMessage;
                         // 强制结束一个正在进行的任务
@@ -53,7 +53,7 @@ namespace ObdaZa
                         SendMsg(DisPatchOrderMsg(order));
                     }
                     break;
-                case 18024:
+                case ToolMessageHelper.CREATE_FILE_DOWNLOAD_ORDER:
                     {
                         OrderBase order = (msg as ObjectMessage).value as OrderBase;
                         RegisterOrder(order);
@@ -83,10 +83,10 @@ namespace ObdaZa
                     msg = new ObjectMessage(18051, order);
                     break;
                 case OrderType.ResModifyOrder:
-                    msg = new ObjectMessage(18071, order);
+                    msg = new ObjectMessage(MessageDef.RESMODIFY_ORDER_HANDLE, order);
                     break;
                 case OrderType.ResLoadOrder:
-                    msg = new ObjectMessage(18061, order);
+                    msg = new ObjectMessage(MessageDef.RESLOAD_ORDER_HANDLE, order);
                     break;
                 case OrderType.none:
                     break;

@@ -275,7 +275,7 @@ namespace ObdaZa
 		public const ushort UPDATE_CONFIGDATA = 18086;
 
 		// Load orders (ResLoadOrderCtrl, 18000 block), laid out as StreamDownOrderCtrl's
-		// 18044-18053. OrderCenterController dispatches a ResLoadOrder on raw 18061, which is
+		// 18044-18053. OrderCenterController dispatches a ResLoadOrder on 18061, which is
 		// RESLOAD_ORDER_HANDLE.
 		public const ushort RESLOAD_ORDER_CREATE = 18054;
 		public const ushort RESLOAD_ORDER_START = 18055;
@@ -287,7 +287,7 @@ namespace ObdaZa
 		public const ushort RESLOAD_ORDER_UPDATE = 18062;
 
 		// Modify orders (ResModifyOrderCtrl), the same layout from 18064; OrderCenterController
-		// dispatches a ResModifyOrder on raw 18071, which is RESMODIFY_ORDER_HANDLE.
+		// dispatches a ResModifyOrder on 18071, which is RESMODIFY_ORDER_HANDLE.
 		public const ushort RESMODIFY_ORDER_CREATE = 18064;
 		public const ushort RESMODIFY_ORDER_START = 18065;
 		public const ushort RESMODIFY_ORDER_STOP = 18066;

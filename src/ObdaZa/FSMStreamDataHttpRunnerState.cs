@@ -73,7 +73,7 @@ namespace ObdaZa
         public override void DoEnter()
         {
             StreamDataTask task = target.task;
-            ObjectMessage msg = new ObjectMessage(3008, task);
+            ObjectMessage msg = new ObjectMessage((ushort)DownloadMSG.Msg_Down_Single_Finish, task);
             if (task.successful)
             {
                 if (task.next != null)

@@ -192,7 +192,7 @@ namespace ObdaZa
             WWWDownTask task = target.task;
             if (task.successful)
             {
-                ObjectMessage msg = new ObjectMessage(3008, target.task);
+                ObjectMessage msg = new ObjectMessage((ushort)DownloadMSG.Msg_Down_Single_Finish, target.task);
                 Debug.Log("successful");
                 if (task.next != null)
                 {
@@ -210,7 +210,7 @@ namespace ObdaZa
             }
             else
             {
-                Singleton<DownloadManager>.Instance.SendMsg(new StringMessage(18034, task.CreatorID));
+                Singleton<DownloadManager>.Instance.SendMsg(new StringMessage((ushort)DownloadMSG.Msg_Down_Error_Self, task.CreatorID));
                 Singleton<DownloadManager>.Instance.UnRegisterDownloader(target.id);
 
             }
@@ -374,7 +374,7 @@ namespace ObdaZa
             }
             else
             {
-                ObjectMessage msg = new ObjectMessage(3009, target.task);
+                ObjectMessage msg = new ObjectMessage((ushort)DownloadMSG.Msg_Down_Single_Error, target.task);
                 Singleton<DownloadManager>.Instance.SendMsg(msg);
             }
         }

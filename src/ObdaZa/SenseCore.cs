@@ -176,19 +176,19 @@ namespace ObdaZa
 			ushort errorMsgId = 0x0;
 			switch (me.errorentry.errormsg.getMessageID ()) {
 			case MessageID.DownMsg:
-				errorMsgId = 12009;
+				errorMsgId = (ushort)DownloadMSG.Msg_Down_Error;
 				break;
 			case MessageID.CenterMsg:
 				
 				break;
 			case MessageID.ResourceMsg:
-				errorMsgId = 12012;
+				errorMsgId = (ushort)ResourceMSG.Msg_Res_Error;
 				break;
 			case MessageID.NetMsg:
 				errorMsgId = 12013;
 				break;
 			case MessageID.DataMsg:
-				errorMsgId = 12007;
+				errorMsgId = (ushort)DataMSG.Msg_Data_Error;
 				break;
 			case MessageID.ApplicationMsg:
 				errorMsgId = 12006;

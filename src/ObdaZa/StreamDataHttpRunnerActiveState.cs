@@ -36,7 +36,7 @@ namespace ObdaZa
                 {
                     if (loaded)
                     {
-                        if (Config.getNetState() == 0)
+                        if (Config.getNetState() == NetState.NotReachable)
                         {
                             target.task.successful = true;
                             target.ChangeState(DownloaderTranID.downfinish);

@@ -116,18 +116,18 @@ namespace QuickUtils
                 List<string> fileList = new List<string>();
                 foreach (FileInfo file in directoryInfo.GetFiles(searchPattern, searchType))
                 {
-                    // fileRepeat stays true only when the path is not already in the list, which
+                    // isNewFile stays true only when the path is not already in the list, which
                     // is checked against every path gathered so far.
-                    bool fileRepeat = true;
+                    bool isNewFile = true;
                     foreach (string addedfile in fileList)
                     {
                         if (file.FullName.Equals(addedfile))
                         {
-                            fileRepeat = false;
+                            isNewFile = false;
                             break;
                         }
                     }
-                    if (fileRepeat) fileList.Add(file.FullName);
+                    if (isNewFile) fileList.Add(file.FullName);
                 }
                 // Extra patterns run against the same directory and depth as the first one, and
                 // their results are deduplicated the same way.
@@ -135,16 +135,16 @@ namespace QuickUtils
                 {
                     foreach (FileInfo file in directoryInfo.GetFiles(pattern, searchType))
                     {
-                        bool fileRepeat = true;
+                        bool isNewFile = true;
                         foreach (string addedfile in fileList)
                         {
                             if (file.FullName.Equals(addedfile))
                             {
-                                fileRepeat = false;
+                                isNewFile = false;
                                 break;
                             }
                         }
-                        if (fileRepeat) fileList.Add(file.FullName);
+                        if (isNewFile) fileList.Add(file.FullName);
                     }
                 }
                 return fileList.ToArray();

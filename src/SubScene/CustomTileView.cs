@@ -23,8 +23,8 @@ public class CustomTileView : TileViewCustom<CustomTileViewComponent, CustomTile
 		if (component != null) {
 			// Searches the whole Container, so every created tile's signal is hidden, not only the
 			// tiles bound to items.
-			var temps = Container.gameObject.GetComponentsInChildren<CustomTileViewComponent> ();
-			foreach (var t in temps) {
+			var tileComponents = Container.gameObject.GetComponentsInChildren<CustomTileViewComponent> ();
+			foreach (var t in tileComponents) {
 				t.SelectedSignal.SetActive (false);
 			}
 		}

@@ -32,14 +32,14 @@ namespace SubScene
 
             AssetPath = GetComponent<EzStoryboardPlayer>().Path.Trim();
 
-            var type1 = "file:///";
+            var urlPrefix = "file:///";
             if (AssetPath.Contains("jar:file:///"))
-                type1 = "";
+                urlPrefix = "";
 
             switch (type)
             {
                 case 0:
-                    WWW www = new WWW(type1 + AssetPath + "AllPageInfo.json");
+                    WWW www = new WWW(urlPrefix + AssetPath + "AllPageInfo.json");
                     // Spins until the request completes, so the call returns only after the file
                     // has been read.
                     do
@@ -64,7 +64,7 @@ namespace SubScene
                         if (File.Exists(Path.Combine(subDir.FullName, "project.sproj")))//----项目工程文件
                         {
                             // Each project folder's page.data holds one page's JSON.
-                            WWW www_PageInfo = new WWW(type1 + Path.Combine(subDir.FullName, "page.data"));
+                            WWW www_PageInfo = new WWW(urlPrefix + Path.Combine(subDir.FullName, "page.data"));
                             do
                             {
                             }

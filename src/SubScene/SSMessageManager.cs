@@ -114,24 +114,24 @@ namespace SubScene
         [CSharpCallLua]
         void CSharpCallLua(string name, string content = "")
         {
-            string CSharpCall = "";
+            string luaChunk = "";
             if (name == "UnkonwnEventName" || name == "ThrowErrorException")
             {
                 Debug.LogError(content);
                 // The chunk stores the escaped text as ErrorContent through _Global, then
                 // activates LuaBehavior_Error under the ErrorController object.
-                CSharpCall = @"_Global:SetData('ErrorContent','" + EscapeLuaString(content) + @"')CS.UnityEngine.GameObject.Find('ErrorController').transform:Find('LuaBehavior_Error').gameObject:SetActive(true)";
+                luaChunk = @"_Global:SetData('ErrorContent','" + EscapeLuaString(content) + @"')CS.UnityEngine.GameObject.Find('ErrorController').transform:Find('LuaBehavior_Error').gameObject:SetActive(true)";
             }
 
             // The environment is a table of the loader's own LuaEnv that falls back to its globals
             // (CS among them); _Global inside the chunk is the XLuaLoader instance.
-            LuaEnv lua_env1 = XLuaLoader.Instance.luaEnv;
-            LuaTable scriptEnv1 = lua_env1.NewTable();
-            LuaTable meta = lua_env1.NewTable();
-            meta.Set("__index", lua_env1.Global);
-            scriptEnv1.SetMetaTable(meta);
-            scriptEnv1.Set("_Global", XLuaLoader.Instance);
-            XLuaLoader.Instance.luaEnv.DoString(CSharpCall, "LuaBehaviour", scriptEnv1);
+            LuaEnv luaEnv = XLuaLoader.Instance.luaEnv;
+            LuaTable scriptEnv = luaEnv.NewTable();
+            LuaTable meta = luaEnv.NewTable();
+            meta.Set("__index", luaEnv.Global);
+            scriptEnv.SetMetaTable(meta);
+            scriptEnv.Set("_Global", XLuaLoader.Instance);
+            XLuaLoader.Instance.luaEnv.DoString(luaChunk, "LuaBehaviour", scriptEnv);
 
             Debug.Log("[CSharpCallLua] has called!");
         }

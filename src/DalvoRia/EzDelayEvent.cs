@@ -20,7 +20,7 @@ namespace DalvoRia
 		}
 
 		private bool delaying = false;
-		private float now = 0;
+		private float remaining = 0;
 
 		[SerializeField]
 		protected UnityEvent onEvent = new UnityEvent();
@@ -32,15 +32,15 @@ namespace DalvoRia
 		[ContextMenu("Resend")]
 		public void Resend()
 		{
-			now = delay;
+			remaining = delay;
 			delaying = true;
 		}
 
 		[ContextMenu("Send")]
 		public void Send()
 		{
-			if(now <= 0)
-				now = delay;
+			if(remaining <= 0)
+				remaining = delay;
 
 			delaying = true;
 		}
@@ -48,14 +48,14 @@ namespace DalvoRia
 		[ContextMenu("Cancel")]
 		public void Cancel()
 		{
-			now = delay;
+			remaining = delay;
 			delaying = false;
 		}
 
 		[ContextMenu("Invoke")]
 		public void Invoke()
 		{
-			now = delay;
+			remaining = delay;
 			delaying = false;
 
 			onEvent.Invoke();
@@ -65,10 +65,10 @@ namespace DalvoRia
 		{
 			if(delaying)
 			{
-				now -= Time.deltaTime;
-				if(now <= 0)
+				remaining -= Time.deltaTime;
+				if(remaining <= 0)
 				{
-					now = delay;
+					remaining = delay;
 					delaying = false;
 					onEvent.Invoke();
 				}

@@ -21,10 +21,10 @@ namespace EzStoryboard.Nodes
             {
                 return;
             }
-            var t = System.Type.GetType(name.GenericValue);
-            if (t != null)
+            var componentType = System.Type.GetType(name.GenericValue);
+            if (componentType != null)
             {
-                component.GenericValue = gameObject.GenericValue.AddComponent(t);
+                component.GenericValue = gameObject.GenericValue.AddComponent(componentType);
             }
         }
     }

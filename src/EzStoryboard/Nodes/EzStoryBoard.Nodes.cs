@@ -444,16 +444,16 @@ namespace EzStoryboard.Nodes
 	[StoryNode("UIText","UnityUI")]
 	public sealed class UITextNode : StoryNode
 	{
-		Text t;
+		Text uiText;
 		[NodeMember("GetUI",true)] public void GetUI () {
-			t = gameObject.GenericValue.GetComponent<Text> ();
+			uiText = gameObject.GenericValue.GetComponent<Text> ();
 		}
 
 		[NodeMember("UpdateUI",true)] public void UpdateUI () {
 			// Does nothing until GetUI has found a Text component; GetComponent yields null on
 			// objects without one.
-			if (t != null) {
-				t.text = text.GenericValue;
+			if (uiText != null) {
+				uiText.text = text.GenericValue;
 			}
 		}
 

@@ -18,10 +18,10 @@ namespace EzStoryboard.Nodes
             {
                 return;
             }
-            Component t = gameObject.GenericValue.GetComponent(name.GenericValue);
-            if (t != null)
+            Component component = gameObject.GenericValue.GetComponent(name.GenericValue);
+            if (component != null)
             {
-                Object.Destroy(t);
+                Object.Destroy(component);
             }
         }
     }

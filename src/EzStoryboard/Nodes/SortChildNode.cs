@@ -12,23 +12,23 @@ namespace EzStoryboard.Nodes
         [NodeMember("Parent GameObject", true)]
 		public NodeProperty<GameObject> parentGameObject = new NodeProperty<GameObject>((GameObject)null);
 
-		private int _SortNumber = 1;
+		private int sortDirection = 1;
 
 		public bool IncreasingSort
 		{
 			get
 			{
-				return (_SortNumber <= 0) ? false : true;
+				return (sortDirection <= 0) ? false : true;
 			}
 			set
 			{
 				if (value)
 				{
-					_SortNumber = 1;
+					sortDirection = 1;
 				}
 				else
 				{
-					_SortNumber = -1;
+					sortDirection = -1;
 				}
 			}
 		}
@@ -58,18 +58,18 @@ namespace EzStoryboard.Nodes
 
 		public int Comparison(Transform a, Transform b)
 		{
-			int num = System.Math.Min(a.name.Length, b.name.Length);
-			for (int i = 0; i < num; i++)
+			int commonLength = System.Math.Min(a.name.Length, b.name.Length);
+			for (int i = 0; i < commonLength; i++)
 			{
-				int spellByOneChar = GetSpellByOneChar(b.name[i]);
-				int spellByOneChar2 = GetSpellByOneChar(a.name[i]);
-				if (spellByOneChar > spellByOneChar2)
+				int bKey = GetSpellByOneChar(b.name[i]);
+				int aKey = GetSpellByOneChar(a.name[i]);
+				if (bKey > aKey)
 				{
-					return -_SortNumber;
+					return -sortDirection;
 				}
-				if (spellByOneChar2 > spellByOneChar)
+				if (aKey > bKey)
 				{
-					return _SortNumber;
+					return sortDirection;
 				}
 			}
 			return 0;
@@ -81,10 +81,10 @@ namespace EzStoryboard.Nodes
 			byte[] bytes = System.Text.Encoding.GetEncoding("GB2312").GetBytes(s);
 			if (bytes.Length > 1)
 			{
-				byte b = bytes[0];
-				byte b2 = bytes[1];
-				int num = (b << 8) + b2;
-				int[] array = new int[26]
+				byte highByte = bytes[0];
+				byte lowByte = bytes[1];
+				int gbCode = (highByte << 8) + lowByte;
+				int[] letterStartCodes = new int[26]
 				{
 					45217,
 					45253,
@@ -115,12 +115,12 @@ namespace EzStoryboard.Nodes
 				};
 				for (int i = 0; i < 26; i++)
 				{
-					int num2 = 55290;
+					int nextLetterStart = 55290;
 					if (i != 25)
 					{
-						num2 = array[i + 1];
+						nextLetterStart = letterStartCodes[i + 1];
 					}
-					if (array[i] <= num && num < num2)
+					if (letterStartCodes[i] <= gbCode && gbCode < nextLetterStart)
 					{
 						return i + 200;
 					}

@@ -5,19 +5,19 @@ namespace EzStoryboard.Nodes {
         [NodeMember("Finished")]
         public NodeEvent onFinished = new NodeEvent();
 
-        private bool a = false;
-        private bool b = false;
+        private bool aReceived = false;
+        private bool bReceived = false;
 
         [NodeMember("A")]
         public void A()
         {
-            if (a)
+            if (aReceived)
             {
                 return;
             }
-            a = true;
+            aReceived = true;
 
-            if (a && b)
+            if (aReceived && bReceived)
             {
                 onFinished.Send();
             }
@@ -26,13 +26,13 @@ namespace EzStoryboard.Nodes {
         [NodeMember("B")]
         public void B()
         {
-            if (b)
+            if (bReceived)
             {
                 return;
             }
-            b = true;
+            bReceived = true;
 
-            if (a && b)
+            if (aReceived && bReceived)
             {
                 onFinished.Send();
             }
@@ -41,8 +41,8 @@ namespace EzStoryboard.Nodes {
         [NodeMember("Reset")]
         public void Reset()
         {
-            a = false;
-            b = false;
+            aReceived = false;
+            bReceived = false;
         }
     }
 }

@@ -229,7 +229,7 @@ namespace EzStoryboard.Player
 	  	// properties, links.
 	  	JSONNode root = JSONNode.Parse(qscJSON);
 
-	  	Type api = typeof(EzStoryboard.StoryNode.ActionDelegate);
+	  	Type actionDelegateType = typeof(EzStoryboard.StoryNode.ActionDelegate);
 
 	  	Dictionary<string, StoryNode.NodeAction> connectable = new Dictionary<string, StoryNode.NodeAction>();
 	  	Dictionary<string, StoryNode.INodeResource> sources = new Dictionary<string, StoryNode.INodeResource>();
@@ -265,7 +265,7 @@ namespace EzStoryboard.Player
 			    	{
 			    		StoryNode.NodeAction action =
 			    		new StoryNode.NodeAction(
-			    			Delegate.CreateDelegate(api, storyNode, method, false)
+			    			Delegate.CreateDelegate(actionDelegateType, storyNode, method, false)
 			    			as EzStoryboard.StoryNode.ActionDelegate
 			    		);
 					    

@@ -31,7 +31,7 @@ namespace SceneStudio
 
             // The active render texture is saved and restored because ReadPixels reads from
             // whichever one is active.
-            var delegateActive = RenderTexture.active;
+            var previousActive = RenderTexture.active;
 
             var temp = RenderTexture.GetTemporary(src.width, src.height, 0, RenderTextureFormat.ARGB32);
 
@@ -41,7 +41,7 @@ namespace SceneStudio
 
             tex2d.ReadPixels(new Rect(0, 0, src.width, src.height), 0, 0);
 
-            RenderTexture.active = delegateActive;
+            RenderTexture.active = previousActive;
 
             RenderTexture.ReleaseTemporary(temp);
 

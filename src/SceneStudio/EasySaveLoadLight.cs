@@ -18,10 +18,10 @@ namespace SceneStudio
 
         public override object Read(ES2Reader reader)
         {
-            GameObject load = new GameObject();
-            Light v = load.AddComponent<Light>();
-            Read(reader, v);
-            return v;
+            GameObject lightObject = new GameObject();
+            Light light = lightObject.AddComponent<Light>();
+            Read(reader, light);
+            return light;
         }
 
         /*复写构建方法*/
@@ -33,34 +33,34 @@ namespace SceneStudio
         public override void Read(ES2Reader reader, object obj)
         {
             bool commonParentTag;
-            Light c = (Light)obj;
+            Light light = (Light)obj;
             // The leading flag is consumed to keep the stream aligned, and Write always stores
             // false here.
             commonParentTag = reader.Read<bool> ();
-            c.bounceIntensity = reader.Read<float> ();
-            c.color = reader.Read<Color>();
-            c.colorTemperature = reader.Read<float> ();
+            light.bounceIntensity = reader.Read<float> ();
+            light.color = reader.Read<Color>();
+            light.colorTemperature = reader.Read<float> ();
             // The cookie is read only when the flag is true, matching Write, which stores it only
             // for a non-null cookie.
             if(reader.Read<bool> ()){
-                c.cookie = reader.Read<Texture>();
+                light.cookie = reader.Read<Texture>();
             }
-            c.cookieSize = reader.Read<float> ();
-            c.cullingMask = reader.Read<int> ();
-            c.intensity = reader.Read<float> ();
-            c.range = reader.Read<float> ();
+            light.cookieSize = reader.Read<float> ();
+            light.cullingMask = reader.Read<int> ();
+            light.intensity = reader.Read<float> ();
+            light.range = reader.Read<float> ();
             // Enums are rebuilt from their stored ints, so these casts must match the ones in
             // Write.
-            c.renderMode = (LightRenderMode)reader.Read<int> ();
-            c.shadowBias = reader.Read<float> ();
-            c.shadowCustomResolution = reader.Read<int> ();
-            c.shadowNearPlane = reader.Read<float> ();
-            c.shadowNormalBias = reader.Read<float> ();
-            c.shadowResolution = (UnityEngine.Rendering.LightShadowResolution)reader.Read<int> ();
-            c.shadows = (LightShadows)reader.Read<int> ();
-            c.shadowStrength = reader.Read<float> ();
-            c.spotAngle = reader.Read<float> ();
-            c.type = (LightType)reader.Read<int> ();
+            light.renderMode = (LightRenderMode)reader.Read<int> ();
+            light.shadowBias = reader.Read<float> ();
+            light.shadowCustomResolution = reader.Read<int> ();
+            light.shadowNearPlane = reader.Read<float> ();
+            light.shadowNormalBias = reader.Read<float> ();
+            light.shadowResolution = (UnityEngine.Rendering.LightShadowResolution)reader.Read<int> ();
+            light.shadows = (LightShadows)reader.Read<int> ();
+            light.shadowStrength = reader.Read<float> ();
+            light.spotAngle = reader.Read<float> ();
+            light.type = (LightType)reader.Read<int> ();
 
         }
 
@@ -71,33 +71,33 @@ namespace SceneStudio
         /// <param name="writer"></param>
         public override void Write(object data, ES2Writer writer)
         {
-            Light c = (Light)data;
+            Light light = (Light)data;
             // Always false, and Read consumes it as its first value.
             writer.Write<bool> (false); 
-            writer.Write<float> (c.bounceIntensity);
-            writer.Write<Color>(c.color);
-            writer.Write<float> (c.colorTemperature);
+            writer.Write<float> (light.bounceIntensity);
+            writer.Write<Color>(light.color);
+            writer.Write<float> (light.colorTemperature);
             // A light with a cookie stores true followed by the texture, and one without stores
             // only false. cookieSize follows in both cases.
-            bool t = (c.cookie != null);
-            writer.Write<bool> (t);
-            if(t){
-                writer.Write<Texture> (c.cookie);
+            bool hasCookie = (light.cookie != null);
+            writer.Write<bool> (hasCookie);
+            if(hasCookie){
+                writer.Write<Texture> (light.cookie);
             }
-            writer.Write<float> (c.cookieSize);
-            writer.Write<int> (c.cullingMask);
-            writer.Write<float> (c.intensity);
-            writer.Write<float> (c.range);
-            writer.Write<int> ((int)c.renderMode);
-            writer.Write<float> (c.shadowBias);
-            writer.Write<int> (c.shadowCustomResolution);
-            writer.Write<float> (c.shadowNearPlane);
-            writer.Write<float> (c.shadowNormalBias);
-            writer.Write<int> ((int)c.shadowResolution);
-            writer.Write<int> ((int)c.shadows);
-            writer.Write<float> (c.shadowStrength);
-            writer.Write<float> (c.spotAngle);
-            writer.Write<int> ((int)c.type);
+            writer.Write<float> (light.cookieSize);
+            writer.Write<int> (light.cullingMask);
+            writer.Write<float> (light.intensity);
+            writer.Write<float> (light.range);
+            writer.Write<int> ((int)light.renderMode);
+            writer.Write<float> (light.shadowBias);
+            writer.Write<int> (light.shadowCustomResolution);
+            writer.Write<float> (light.shadowNearPlane);
+            writer.Write<float> (light.shadowNormalBias);
+            writer.Write<int> ((int)light.shadowResolution);
+            writer.Write<int> ((int)light.shadows);
+            writer.Write<float> (light.shadowStrength);
+            writer.Write<float> (light.spotAngle);
+            writer.Write<int> ((int)light.type);
         }
     }
 }

@@ -36,11 +36,11 @@ namespace SceneStudio
                 // Diffuse is only a starting shader, which the two-argument Read replaces with the
                 // saved shader name.
                 Shader s = Shader.Find("Diffuse");
-                Material load = new Material(s);
-                SceneStudioMaterial ssMaterial = new SceneStudioMaterial(load);
+                Material material = new Material(s);
+                SceneStudioMaterial ssMaterial = new SceneStudioMaterial(material);
                 // The Material itself is passed on, not the wrapper, because the two-argument Read
                 // casts its target to Material.
-                Read(reader, load);
+                Read(reader, material);
                 return ssMaterial;
             }
 
@@ -52,10 +52,10 @@ namespace SceneStudio
             /// <param name="obj"></param>
             public override void Read(ES2Reader reader, object obj)
             {
-                Material parent = (Material)obj;
+                Material material = (Material)obj;
                 // The shader is looked up by its saved name, so it must be available in the build
                 // at load time.
-                parent.shader = Shader.Find(reader.reader.ReadString());//Shader name
+                material.shader = Shader.Find(reader.reader.ReadString());//Shader name
                 // The number of sections that follow, which Write always stores as 3.
                 byte propertiesCount = reader.reader.ReadByte();//Property list size
                 for (int i = 0; i < propertiesCount; i++)
@@ -73,9 +73,9 @@ namespace SceneStudio
                                 string propertyName = reader.reader.ReadString();//Name of variable
                                 // Each texture entry is read as name, texture, offset and scale,
                                 // the same order Write uses.
-                                parent.SetTexture(propertyName, reader.Read<Texture2D>());
-                                parent.SetTextureOffset(propertyName, reader.Read<Vector2>());
-                                parent.SetTextureScale(propertyName, reader.Read<Vector2>());
+                                material.SetTexture(propertyName, reader.Read<Texture2D>());
+                                material.SetTextureOffset(propertyName, reader.Read<Vector2>());
+                                material.SetTextureScale(propertyName, reader.Read<Vector2>());
                             }
                             continue;
                         case 1:
@@ -86,7 +86,7 @@ namespace SceneStudio
                             for (int n = 0; n < ColorCount; n++)
                             {
                                 string propertyName = reader.reader.ReadString();//Name of variable
-                                parent.SetColor(propertyName, reader.Read<Color>());
+                                material.SetColor(propertyName, reader.Read<Color>());
                             }
                             continue;
                         case 2:
@@ -96,7 +96,7 @@ namespace SceneStudio
                             for (int n = 0; n < FloatCount; n++)
                             {
                                 string propertyName = reader.reader.ReadString();//Name of variable
-                                parent.SetFloat(propertyName, reader.Read<float>());
+                                material.SetFloat(propertyName, reader.Read<float>());
                             }
                             continue;
                     }
@@ -111,8 +111,8 @@ namespace SceneStudio
             public override void Write(object data, ES2Writer writer)
             {
                 // Only the wrapped material is saved, since the wrapper holds nothing else.
-                Material parent = ((SceneStudioMaterial)data).material;
-                writer.Write<string>(parent.shader.name);//Shader name
+                Material material = ((SceneStudioMaterial)data).material;
+                writer.Write<string>(material.shader.name);//Shader name
                 // This count matches the three sections written below and the three cases Read
                 // handles.
                 writer.Write<byte>(3);//Property list size	
@@ -131,33 +131,33 @@ namespace SceneStudio
                     "_ParallaxMap",
                 };
 
-                List<string> TexturePropertyNameTemp = new List<string>();
-                List<Texture2D> textureTemp = new List<Texture2D>();
+                List<string> savedTextureNames = new List<string>();
+                List<Texture2D> savedTextures = new List<Texture2D>();
                 for (int i = 0; i < TexturePropertyName.Length; i++)
                 {
 
-                    if (parent.HasProperty(TexturePropertyName[i]))
+                    if (material.HasProperty(TexturePropertyName[i]))
                     {
                         // The as cast yields null for other texture kinds such as render textures,
                         // so those slots are skipped like empty ones.
-                        Texture2D texture = (parent.GetTexture(TexturePropertyName[i]) as Texture2D);
+                        Texture2D texture = (material.GetTexture(TexturePropertyName[i]) as Texture2D);
                         if (texture != null)
                         {
-                            TexturePropertyNameTemp.Add(TexturePropertyName[i]);
-                            textureTemp.Add(parent.GetTexture(TexturePropertyName[i]) as Texture2D);
+                            savedTextureNames.Add(TexturePropertyName[i]);
+                            savedTextures.Add(material.GetTexture(TexturePropertyName[i]) as Texture2D);
                         }
                     }
                 }
 
                 // A material whose _MainTex holds a texture, with its other listed slots empty or
                 // missing, writes 1 and then _MainTex, the texture, its offset and its scale.
-                writer.Write<int>(textureTemp.Count);//Property list size	
-                for (int i = 0; i < textureTemp.Count; i++)
+                writer.Write<int>(savedTextures.Count);//Property list size	
+                for (int i = 0; i < savedTextures.Count; i++)
                 {
-                    writer.Write<string>(TexturePropertyNameTemp[i]);//Name of variable
-                    writer.Write<Texture2D>(textureTemp[i]);//value
-                    writer.Write<Vector2>(parent.GetTextureOffset(TexturePropertyNameTemp[i]));
-                    writer.Write<Vector2>(parent.GetTextureScale(TexturePropertyNameTemp[i]));
+                    writer.Write<string>(savedTextureNames[i]);//Name of variable
+                    writer.Write<Texture2D>(savedTextures[i]);//value
+                    writer.Write<Vector2>(material.GetTextureOffset(savedTextureNames[i]));
+                    writer.Write<Vector2>(material.GetTextureScale(savedTextureNames[i]));
                 }
 
                 //颜色属性
@@ -166,26 +166,26 @@ namespace SceneStudio
                     "_Color",
                     "_EmissionColor"
                 };
-                List<string> ColorPropertyNameTemp = new List<string>();
-                List<Color> colorTemp = new List<Color>();
+                List<string> savedColorNames = new List<string>();
+                List<Color> savedColors = new List<Color>();
                 for (int i = 0; i < ColorPropertyName.Length; i++)
                 {
                     // Colors are written whenever the property exists, with no check on the value,
                     // and floats below follow the same rule.
-                    if (parent.HasProperty(ColorPropertyName[i]))
+                    if (material.HasProperty(ColorPropertyName[i]))
                     {
-                        ColorPropertyNameTemp.Add(ColorPropertyName[i]);
-                        colorTemp.Add(parent.GetColor(ColorPropertyName[i]));
+                        savedColorNames.Add(ColorPropertyName[i]);
+                        savedColors.Add(material.GetColor(ColorPropertyName[i]));
                     }
                 }
 
                 // A material with both _Color and _EmissionColor writes 2, followed by two name
                 // and color pairs.
-                writer.Write<int>(colorTemp.Count);//Property list size	
-                for (int i = 0; i < colorTemp.Count; i++)
+                writer.Write<int>(savedColors.Count);//Property list size	
+                for (int i = 0; i < savedColors.Count; i++)
                 {
-                    writer.Write<string>(ColorPropertyNameTemp[i]);//Name of variable
-                    writer.Write<Color>(colorTemp[i]);//value
+                    writer.Write<string>(savedColorNames[i]);//Name of variable
+                    writer.Write<Color>(savedColors[i]);//value
                 }
 
                 //浮点属性
@@ -210,24 +210,24 @@ namespace SceneStudio
                 };
                 // Names and values are gathered into parallel lists so the count can be written
                 // before the entries.
-                List<string> FloatPropertyNameTemp = new List<string>();
-                List<float> floatTemp = new List<float>();
+                List<string> savedFloatNames = new List<string>();
+                List<float> savedFloats = new List<float>();
                 for (int i = 0; i < FloatPropertyName.Length; i++)
                 {
-                    if (parent.HasProperty(FloatPropertyName[i]))
+                    if (material.HasProperty(FloatPropertyName[i]))
                     {
-                        FloatPropertyNameTemp.Add(FloatPropertyName[i]);
-                        floatTemp.Add(parent.GetFloat(FloatPropertyName[i]));
+                        savedFloatNames.Add(FloatPropertyName[i]);
+                        savedFloats.Add(material.GetFloat(FloatPropertyName[i]));
                     }
                 }
 
-                writer.Write<int>(floatTemp.Count);//Property list size	
-                for (int i = 0; i < floatTemp.Count; i++)
+                writer.Write<int>(savedFloats.Count);//Property list size	
+                for (int i = 0; i < savedFloats.Count; i++)
                 {
 
-                    writer.Write<string>(FloatPropertyNameTemp[i]);//Name of variable
+                    writer.Write<string>(savedFloatNames[i]);//Name of variable
                     // The float pairs end the stream and are what Read's case 2 consumes.
-                    writer.Write<float>(floatTemp[i]);//value
+                    writer.Write<float>(savedFloats[i]);//value
                 }
 
             }

@@ -127,10 +127,10 @@ namespace SceneStudio
                     writer.Write(obj.activeSelf);
 
                     // 记录父级
-                    bool isSWP = transform.parent == target.transform;
-                    writer.Write(isSWP);
+                    bool isRootChild = transform.parent == target.transform;
+                    writer.Write(isRootChild);
 
-                    if (!isSWP)
+                    if (!isRootChild)
                     {
                         writer.Write(transform.parent.GetComponent<ObjectData>().ID);
                         writer.Write(transform.GetSiblingIndex());
@@ -362,9 +362,9 @@ namespace SceneStudio
                     writer.Write(obj.activeSelf);
 
                     // 记录父级
-                    bool isSWP = transform.parent == target.transform;
-                    writer.Write(isSWP);
-                    if (!isSWP)
+                    bool isRootChild = transform.parent == target.transform;
+                    writer.Write(isRootChild);
+                    if (!isRootChild)
                     {
                         writer.Write(transform.parent.GetComponent<ObjectData>().ID);
                         writer.Write(transform.GetSiblingIndex());

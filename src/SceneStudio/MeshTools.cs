@@ -22,12 +22,12 @@ namespace SceneStudio
 
             Vector3 offset = new Vector3(maxX + minX, maxY + minY, maxZ + minZ) / 2;
 
-            Vector3 v = new Vector3(maxX - minX, maxY - minY, maxZ - minZ) / 2;
-            v *= 2;
-            float someScale = Mathf.Max(v.x / size.x, v.y / size.y, v.z / size.z);
+            Vector3 boundsSize = new Vector3(maxX - minX, maxY - minY, maxZ - minZ) / 2;
+            boundsSize *= 2;
+            float fitScale = Mathf.Max(boundsSize.x / size.x, boundsSize.y / size.y, boundsSize.z / size.z);
 
-            targets.localScale /= someScale;
-            targets.position -= (offset - targets.position) / someScale + targets.position - position;
+            targets.localScale /= fitScale;
+            targets.position -= (offset - targets.position) / fitScale + targets.position - position;
         }
 
 

@@ -152,9 +152,9 @@ namespace SceneStudio
                 animationClipCurveDatas.Clear();
                 data.curves.ForEach(x =>
                 {
-                    var clip = new AnimationClipCurveData_1();
-                    clip.SetAnimationCurveData(x);
-                    animationClipCurveDatas.Add(clip);
+                    var curveData = new AnimationClipCurveData_1();
+                    curveData.SetAnimationCurveData(x);
+                    animationClipCurveDatas.Add(curveData);
                 });
 
             }
@@ -202,9 +202,9 @@ namespace SceneStudio
                 keys.Clear();
                 data.keys.ForEach(x =>
                 {
-                    var clip = new KeyframeData_1();
-                    clip.SetKeyframeData(x);
-                    keys.Add(clip);
+                    var keyframe = new KeyframeData_1();
+                    keyframe.SetKeyframeData(x);
+                    keys.Add(keyframe);
                 });
 
                 postWrapMode = data.postWrapMode;

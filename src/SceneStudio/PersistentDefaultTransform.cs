@@ -48,7 +48,7 @@ namespace SceneStudio
             if (string.IsNullOrEmpty(filePath)) { return; }
             List<DefaultTransformData> list = Singleton<ComponentManager<DefaultTransformData>>.Instance.SelectAll(true);
 
-            DefaultTransformsPersistenceData persistableMaterial = new DefaultTransformsPersistenceData
+            DefaultTransformsPersistenceData persistenceData = new DefaultTransformsPersistenceData
             {
                 version = "1.0",
                 DefaultTransformsData = list.Select(o =>
@@ -58,9 +58,9 @@ namespace SceneStudio
                 }).ToList()
 
             };
-            File.WriteAllBytes(filePath, Encoding.UTF8.GetBytes(JsonUtility.ToJson(persistableMaterial)));
+            File.WriteAllBytes(filePath, Encoding.UTF8.GetBytes(JsonUtility.ToJson(persistenceData)));
 
-            Debug.Log("预设位置版本：" + persistableMaterial.version + "已保存");
+            Debug.Log("预设位置版本：" + persistenceData.version + "已保存");
 
         }
         public static void Load_1(string filePath, GameObject parent)
@@ -75,8 +75,8 @@ namespace SceneStudio
             Debug.Log("预设位置版本：" + data.version);
             data.DefaultTransformsData.ForEach(o =>
             {
-                var ol = parent.GetComponentsInChildren<ObjectData>(true).ToList();
-                ol.ForEach(h =>
+                var sceneObjects = parent.GetComponentsInChildren<ObjectData>(true).ToList();
+                sceneObjects.ForEach(h =>
                 {
                     if (h.ID == o.id)
                     {

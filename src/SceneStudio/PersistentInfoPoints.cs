@@ -56,16 +56,16 @@ namespace SceneStudio
             Debug.Log("加载 标记点文件 版本：" + data.version);
             data.pointsData.ForEach(o =>
             {
-                var ol = Singleton<SceneObjectsManager>.Instance.Objects.ToList();
-                ol.ForEach(h =>
+                var sceneObjects = Singleton<SceneObjectsManager>.Instance.Objects.ToList();
+                sceneObjects.ForEach(h =>
                 {
                     if (h.ID == o.id)
                     {
-                        PointData od = Singleton<ComponentManager<PointData>>.Instance.Add(h.gameObject);
-                            od.Description = o.description;
-                            od.ImagePath = o.image_path;
-                            od.AudioPath = o.audio_path;
-                            od.MoviePath = o.movie_path;
+                        PointData pointData = Singleton<ComponentManager<PointData>>.Instance.Add(h.gameObject);
+                            pointData.Description = o.description;
+                            pointData.ImagePath = o.image_path;
+                            pointData.AudioPath = o.audio_path;
+                            pointData.MoviePath = o.movie_path;
 
                     }
                 });
@@ -77,7 +77,7 @@ namespace SceneStudio
             if (string.IsNullOrEmpty(filePath)) { return; }
             List<PointData> list = Singleton<ComponentManager<PointData>>.Instance.SelectAll(true);
 
-            PointsPersistenceData_1 persistableMaterial = new PointsPersistenceData_1
+            PointsPersistenceData_1 persistenceData = new PointsPersistenceData_1
             {
                 version = "1.2",
                 pointsData = list.Select(o =>
@@ -96,8 +96,8 @@ namespace SceneStudio
                 }).ToList()
 
             };
-            File.WriteAllBytes(filePath, Encoding.UTF8.GetBytes(JsonUtility.ToJson(persistableMaterial)));
-            Debug.Log("标记点文件版本：" + persistableMaterial.version + "已保存");
+            File.WriteAllBytes(filePath, Encoding.UTF8.GetBytes(JsonUtility.ToJson(persistenceData)));
+            Debug.Log("标记点文件版本：" + persistenceData.version + "已保存");
         }
         #region 存储类
 

@@ -28,8 +28,8 @@ namespace SceneStudio
             byte[] data = Singleton<ReadByte>.Instance.GetBytes(filePath);
             string serialized = System.Text.Encoding.UTF8.GetString(data);
 
-            VersionData temp = JsonUtility.FromJson<VersionData>(serialized);
-            switch (temp.version)
+            VersionData versionData = JsonUtility.FromJson<VersionData>(serialized);
+            switch (versionData.version)
             {
                 case "1.2":
                     Load_1(serialized);

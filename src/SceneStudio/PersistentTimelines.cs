@@ -110,19 +110,19 @@ namespace SceneStudio
                         {
                             if (animation is TransformTweenAnimationDescription)
                             {
-                                var temp = animation as TransformTweenAnimationDescription;
-                                if (temp.Target == null)
+                                var description = animation as TransformTweenAnimationDescription;
+                                if (description.Target == null)
                                 {
                                     return true;
                                 }
 
-                                if ( temp.Target.GetComponent<DestroyedMark>() != null)
+                                if ( description.Target.GetComponent<DestroyedMark>() != null)
                                 {
                                     return false;
                                 }
 
                                 // 包含了被删除的父物体
-                                if (temp.Target.GetComponentsInParent<DestroyedMark>(true) != null && temp.Target.GetComponentsInParent<DestroyedMark>(true).Length != 0)
+                                if (description.Target.GetComponentsInParent<DestroyedMark>(true) != null && description.Target.GetComponentsInParent<DestroyedMark>(true).Length != 0)
                                 {
                                     return false;
                                 }
@@ -132,19 +132,19 @@ namespace SceneStudio
 
                             if (animation is ToggleActiveAnimationDescription)
                             {
-                                var temp = animation as ToggleActiveAnimationDescription;
-                                if (temp.Target == null)
+                                var description = animation as ToggleActiveAnimationDescription;
+                                if (description.Target == null)
                                 {
                                     return true;
                                 }
 
-                                if (temp.Target.GetComponent<DestroyedMark>() != null)
+                                if (description.Target.GetComponent<DestroyedMark>() != null)
                                 {
                                     return false;
                                 }
 
                                 // 包含了被删除的父物体
-                                if (temp.Target.GetComponentsInParent<DestroyedMark>(true) != null && temp.Target.GetComponentsInParent<DestroyedMark>(true).Length != 0)
+                                if (description.Target.GetComponentsInParent<DestroyedMark>(true) != null && description.Target.GetComponentsInParent<DestroyedMark>(true).Length != 0)
                                 {
                                     return false;
                                 }
@@ -154,19 +154,19 @@ namespace SceneStudio
 
                             if (animation is PlayBundleAnimationDescription)
                             {
-                                var temp = animation as PlayBundleAnimationDescription;
-                                if (temp.Target == null)
+                                var description = animation as PlayBundleAnimationDescription;
+                                if (description.Target == null)
                                 {
                                     return true;
                                 }
 
-                                if (temp.Target.GetComponent<DestroyedMark>() != null)
+                                if (description.Target.GetComponent<DestroyedMark>() != null)
                                 {
                                     return false;
                                 }
 
                                 // 包含了被删除的父物体
-                                if (temp.Target.GetComponentsInParent<DestroyedMark>(true) != null && temp.Target.GetComponentsInParent<DestroyedMark>(true).Length != 0)
+                                if (description.Target.GetComponentsInParent<DestroyedMark>(true) != null && description.Target.GetComponentsInParent<DestroyedMark>(true).Length != 0)
                                 {
                                     return false;
                                 }
@@ -186,24 +186,24 @@ namespace SceneStudio
                             // 将事件全部转换为保存数据格式
                             if (animation is TransformTweenAnimationDescription)
                             {
-                                var temp = animation as TransformTweenAnimationDescription;
+                                var description = animation as TransformTweenAnimationDescription;
                                 var transformTweenAnimationData = new TransformTweenAnimationData_1();
                                 transformTweenAnimationData.index = index++;
-                                transformTweenAnimationData.duration = temp.Duration;
-                                transformTweenAnimationData.position_x = temp.TargetPosition.x;
-                                transformTweenAnimationData.position_y = temp.TargetPosition.y;
-                                transformTweenAnimationData.position_z = temp.TargetPosition.z;
-                                transformTweenAnimationData.rotation_x = temp.TargetRotation.x;
-                                transformTweenAnimationData.rotation_y = temp.TargetRotation.y;
-                                transformTweenAnimationData.rotation_z = temp.TargetRotation.z;
-                                transformTweenAnimationData.scale_x = temp.TargetScale.x;
-                                transformTweenAnimationData.scale_y = temp.TargetScale.y;
-                                transformTweenAnimationData.scale_z = temp.TargetScale.z;
+                                transformTweenAnimationData.duration = description.Duration;
+                                transformTweenAnimationData.position_x = description.TargetPosition.x;
+                                transformTweenAnimationData.position_y = description.TargetPosition.y;
+                                transformTweenAnimationData.position_z = description.TargetPosition.z;
+                                transformTweenAnimationData.rotation_x = description.TargetRotation.x;
+                                transformTweenAnimationData.rotation_y = description.TargetRotation.y;
+                                transformTweenAnimationData.rotation_z = description.TargetRotation.z;
+                                transformTweenAnimationData.scale_x = description.TargetScale.x;
+                                transformTweenAnimationData.scale_y = description.TargetScale.y;
+                                transformTweenAnimationData.scale_z = description.TargetScale.z;
                                 transformTweenAnimationData.target_id = "";
-                                transformTweenAnimationData.type = (int)temp.TransformType;
-                                if (temp.Target != null)
+                                transformTweenAnimationData.type = (int)description.TransformType;
+                                if (description.Target != null)
                                 {
-                                    transformTweenAnimationData.target_id = temp.Target.GetComponent<ObjectData>().ID; ;
+                                    transformTweenAnimationData.target_id = description.Target.GetComponent<ObjectData>().ID; ;
                                 }
                                 frameData.transform_tween_animation_data_list.Add(transformTweenAnimationData);
                                 return;
@@ -211,69 +211,69 @@ namespace SceneStudio
 
                             if (animation is ToggleActiveAnimationDescription)
                             {
-                                var temp = animation as ToggleActiveAnimationDescription;
+                                var description = animation as ToggleActiveAnimationDescription;
                                 var toggleActiveAnimationData = new ToggleActiveAnimationData_1();
                                 toggleActiveAnimationData.index = index++;
                                 toggleActiveAnimationData.target = "";
-                                if (temp.Target != null)
+                                if (description.Target != null)
                                 {
-                                    toggleActiveAnimationData.target = temp.Target.GetComponent<ObjectData>().ID;
+                                    toggleActiveAnimationData.target = description.Target.GetComponent<ObjectData>().ID;
                                 }
-                                toggleActiveAnimationData.active = temp.Active;
+                                toggleActiveAnimationData.active = description.Active;
                                 frameData.toggle_active_animation_data_list.Add(toggleActiveAnimationData);
                                 return;
                             }
 
                             if (animation is PlayAudioAnimationDescription)
                             {
-                                var temp = animation as PlayAudioAnimationDescription;
+                                var description = animation as PlayAudioAnimationDescription;
                                 var audioAnimationData = new PlayAudioAnimationData_1();
                                 audioAnimationData.index = index++;
-                                audioAnimationData.path = temp.Path;
-                                audioAnimationData.loop = temp.Loop;
-                                audioAnimationData.duration = temp.Duration;
+                                audioAnimationData.path = description.Path;
+                                audioAnimationData.loop = description.Loop;
+                                audioAnimationData.duration = description.Duration;
                                 frameData.play_audio_animation_data_list.Add(audioAnimationData);
                                 return;
                             }
 
                             if (animation is PlayVideoAnimationDescription)
                             {
-                                var temp = animation as PlayVideoAnimationDescription;
+                                var description = animation as PlayVideoAnimationDescription;
                                 var videoAnimationData = new PlayVideoAnimationData_1();
                                 videoAnimationData.index = index++;
-                                videoAnimationData.path = temp.Path;
-                                videoAnimationData.loop = temp.Loop;
-                                videoAnimationData.duration = temp.Duration;
+                                videoAnimationData.path = description.Path;
+                                videoAnimationData.loop = description.Loop;
+                                videoAnimationData.duration = description.Duration;
                                 frameData.play_video_animation_data_list.Add(videoAnimationData);
                                 return;
                             }
 
                             if (animation is PlayContextAnimationDescription)
                             {
-                                var temp = animation as PlayContextAnimationDescription;
+                                var description = animation as PlayContextAnimationDescription;
                                 var contextAnimationData = new PlayContextAnimationData_1();
                                 contextAnimationData.index = index++;
-                                contextAnimationData.text = temp.Text;
-                                contextAnimationData.duration = temp.Duration;
+                                contextAnimationData.text = description.Text;
+                                contextAnimationData.duration = description.Duration;
                                 frameData.play_context_animation_data_list.Add(contextAnimationData);
                                 return;
                             }
 
                             if (animation is PlayBundleAnimationDescription)
                             {
-                                var temp = animation as PlayBundleAnimationDescription;
+                                var description = animation as PlayBundleAnimationDescription;
                                 var playBundleAnimationData = new PlayBundleAnimationData_1();
                                 playBundleAnimationData.index = index++;
                                 playBundleAnimationData.target = "";
-                                if (temp.Target != null)
+                                if (description.Target != null)
                                 {
-                                    playBundleAnimationData.target = temp.Target.ID;
+                                    playBundleAnimationData.target = description.Target.ID;
                                 }
-                                playBundleAnimationData.totalTime = temp.TotalTime;
-                                playBundleAnimationData.delayTime = temp.DelayTime;
-                                playBundleAnimationData.startTime = temp.StartTime;
-                                playBundleAnimationData.speed = temp.Speed;
-                                playBundleAnimationData.durationTime = temp.DurationTime;
+                                playBundleAnimationData.totalTime = description.TotalTime;
+                                playBundleAnimationData.delayTime = description.DelayTime;
+                                playBundleAnimationData.startTime = description.StartTime;
+                                playBundleAnimationData.speed = description.Speed;
+                                playBundleAnimationData.durationTime = description.DurationTime;
                                 frameData.play_bundle_animation_data_list.Add(playBundleAnimationData);
                                 return;
                             }
@@ -305,13 +305,13 @@ namespace SceneStudio
                 stepItem.Recorder.Recorders.ToList().ForEach(recorder =>
                 {
                     var id = recorder.Transform.GetComponent<ObjectData>().ID;
-                    var transform = step.transforms.FirstOrDefault(o => o.id == id);
-                    if (transform != null)
+                    var recorderData = step.transforms.FirstOrDefault(o => o.id == id);
+                    if (recorderData != null)
                     {
-                        recorder.LocalPosition = new Vector3(transform.local_position_x, transform.local_position_y, transform.local_position_z);
-                        recorder.LocalRotation = new Quaternion(transform.local_rotation_x, transform.local_rotation_y, transform.local_rotation_z, transform.local_rotation_w);
-                        recorder.LocalScale = new Vector3(transform.local_scale_x, transform.local_scale_y, transform.local_scale_z);
-                        recorder.Active = transform.active;
+                        recorder.LocalPosition = new Vector3(recorderData.local_position_x, recorderData.local_position_y, recorderData.local_position_z);
+                        recorder.LocalRotation = new Quaternion(recorderData.local_rotation_x, recorderData.local_rotation_y, recorderData.local_rotation_z, recorderData.local_rotation_w);
+                        recorder.LocalScale = new Vector3(recorderData.local_scale_x, recorderData.local_scale_y, recorderData.local_scale_z);
+                        recorder.Active = recorderData.active;
                     }
                 });
                 step.groups.ForEach(group =>

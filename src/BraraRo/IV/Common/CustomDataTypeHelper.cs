@@ -98,9 +98,9 @@ namespace BraraRo.IV.Common
         /// <returns></returns>
         static public ICustomField GetCustomField(int id)
         {
-            IDataTypeDescription field;
-            if (TypeDic.TryGetValue(id, out field))
-                return field.GetCustomField();
+            IDataTypeDescription typeDescription;
+            if (TypeDic.TryGetValue(id, out typeDescription))
+                return typeDescription.GetCustomField();
             Debug.LogWarning("Not exist type name");
             return null;
         }
@@ -124,9 +124,9 @@ namespace BraraRo.IV.Common
         /// <returns></returns>
         static public ICustomFieldTemplate GetCustomFieldTemplate(int id)
         {
-            IDataTypeDescription field;
-            if (TypeDic.TryGetValue(id, out field))
-                return field.GetCustomFieldTemplate();
+            IDataTypeDescription typeDescription;
+            if (TypeDic.TryGetValue(id, out typeDescription))
+                return typeDescription.GetCustomFieldTemplate();
             Debug.LogWarning("Not exist type name");
             return null;
         }

@@ -136,17 +136,17 @@ namespace BraraRo.IV.ResourceTree
             }
             else if (guid == Guid.Empty && name != null)
             {
-                List<Guid> path = new List<Guid>();
+                List<Guid> visitedGuids = new List<Guid>();
                 Func<INode, INode> recursive = null;
                 recursive = (funcnode) =>
                 {
-                    if (path.Contains(funcnode.Guid))
+                    if (visitedGuids.Contains(funcnode.Guid))
                     {
                         return null;
                     }
                     else
                     {
-                        path.Add(funcnode.Guid);
+                        visitedGuids.Add(funcnode.Guid);
                     }
 
                     if (!(funcnode is ContainerNode))

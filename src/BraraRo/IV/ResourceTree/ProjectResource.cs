@@ -24,9 +24,9 @@ namespace BraraRo.IV.ResourceTree
         }
         public override void Unload()
         {
-            Action<INode> delete_action = null;
+            Action<INode> unloadAction = null;
             List<Guid> guidList = new List<Guid>();
-            delete_action = (inode) =>
+            unloadAction = (inode) =>
             {
                 if (inode == null) return;
                 if (guidList.Contains(inode.Guid)) return;
@@ -41,10 +41,10 @@ namespace BraraRo.IV.ResourceTree
                 }
                 else
                 {
-                    (inode as ContainerNode).Nodes.ForEach(delete_action);
+                    (inode as ContainerNode).Nodes.ForEach(unloadAction);
                 }
             };
-            delete_action(resources);
+            unloadAction(resources);
 
 
             projectdata.Clear();
@@ -252,8 +252,8 @@ namespace BraraRo.IV.ResourceTree
                     {
                         if (node.Nodes[i] is ContainerNode)
                         {
-                            ContainerNode node1 = getParent.Invoke(node.Nodes[i] as ContainerNode);
-                            if (node1 != null) return node1;
+                            ContainerNode parent = getParent.Invoke(node.Nodes[i] as ContainerNode);
+                            if (parent != null) return parent;
                         }
                     }
                     return null;

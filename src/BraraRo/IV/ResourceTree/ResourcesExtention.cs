@@ -238,24 +238,24 @@ namespace BraraRo.IV.ResourceTree {
             // Same walk as the other overloads, but the match is by name rather than by reference.
             List<System.Guid> guidList = new List<System.Guid>();
             System.Func<ContainerNode, CustomDataTemplateResource> search = null;
-            search = (Node) => {
-                if(guidList.Contains(Node.Guid) && !duplicatedSearch) {
+            search = (node) => {
+                if(guidList.Contains(node.Guid) && !duplicatedSearch) {
                     return null;
                 }
 
-                guidList.Add(Node.Guid);
+                guidList.Add(node.Guid);
 
-                if(Node.Nodes != null) {
-                    for(int i = 0; i < Node.Nodes.Count; ++i) {
+                if(node.Nodes != null) {
+                    for(int i = 0; i < node.Nodes.Count; ++i) {
                         // Two different template objects with equal Name values are treated as the
                         // same resource. customdatatemplate.Name is read only when a
                         // CustomDataTemplateResource child is met, so a null argument fails only
                         // at that point.
-                        if(Node.Nodes[i] != null && Node.Nodes[i] is CustomDataTemplateResource && (Node.Nodes[i] as CustomDataTemplateResource).Name == customdatatemplate.Name) {
-                            return Node.Nodes[i] as CustomDataTemplateResource;
+                        if(node.Nodes[i] != null && node.Nodes[i] is CustomDataTemplateResource && (node.Nodes[i] as CustomDataTemplateResource).Name == customdatatemplate.Name) {
+                            return node.Nodes[i] as CustomDataTemplateResource;
                         }
-						if(Node.Nodes[i] is ContainerNode) {
-							CustomDataTemplateResource res = search(Node.Nodes[i] as ContainerNode);
+						if(node.Nodes[i] is ContainerNode) {
+							CustomDataTemplateResource res = search(node.Nodes[i] as ContainerNode);
 							if(res != null) {
 								return res;
 							}

@@ -23,18 +23,18 @@ namespace BraraRo.IV.ResourceTree.IO
                 var fieldValue = ReadUntypedValue(reader, fieldTypeName, root, null);
                 if (fieldType == CustomFieldType.Common)
                 {
-                    var fieldDine = CustomDataTypeHelper.GetCustomFieldTemplate(fieldTypeName);
-                    fieldDine.Description = fieldDescription;
-                    fieldDine.Define.Name = fieldName;
-                    fieldDine.Define.Value = fieldValue;
-                    resource.CustomDataTemplate.Defines.Add(fieldDine);
+                    var fieldTemplate = CustomDataTypeHelper.GetCustomFieldTemplate(fieldTypeName);
+                    fieldTemplate.Description = fieldDescription;
+                    fieldTemplate.Define.Name = fieldName;
+                    fieldTemplate.Define.Value = fieldValue;
+                    resource.CustomDataTemplate.Defines.Add(fieldTemplate);
                 }
                 else if (fieldType == CustomFieldType.Enum)
                 {
-                    var fieldDine = (ICustomFieldTemplate)Activator.CreateInstance(typeof(EnumFieldTemplate<>).MakeGenericType(CustomDataTypeHelper.GetCustomField(fieldTypeName).Type), "", "", null);
-                    fieldDine.Description = fieldDescription;
-                    fieldDine.Define.Name = fieldName;
-                    fieldDine.Define.Value = fieldValue;
+                    var fieldTemplate = (ICustomFieldTemplate)Activator.CreateInstance(typeof(EnumFieldTemplate<>).MakeGenericType(CustomDataTypeHelper.GetCustomField(fieldTypeName).Type), "", "", null);
+                    fieldTemplate.Description = fieldDescription;
+                    fieldTemplate.Define.Name = fieldName;
+                    fieldTemplate.Define.Value = fieldValue;
                     var count = reader.Read<int>();
                     var fields = new ICustomField[count];
                     for (int n = 0; n < count; ++n)
@@ -47,8 +47,8 @@ namespace BraraRo.IV.ResourceTree.IO
                         fields[n] = field;
                     }
 
-                    (fieldDine as IEnumCustomFieldTemplate).SetOptions(fields);
-                    resource.CustomDataTemplate.Defines.Add(fieldDine);
+                    (fieldTemplate as IEnumCustomFieldTemplate).SetOptions(fields);
+                    resource.CustomDataTemplate.Defines.Add(fieldTemplate);
                 }
             }
         }

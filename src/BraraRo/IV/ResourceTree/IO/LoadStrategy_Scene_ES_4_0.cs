@@ -80,8 +80,8 @@ namespace BraraRo.IV.ResourceTree.IO
             // 保存Guid和对象
             var dictionary_Guid = new Dictionary<Guid, GameObject>();
 
-            GameObject sceneData = new GameObject();
-            resource.SceneData = sceneData.AddComponent<SceneData>();
+            GameObject sceneRoot = new GameObject();
+            resource.SceneData = sceneRoot.AddComponent<SceneData>();
 
             var header = reader.Read<string>();
             var app_version = reader.Read<string>();
@@ -89,7 +89,7 @@ namespace BraraRo.IV.ResourceTree.IO
             //读取场景下的物体数量
             var amount = reader.Read<int>();
             //第一个物体的信息在加载的时候会加载到预先创建的场景物体里
-            LoadModelTranform(sceneData, reader, dictionary_ParentGuid, dictionary_Guid);
+            LoadModelTranform(sceneRoot, reader, dictionary_ParentGuid, dictionary_Guid);
             for (int i = 0; i < amount - 1; i++)
             {
                 LoadModelTranform(new GameObject(), reader, dictionary_ParentGuid, dictionary_Guid);
@@ -160,7 +160,7 @@ namespace BraraRo.IV.ResourceTree.IO
 
             LoadSceneCustomData(resource, reader, root);
 
-            LoadTimelines(resource, reader, dictionary_Guid, root, sceneData, resource.SceneData.Root);
+            LoadTimelines(resource, reader, dictionary_Guid, root, sceneRoot, resource.SceneData.Root);
 
             foreach (var item in dictionary_Guid.Values)
             {
@@ -270,12 +270,12 @@ namespace BraraRo.IV.ResourceTree.IO
             var hasMat = reader.Read<bool>();
             if (hasMat)
             {
-                var newMaterial = reader.ReadArray<Guid>();
-                var materials = new Material[newMaterial.Length];
+                var materialGuids = reader.ReadArray<Guid>();
+                var materials = new Material[materialGuids.Length];
                 meshRender.sharedMaterials = materials;
-                for (int i = 0; i < newMaterial.Length; i++)
+                for (int i = 0; i < materialGuids.Length; i++)
                 {
-                    var matRes = root["studio"].FindNodeByID<MaterialResource>(newMaterial[i], true);
+                    var matRes = root["studio"].FindNodeByID<MaterialResource>(materialGuids[i], true);
                     if (matRes != null)
                     {
                         if (matRes.Initialized)
@@ -352,12 +352,12 @@ namespace BraraRo.IV.ResourceTree.IO
             var hasMat = reader.Read<bool>();
             if (hasMat)
             {
-                var newMaterial = reader.ReadArray<Guid>();
-                var materials = new Material[newMaterial.Length];
+                var materialGuids = reader.ReadArray<Guid>();
+                var materials = new Material[materialGuids.Length];
                 skinnedMeshRenderer.sharedMaterials = materials;
-                for (int i = 0; i < newMaterial.Length; i++)
+                for (int i = 0; i < materialGuids.Length; i++)
                 {
-                    var matRes = root["studio"].FindNodeByID<MaterialResource>(newMaterial[i], true);
+                    var matRes = root["studio"].FindNodeByID<MaterialResource>(materialGuids[i], true);
                     if (matRes != null)
                     {
                         if (matRes.Initialized)
@@ -429,10 +429,10 @@ namespace BraraRo.IV.ResourceTree.IO
                     var typeName = reader.Read<string>();
                     var key = reader.Read<string>();
                     var value = ReadUntypedValue(reader, typeName, root, gameObject);
-                    var temp = CustomDataTypeHelper.GetCustomField(typeName);
-                    temp.Name = key;
-                    temp.Value = value;
-                    customData.Fields.Add(temp);
+                    var field = CustomDataTypeHelper.GetCustomField(typeName);
+                    field.Name = key;
+                    field.Value = value;
+                    customData.Fields.Add(field);
                 }
 
                 var templateGuid = new Guid(reader.ReadArray<byte>());
@@ -484,10 +484,10 @@ namespace BraraRo.IV.ResourceTree.IO
                     var typeName = reader.Read<string>();
                     var key = reader.Read<string>();
                     var value = ReadUntypedValue(reader, typeName, root, null);
-                    var temp = CustomDataTypeHelper.GetCustomField(typeName);
-                    temp.Name = key;
-                    temp.Value = value;
-                    customData.Fields.Add(temp);
+                    var field = CustomDataTypeHelper.GetCustomField(typeName);
+                    field.Name = key;
+                    field.Value = value;
+                    customData.Fields.Add(field);
                 }
 
                 var templateGuid = new Guid(reader.ReadArray<byte>());
@@ -599,10 +599,10 @@ namespace BraraRo.IV.ResourceTree.IO
                         var typeName = reader.Read<string>();
                         var key = reader.Read<string>();
                         var value = ReadUntypedValue(reader, typeName, root, rootObject);
-                        var temp = CustomDataTypeHelper.GetCustomField(typeName);
-                        temp.Name = key;
-                        temp.Value = value;
-                        customData.Fields.Add(temp);
+                        var field = CustomDataTypeHelper.GetCustomField(typeName);
+                        field.Name = key;
+                        field.Value = value;
+                        customData.Fields.Add(field);
                     }
 
                     var templateGuid = new Guid(reader.ReadArray<byte>());
@@ -711,10 +711,10 @@ namespace BraraRo.IV.ResourceTree.IO
                         var typeName = reader.Read<string>();
                         var key = reader.Read<string>();
                         var value = ReadUntypedValue(reader, typeName, root, rootObject);
-                        var temp = CustomDataTypeHelper.GetCustomField(typeName);
-                        temp.Name = key;
-                        temp.Value = value;
-                        customData.Fields.Add(temp);
+                        var field = CustomDataTypeHelper.GetCustomField(typeName);
+                        field.Name = key;
+                        field.Value = value;
+                        customData.Fields.Add(field);
                     }
                     customAnimationItem.AnimationCustomData = customData;
 

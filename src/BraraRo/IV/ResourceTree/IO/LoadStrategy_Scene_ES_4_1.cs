@@ -155,17 +155,17 @@ namespace BraraRo.IV.ResourceTree.IO
             Guid guid = reader.Read<Guid>();
             reader.Read<Transform>(@object.transform);
 		    @object.name = reader.Read<string>();
-			bool flag = reader.Read<bool>();
+			bool hasParent = reader.Read<bool>();
 			if (dictionary_Guid!= null && !dictionary_Guid.ContainsKey(guid))
 			{
 				dictionary_Guid.Add(guid, @object);
 			}
-			if (flag)
+			if (hasParent)
 			{
-				Guid value = reader.Read<Guid>();
+				Guid parentGuid = reader.Read<Guid>();
 				if (dictionary_ParentGuid != null && !dictionary_ParentGuid.ContainsKey(@object))
 				{
-					dictionary_ParentGuid.Add(@object, value);
+					dictionary_ParentGuid.Add(@object, parentGuid);
 				}
 			}
         }
@@ -463,8 +463,8 @@ namespace BraraRo.IV.ResourceTree.IO
         
 		private void LoadTimelines(SceneResource resource, ES2Reader reader, Dictionary<Guid, GameObject> objDic, ContainerNode root, UnityEngine.GameObject @object, UnityEngine.GameObject rootObject)
 		{
-			string a = reader.Read<string>();
-			if (a == "1.0")
+			string timelinesVersion = reader.Read<string>();
+			if (timelinesVersion == "1.0")
 			{
 				LoadTimelines_1_0(resource, reader, objDic, root, @object, rootObject);
 			}

@@ -137,11 +137,11 @@ namespace BraraRo.IV.ResourceTree.IO
         {
             if (!init) { Init(); }
 
-            foreach (var b in LoadStrategies.Keys.Reverse())
+            foreach (var condition in LoadStrategies.Keys.Reverse())
             {
-                if (b(resource) == true)
+                if (condition(resource) == true)
                 {
-                    return LoadStrategies[b](resource.Info.localUri);
+                    return LoadStrategies[condition](resource.Info.localUri);
                 }
             }
 
@@ -156,11 +156,11 @@ namespace BraraRo.IV.ResourceTree.IO
         {
             if (!init) { Init(); }
 
-            foreach (var b in SaveStrategies.Keys.Reverse())
+            foreach (var condition in SaveStrategies.Keys.Reverse())
             {
-                if (b(resource) == true)
+                if (condition(resource) == true)
                 {
-                    return SaveStrategies[b](resource.Uri);
+                    return SaveStrategies[condition](resource.Uri);
                 }
             }
 

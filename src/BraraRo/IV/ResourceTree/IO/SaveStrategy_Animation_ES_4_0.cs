@@ -21,13 +21,13 @@ namespace BraraRo.IV.ResourceTree.IO {
 
         public override void Save (AnimationResource resource, ContainerNode root) {
             string url = Uri.UnescapeDataString(uri.AbsolutePath);
-            // flag is true when any of RelativePaths, Types, PropertyNames or Curves is null or
+            // isEmpty is true when any of RelativePaths, Types, PropertyNames or Curves is null or
             // empty.
-            bool flag = resource.ClipData.RelativePaths == null || resource.ClipData.RelativePaths.Count <= 0 ||
+            bool isEmpty = resource.ClipData.RelativePaths == null || resource.ClipData.RelativePaths.Count <= 0 ||
             resource.ClipData.Types == null || resource.ClipData.Types.Count <= 0 ||
             resource.ClipData.PropertyNames == null || resource.ClipData.PropertyNames.Count <= 0 ||
             resource.ClipData.Curves == null || resource.ClipData.Curves.Count <= 0;
-            if(flag) {
+            if(isEmpty) {
                 // Returns without creating the file and without calling Saved, so OnSaved handlers
                 // do not run for empty clips.
                 return;
@@ -35,8 +35,8 @@ namespace BraraRo.IV.ResourceTree.IO {
             using(ES2Writer writer = ES2Writer.Create(url)) {
                 // Since the early return has already handled the true case, the empty marker
                 // written here is always false. Saved files therefore always carry a body.
-                writer.Write<bool>(flag);
-                if(!flag) {
+                writer.Write<bool>(isEmpty);
+                if(!isEmpty) {
                     writer.Write<string>("STUDIO");
                     writer.Write<string>("Animation");
                     writer.Write<string>("4.0");

@@ -21,19 +21,19 @@ namespace BraraRo.IV.ResourceTree.IO {
 
         public override void Save (AnimationResource resource, ContainerNode root) {
             string url = Uri.UnescapeDataString(uri.AbsolutePath);
-            bool flag = resource.ClipData.RelativePaths == null || resource.ClipData.RelativePaths.Count <= 0 ||
+            bool isEmpty = resource.ClipData.RelativePaths == null || resource.ClipData.RelativePaths.Count <= 0 ||
             resource.ClipData.Types == null || resource.ClipData.Types.Count <= 0 ||
             resource.ClipData.PropertyNames == null || resource.ClipData.PropertyNames.Count <= 0 ||
             resource.ClipData.Curves == null || resource.ClipData.Curves.Count <= 0;
-            if(flag) {
+            if(isEmpty) {
                 return;
             }
             using(ES2Writer writer = ES2Writer.Create(url)) {
                 // The header goes first, with the arguments "ani" and 1. The loader's ReadHeader
                 // consumes it before reading the empty flag.
                 WriteHeader(writer, "ani", 1);
-                writer.Write<bool>(flag);
-                if(!flag) {
+                writer.Write<bool>(isEmpty);
+                if(!isEmpty) {
                     // As in 4.0, RelativePaths.Count sets the curve count, so Curves and each
                     // curve's Keys must be at least that long.
                     int total = resource.ClipData.RelativePaths.Count;

@@ -180,7 +180,7 @@ namespace SceneStudio
             // Dispatches by runtime type. Any other description type calls back at once so the
             // group count is not stalled.
             if (animationData is TransformTweenAnimationDescription)
-                Singleton<TransformTweenAnimationPreview>.Instance.PreviewTransformTweenAnimation(animationData as TransformTweenAnimationDescription, callback);
+                Singleton<TransformTweenAnimationPreview>.Instance.PreviewTransformTweenAnimation(animationData, callback);
             else if (animationData is ToggleActiveAnimationDescription)
                 Singleton<ToggleActiveAnimationPreview>.Instance.PreviewToggleActiveAnimation(animationData as ToggleActiveAnimationDescription, callback);
             else if (animationData is PlayBundleAnimationDescription)

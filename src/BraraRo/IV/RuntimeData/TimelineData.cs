@@ -313,17 +313,17 @@ namespace BraraRo.IV.RuntimeData
 
             if (animationData is TweenAnimationItemData)
             {
-                tweenPreviewer.PreviewAnimation(this, animationData as TweenAnimationItemData, callback);
+                tweenPreviewer.PreviewAnimation(this, animationData, callback);
                 return;
             }
             else if (animationData is ActiveAnimationItemData)
             {
-                activePreviewer.PreviewAnimation(this, animationData as ActiveAnimationItemData, callback);
+                activePreviewer.PreviewAnimation(this, animationData, callback);
                 return;
             }
             else if (animationData is ModelAnimationItemData)
             {
-                bundlePreviewer.PreviewAnimation(this, animationData as ModelAnimationItemData, callback);
+                bundlePreviewer.PreviewAnimation(this, animationData, callback);
                 return;
             }
 

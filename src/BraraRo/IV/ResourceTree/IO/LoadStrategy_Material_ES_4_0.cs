@@ -152,7 +152,7 @@ namespace BraraRo.IV.ResourceTree.IO
                             // exactly 16 bytes, the length Guid.ToByteArray produces.
                             var guid = new Guid(reader.ReadArray<byte>());
                             // Textures are looked up by ID under the "studio" child of root.
-                            var textureResource = root["studio"].FindNodeByID<TextureResource>(guid, true) as TextureResource;
+                            var textureResource = root["studio"].FindNodeByID<TextureResource>(guid, true);
                             var textureOffset = reader.Read<UnityVector2>();
                             var textureScale = reader.Read<UnityVector2>();
                             if (textureResource != null)

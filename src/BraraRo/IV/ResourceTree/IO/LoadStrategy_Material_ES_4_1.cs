@@ -156,7 +156,7 @@ namespace BraraRo.IV.ResourceTree.IO
                             var guid = new Guid(reader.ReadArray<byte>());
                             // Searches the "studio" subtree of root for a TextureResource with
                             // that ID.
-                            var textureResource = root["studio"].FindNodeByID<TextureResource>(guid, true) as TextureResource;
+                            var textureResource = root["studio"].FindNodeByID<TextureResource>(guid, true);
                             var textureOffset = reader.Read<UnityVector2>();
                             var textureScale = reader.Read<UnityVector2>();
                             if (textureResource != null)

@@ -32,7 +32,6 @@ namespace BraraRo.IV.ResourceTree.IO
                 // included, take the common branch.
                 if(field.GetType().Name == typeof(EnumFieldTemplate<>).Name)
                 {      
-                    field = field as IEnumCustomFieldTemplate;                  
                     // An enum record holds the Enum marker, type name, description, define name
                     // and default value, followed by the option count and each option's name and
                     // value.

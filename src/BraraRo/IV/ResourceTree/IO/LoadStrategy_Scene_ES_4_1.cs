@@ -201,8 +201,7 @@ namespace BraraRo.IV.ResourceTree.IO
 							{
 								meshFilter.sharedMesh = meshResource.Mesh;
 							}
-							int counter = this.Counter;
-							this.Counter = counter - 1;
+							this.Counter--;
 						});
 						return;
 					}
@@ -245,8 +244,7 @@ namespace BraraRo.IV.ResourceTree.IO
 										materials[index] = materialResource.Material;
 										meshRenderer.sharedMaterials = materials;
 									}
-									int counter2 = this.Counter;
-									this.Counter = counter2 - 1;
+									this.Counter--;
 								});
 							}
 						}
@@ -283,8 +281,7 @@ namespace BraraRo.IV.ResourceTree.IO
 								{
 									skinnedMeshRenderer.sharedMesh = meshResource.Mesh;
 								}
-								int counter = this.Counter;
-								this.Counter = counter - 1;
+								this.Counter--;
 							});
 						}
 						else
@@ -321,8 +318,7 @@ namespace BraraRo.IV.ResourceTree.IO
 										materials[index] = materialResource.Material;
 										skinnedMeshRenderer.sharedMaterials = materials;
 									}
-									int counter2 = this.Counter;
-									this.Counter = counter2 - 1;
+									this.Counter--;
 								});
 							}
 						}
@@ -390,8 +386,7 @@ namespace BraraRo.IV.ResourceTree.IO
                                     customdata.Template = resource.CustomDataTemplate;
                                     @object.GetComponent<ObjectData>().CustomDataList.Add(customdata);
                                 }
-                                int counter = Counter;
-                                Counter = counter - 1;
+                                Counter--;
                             }
                         );
                     }
@@ -443,8 +438,7 @@ namespace BraraRo.IV.ResourceTree.IO
                                     customdata.Template = resource2.CustomDataTemplate;
                                     resource.SceneData.CustomDataList.Add(customdata);
                                 }
-                                int counter = Counter;
-                                Counter = counter - 1;
+                                Counter--;
                             }
                         );
                     }
@@ -548,8 +542,7 @@ namespace BraraRo.IV.ResourceTree.IO
                                         customdata.Template = resource2.CustomDataTemplate;
                                         timelineDescription.CustomDatas.Add(customdata);
                                     }
-                                    int counter = Counter;
-                                    Counter = counter - 1;
+                                    Counter--;
                                 }
                             );
                         }
@@ -615,8 +608,7 @@ namespace BraraRo.IV.ResourceTree.IO
                                         customdata.Template = resource.CustomDataTemplate;
                                         customAnimationItem.AnimationCustomData = customdata;
                                     }
-                                    int counter = this.Counter;
-                                    this.Counter = counter - 1;
+                                    this.Counter--;
                                 }
                             );
                         }
@@ -720,8 +712,7 @@ namespace BraraRo.IV.ResourceTree.IO
                         }else{
                             GameObject.DestroyImmediate(animation);
 					    }
-                        int counter = this.Counter;
-                        this.Counter = counter - 1;
+                        this.Counter--;
                     });
                 }
             }

@@ -36,8 +36,7 @@ public class CustomTileView : TileViewCustom<CustomTileViewComponent, CustomTile
 		if (component != null) {
 			(component as CustomTileViewComponent).SelectedSignal.SetActive (DataSource [index].IsSelected);
 		}
-		string s = "pagelist://doType?#";
-		OnPageSelect.Invoke (s + index + "|projectPath=" + DataSource [index].ProjectPath + "&sceneGuid="
+		OnPageSelect.Invoke ("pagelist://doType?#" + index + "|projectPath=" + DataSource [index].ProjectPath + "&sceneGuid="
 			+ DataSource [index].SceneGuid + "&sceneName=" + DataSource [index].SceneName + "&pageName="
 			+ DataSource [index].PageName + "&modelName=" + DataSource [index].ModelName
 			+ "&haveMulModel=" + DataSource[index].HaveModels.ToString() + "&sectionNum=" + DataSource[index].SortingName);

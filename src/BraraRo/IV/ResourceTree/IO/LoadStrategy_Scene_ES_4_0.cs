@@ -653,7 +653,7 @@ namespace BraraRo.IV.ResourceTree.IO
             var type = reader.Read<int>();
             switch (type)
             {
-                case 0:
+                case (int)AnimationItemType.Transform:
                     var tweenAnim = new TweenAnimationItemData();
                     var tweenGuid = reader.Read<Guid>();
                     if (objDic.ContainsKey(tweenGuid))
@@ -673,7 +673,7 @@ namespace BraraRo.IV.ResourceTree.IO
                     tweenAnim.TargetScale = reader.Read<Vector3>();
                     tweenAnim.TransformationType = (TweenAnimationItemData.Ease) reader.Read<int>();
                     return tweenAnim;
-                case 1:
+                case (int)AnimationItemType.Active:
                     var activeAnim = new ActiveAnimationItemData();
                     var activeGuid = reader.Read<Guid>();
                     if (objDic.ContainsKey(activeGuid))
@@ -684,7 +684,7 @@ namespace BraraRo.IV.ResourceTree.IO
                     activeAnim.Active = reader.Read<bool>();
                     activeAnim.Name = reader.Read<string>();
                     return activeAnim;
-                case 2:
+                case (int)AnimationItemType.Model:
                     var modelAnim = new ModelAnimationItemData();
                     var modelGuid = reader.Read<Guid>();
                     if (objDic.ContainsKey(modelGuid))
@@ -701,7 +701,7 @@ namespace BraraRo.IV.ResourceTree.IO
                     modelAnim.DurationTime = reader.Read<float>();
                     return modelAnim;
                 //读取自定义动作
-                case 3:
+                case (int)AnimationItemType.Custom:
                     CustomAnimationItemData customAnimationItem = new CustomAnimationItemData();
                     CustomData customData = new CustomData();
                     customData.Name = reader.Read<string>();

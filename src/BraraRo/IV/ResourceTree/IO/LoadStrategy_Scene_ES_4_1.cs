@@ -566,13 +566,13 @@ namespace BraraRo.IV.ResourceTree.IO
         private AnimationItemData LoadAnimationItem_1_0(ES2Reader reader, Dictionary<Guid, GameObject> objDic, ContainerNode root, UnityEngine.GameObject rootObject)
 		{
 			int num = reader.Read<int>();
-			if (num != 0)
+			if (num != (int)AnimationItemType.Transform)
 			{
-				if (num != 1)
+				if (num != (int)AnimationItemType.Active)
 				{
-					if (num != 2)
+					if (num != (int)AnimationItemType.Model)
 					{
-                        if (num != 3)
+                        if (num != (int)AnimationItemType.Custom)
                             return null;
 
                         CustomAnimationItemData customAnimationItem = new CustomAnimationItemData();

@@ -286,7 +286,7 @@ namespace BraraRo.IV.ResourceTree.IO
         {
             if (animationItem is TweenAnimationItemData)
             {
-                writer.Write(0);
+                writer.Write((int)AnimationItemType.Transform);
                 TweenAnimationItemData itemData = animationItem as TweenAnimationItemData;
                 Guid guid = itemData.Target == null ? default(Guid) : itemData.Target.GetComponent<ObjectData>().Guid;
                 writer.Write(guid);
@@ -303,7 +303,7 @@ namespace BraraRo.IV.ResourceTree.IO
             }
             else if (animationItem is ActiveAnimationItemData)
             {
-                writer.Write(1);
+                writer.Write((int)AnimationItemType.Active);
                 ActiveAnimationItemData itemData = animationItem as ActiveAnimationItemData;
                 Guid guid = itemData.Target == null ? default(Guid) : itemData.Target.GetComponent<ObjectData>().Guid;
                 writer.Write(guid);
@@ -312,7 +312,7 @@ namespace BraraRo.IV.ResourceTree.IO
             }
             else if (animationItem is ModelAnimationItemData)
             {
-                writer.Write(2);
+                writer.Write((int)AnimationItemType.Model);
                 ModelAnimationItemData itemData = animationItem as ModelAnimationItemData;
                 Guid guid = itemData.Target == null ? default(Guid) : itemData.Target.GetComponent<ObjectData>().Guid;
                 writer.Write(guid);
@@ -325,7 +325,7 @@ namespace BraraRo.IV.ResourceTree.IO
             }
             else if (animationItem is CustomAnimationItemData)
             {
-                writer.Write(3);
+                writer.Write((int)AnimationItemType.Custom);
                 var customData = (animationItem as CustomAnimationItemData).AnimationCustomData;
                 writer.Write(customData.Name);
                 writer.Write(customData.Fields.Count);

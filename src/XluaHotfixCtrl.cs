@@ -129,13 +129,9 @@ public class XluaHotfixCtrl : HotfixControllerBase
 		list = null;
 	}
 
-	private void OnDestroy()
+	protected override void OnDestroy()
 	{
-		// Hides the base class's OnDestroy, so it unregisters the messages as that one does.
-		if (msgids != null)
-		{
-			UnRegisterSelf(this, msgids);
-		}
+		base.OnDestroy();
 		if (luaEnv != null)
 		{
 			luaEnv.Dispose();

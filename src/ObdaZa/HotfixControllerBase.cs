@@ -60,7 +60,7 @@ namespace ObdaZa
             }
         }
 
-        void OnDestroy()
+        protected virtual void OnDestroy()
         {
             if(msgids != null)
             {

@@ -127,20 +127,7 @@ namespace ObdaZa
             if (!string.IsNullOrEmpty(req.error))
             {
                 error = true;
-                if (req.isHttpError)
-                {
-                    OnError(DownloaderErrorID.httperror);
-                    
-                }
-                else if (req.isNetworkError)
-                {
-                    OnError(DownloaderErrorID.httperror);
-
-                }
-                else
-                {
-                    OnError(DownloaderErrorID.httperror);
-                }
+                OnError(DownloaderErrorID.httperror);
                 return error;
             }
             //检查http状态码

@@ -54,28 +54,17 @@ namespace ObdaZa
 
         public override void DoEnter()
         {
-            if (target.task.isSupportRange)
+            Range range = target.task.isSupportRange ? target.request.GetRange() : null;
+            if (range != null)
             {
-                Range range = target.request.GetRange();
-                if (range != null)
-                {
-                    Debug.Log("range.LastBytePos = " + range.LastBytePos);
-                    Debug.Log("range.ContentLength = " + range.ContentLength);
+                Debug.Log("range.LastBytePos = " + range.LastBytePos);
+                Debug.Log("range.ContentLength = " + range.ContentLength);
 
-                    target.saveFile(target.request.downloadHandler.data, range.ContentLength, target.task.savepath, saveFinish);
-                }
-                else
-                {
-                    // A 200 reply carries the whole file.
-                    target.saveFile(target.request.downloadHandler.data, target.request.downloadHandler.data.Length, target.task.savepath, delegate (Exception e)
-                    {
-                        target.task.successful = e == null;
-                        target.ChangeState(DownloaderTranID.downfinish);
-                    });
-                }
+                target.saveFile(target.request.downloadHandler.data, range.ContentLength, target.task.savepath, saveFinish);
             }
             else
             {
+                // Without range support, or on a 200 reply to a range request, the body is the whole file.
                 Action<Exception> onSaved =delegate(Exception e)
                 {
                     if (e != null)

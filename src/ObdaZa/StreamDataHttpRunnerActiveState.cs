@@ -90,20 +90,7 @@ namespace ObdaZa
             if (!string.IsNullOrEmpty(target.request.error))
             {
                 error = true;
-                if (target.request.isHttpError)
-                {
-                    OnError(DownloaderErrorID.httperror);
-
-                }
-                else if (target.request.isNetworkError)
-                {
-                    OnError(DownloaderErrorID.httperror);
-
-                }
-                else
-                {
-                    OnError(DownloaderErrorID.httperror);
-                }
+                OnError(DownloaderErrorID.httperror);
                 return error;
             }
 

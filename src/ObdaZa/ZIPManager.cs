@@ -334,14 +334,7 @@ namespace ObdaZa
                 Debug.Log("EXCEPTION = " + e.Message);
             }
 
-            ThreadsHelper.QueueOnMainThread(()=> {
-                int index = ziparams.IndexOf(p);
-                ziparams.Remove(p);
-                if (index >= 0 && index < Math.Max(maxtask, 1))
-                {
-                    startWaiting();
-                }
-            });
+            ThreadsHelper.QueueOnMainThread(()=> removeJob(p));
 
 
         }
@@ -474,11 +467,7 @@ namespace ObdaZa
                     {
                         Directory.Delete(outpath, true);
                     }
-                    ziparams.Remove(ziparams[i]);
-                    if (i < Math.Max(maxtask, 1))
-                    {
-                        startWaiting();
-                    }
+                    removeJob(ziparams[i]);
                     return;
                 }
             }
@@ -493,13 +482,8 @@ namespace ObdaZa
             // The callback runs before the entry is removed, so queries made inside onFinish still
             // see this job.
             zipparam.onFinish(zipparam.state);
-            int index = ziparams.IndexOf(zipparam);
-            ziparams.Remove(zipparam);
             //额外的压缩包待解压处理
-            if (index >= 0 && index < Math.Max(maxtask, 1))
-            {
-                startWaiting();
-            }
+            removeJob(zipparam);
 
             // Deleting the archive is posted as a further main-thread action rather than run inline.
             ThreadsHelper.QueueOnMainThread(()=> {
@@ -528,12 +512,15 @@ namespace ObdaZa
         }
 
         /// <summary>
-        /// Starts the first waiting job; the maxtask - 1 entries before it are still running.
+        /// Drops the job; when it held a running slot, starts the first waiting job, behind the
+        /// maxtask - 1 entries that are still running.
         /// </summary>
-        private void startWaiting()
+        private void removeJob(ZIPParam p)
         {
+            int index = ziparams.IndexOf(p);
+            ziparams.Remove(p);
             int next = Math.Max(maxtask, 1) - 1;
-            if (ziparams.Count > next)
+            if (index >= 0 && index <= next && ziparams.Count > next)
             {
                 ZIPParam waiting = ziparams[next];
                 if (waiting.isAsync)

@@ -45,7 +45,6 @@ namespace UnityEngine.Networking
 		public string error { get; private set; }
 		public bool isDone { get; private set; }
 		public bool isNetworkError { get; private set; }
-		public bool isHttpError { get { return !isNetworkError && responseCode >= 400; } }
 		public ulong downloadedBytes { get; private set; }
 		public float downloadProgress
 		{

@@ -72,6 +72,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
         zipstate.AddTransition((ushort) SubAppPanelTranID.download, (ushort) SubAppPanelStateID.downloadState);
         zipstate.AddTransition((ushort) SubAppPanelTranID.loading, (ushort) SubAppPanelStateID.loadingState);
         zipstate.AddTransition((ushort) SubAppPanelTranID.update, (ushort) SubAppPanelStateID.updateState);
+        zipstate.AddTransition((ushort) SubAppPanelTranID.close, (ushort) SubAppPanelStateID.closeState);
 
         //本地状态
         localstate.AddTransition((ushort) SubAppPanelTranID.error, (ushort) SubAppPanelStateID.errorState);
@@ -84,6 +85,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
         cloudstate.AddTransition((ushort) SubAppPanelTranID.error, (ushort) SubAppPanelStateID.errorState);
         // StartDown's download (the download state's CopyStateData handles coming from here).
         cloudstate.AddTransition((ushort) SubAppPanelTranID.download, (ushort) SubAppPanelStateID.downloadState);
+        cloudstate.AddTransition((ushort) SubAppPanelTranID.close, (ushort) SubAppPanelStateID.closeState);
 
         //下载状态
         downloadstate.AddTransition((ushort) SubAppPanelTranID.error, (ushort) SubAppPanelStateID.errorState);
@@ -94,6 +96,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
         downloadstate.AddTransition((ushort) SubAppPanelTranID.update, (ushort) SubAppPanelStateID.updateState);
         // The download state's Reason goes local once the sub-app is installed.
         downloadstate.AddTransition((ushort) SubAppPanelTranID.local, (ushort) SubAppPanelStateID.localState);
+        downloadstate.AddTransition((ushort) SubAppPanelTranID.close, (ushort) SubAppPanelStateID.closeState);
 
         //更新状态
         updatestate.AddTransition((ushort) SubAppPanelTranID.local, (ushort) SubAppPanelStateID.localState);
@@ -101,6 +104,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
         updatestate.AddTransition((ushort) SubAppPanelTranID.loading, (ushort) SubAppPanelStateID.loadingState);
         updatestate.AddTransition((ushort) SubAppPanelTranID.cloud, (ushort) SubAppPanelStateID.cloudState);
         updatestate.AddTransition((ushort) SubAppPanelTranID.update, (ushort) SubAppPanelStateID.updateState);
+        updatestate.AddTransition((ushort) SubAppPanelTranID.close, (ushort) SubAppPanelStateID.closeState);
         
         //挂起下载
         pendingState.AddTransition((ushort) SubAppPanelTranID.loading, (ushort) SubAppPanelStateID.loadingState);
@@ -108,6 +112,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
         pendingState.AddTransition((ushort) SubAppPanelTranID.local, (ushort) SubAppPanelStateID.localState);
         pendingState.AddTransition((ushort) SubAppPanelTranID.download, (ushort) SubAppPanelStateID.downloadState);
         pendingState.AddTransition((ushort) SubAppPanelTranID.error, (ushort) SubAppPanelStateID.errorState);
+        pendingState.AddTransition((ushort) SubAppPanelTranID.close, (ushort) SubAppPanelStateID.closeState);
 
         //关闭状态
         closestate.AddTransition((ushort) SubAppPanelTranID.open, (ushort) SubAppPanelStateID.openState);
@@ -127,6 +132,7 @@ public class SubAppPanelCtrl : PanelUIBehaviour, IDragHandler
         errorState.AddTransition((ushort) SubAppPanelTranID.zip, (ushort) SubAppPanelStateID.zipState);
         errorState.AddTransition((ushort) SubAppPanelTranID.error, (ushort) SubAppPanelStateID.errorState);
         errorState.AddTransition((ushort) SubAppPanelTranID.cloud, (ushort) SubAppPanelStateID.cloudState);
+        errorState.AddTransition((ushort) SubAppPanelTranID.close, (ushort) SubAppPanelStateID.closeState);
 
         RegisterState(initstate, localstate, cloudstate, closestate, openstate, updatestate, downloadstate,pendingState,loadingstate, zipstate,errorState);
 

@@ -56,6 +56,12 @@ public class SubAppUITests : IDisposable
 		Assert.StartsWith("A free demo book", Text("SubAppPanel/viewport/content/insScrollView/Viewport/intruduction"));
 		Assert.Equal(48, GameObject.Find("SubAppPanel/viewport/content/info/icon").GetComponent<RawImage>().texture.width);
 		Assert.Equal((ushort)SubAppPanelStateID.cloudState, panel.getCurState());
+		Player.Click("SubAppPanel/title/backButton");
+		Player.Settle();
+		Assert.Equal((ushort)SubAppPanelStateID.closeState, panel.getCurState());
+		Player.Click(Item + "/icon");
+		Player.Settle();
+		Assert.Equal((ushort)SubAppPanelStateID.cloudState, panel.getCurState());
 
 		Player.Click("SubAppPanel/bottom/DownButton");
 		Assert.True(Net.Until(() => panel.getCurState() == (ushort)SubAppPanelStateID.localState));

@@ -49,6 +49,8 @@ public class SubSceneTests
 		Page(pages, "heart2", "Heart^Fig 3", "valve", true);
 		Page(pages, "lung", "Lung", "lung", false);
 		Directory.CreateDirectory(pages + "notes");
+		Directory.CreateDirectory(pages + "broken");
+		PersistentProjectFiles.Save(pages + "broken/" + StudioDataManager.ProjectFile);
 		var storyboard = new GameObject("Main Storyboard");
 		var player = storyboard.AddComponent<EzStoryboardPlayer>();
 		player.AutoLoad = false;

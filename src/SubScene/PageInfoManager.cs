@@ -91,6 +91,13 @@ namespace SubScene
                                 // appending it after SceneName points inside the scene folder.
                                 pageInfo.CoverName = pageInfo.CoverName.Contains("./") ? pageInfo.CoverName.Substring(1).Replace("\r", "").Replace("\n", "") : pageInfo.CoverName.Replace("\r", "").Replace("\n", "");
                             }
+                            else
+                            {
+                                // A folder whose page data can't be read has no page name, so it
+                                // is left out of the catalogue.
+                                www_PageInfo.Dispose();
+                                continue;
+                            }
                             // A second folder with the same page name joins the existing group and
                             // marks the group's first entry as having models.
                             if (AllPageInfo.ContainsKey(pageInfo.PageName))

@@ -160,5 +160,8 @@ public class LuaTests : IDisposable
 		loader.require();
 
 		Assert.Equal("heart", loader.GetData("model"));
+		SubScene.SSMessageManager.Instance.ReceiveMessage("Clear");
+		SubScene.SSMessageManager.Instance.ReceiveMessage("LoadModel", "lung");
+		Assert.Equal("heart", loader.GetData("model"));
 	}
 }

@@ -81,9 +81,10 @@ namespace SubScene
                     CSharpCallLua("ThrowErrorException", (string)message.Value);
                     break;
                 case "Clear":
-                    // Drops every LoadModel listener and every listed message, the seed included.
+                    // Drops every LoadModel listener and every listed message but the seed, which
+                    // numbers the next one.
                     LoadModel.RemoveAllListeners();
-                    messageLinkedList.Clear();
+                    while (messageLinkedList.Count > 1) messageLinkedList.RemoveLast();
                     break;
                 default:
                     // Unknown names are reported through the Lua error path, with the name

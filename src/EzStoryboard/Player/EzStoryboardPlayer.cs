@@ -144,8 +144,8 @@ namespace EzStoryboard.Player
 		private QuickUtils.QuickVarContainer variables = new QuickUtils.QuickVarContainer();
 
 		/// <summary>
-		/// Keyed by the node ids from the JSON. These maps and the handler lists persist across
-		/// loads, so ids must be unique over every load into this player or Dictionary.Add throws.
+		/// Keyed by the node ids from the JSON. LoadJSON empties these maps and the handler lists
+		/// first, so each load replaces the storyboard loaded before it.
 		/// </summary>
 		private Dictionary<string, StoryNode> nodes =
 			new Dictionary<string, StoryNode>();
@@ -228,6 +228,12 @@ namespace EzStoryboard.Player
 	  	// name, and a points array whose entries carry id, type, name and, for events and
 	  	// properties, links.
 	  	JSONNode root = JSONNode.Parse(qscJSON);
+
+	  	nodes.Clear();
+	  	points.Clear();
+	  	actions.Clear();
+	  	playerEventHandlers.Clear();
+	  	monoEventHandlers.Clear();
 
 	  	Type actionDelegateType = typeof(EzStoryboard.StoryNode.ActionDelegate);
 
